@@ -1,0 +1,7 @@
+namespace BRAROTIA.GameEvent
+{
+    public interface EventInterceptor
+    {
+        void Intercept(Event.Builder builder);
+    }
+}

@@ -1,0 +1,18 @@
+/*
+ * Sets store content visibility and the price and trial-time strings, offers two hide calls
+ * (PostHide takes a float duration), and reports visibility.
+ */
+using DrumsScripts.Screen.ScreenBehaviour;
+
+namespace DrumsScripts.InHouseAds
+{
+    public interface InHouseAdsView
+    {
+        void SetStoreContentVisibility(bool visibility);
+        void SetStorePrice(string price);
+        void SetStoreTrialTime(string trialTime);
+        void HideScreen();
+        void PostHide(float duration);
+        Visibility GetScreenVisibility();
+    }
+}

@@ -1,0 +1,7 @@
+/*
+ * The same signal as the free-style one, but for the in-game pack.
+ */
+namespace DrumsScripts.Sample
+{
+    public delegate void OnInGameSamplePackChanged();
+}

@@ -1,0 +1,15 @@
+/*
+ * Where the store was opened from, one value per entry point.
+ */
+namespace DrumsScripts.Store
+{
+    public enum StoreOpeningOrigin
+    {
+        FreeStyleNavBar,
+        DrumSelectionNavBar,
+        DrumSelectionLockedItem,
+        CatalogueNavBar,
+        CatalogueStoreItem,
+        FreeCatalogueNavBar
+    }
+}
