@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.Serialization;
+using System.Text.RegularExpressions;
 
 namespace BRAROTIA.GameEvent
 {
@@ -16,13 +17,19 @@ namespace BRAROTIA.GameEvent
         {
             foreach (Type allowedType in _allowedTypes)
             {
-                if (allowedType.FullName == typeName)
+                if (WithoutAssemblies(allowedType.FullName) == WithoutAssemblies(typeName))
                 {
                     return allowedType;
                 }
             }
 
             throw new SerializationException("Unexpected type in stored data: " + typeName);
+        }
+
+        // .NET writes generic arguments as from mscorlib, while FullName names System.Private.CoreLib
+        private static string WithoutAssemblies(string typeName)
+        {
+            return Regex.Replace(typeName, @",[^\[\]]*\]", "]");
         }
     }
 }

@@ -24,7 +24,9 @@ namespace BRAROTIA.GameEvent
             typeof(KeyValuePair<string, string>[]),
             typeof(KeyValuePair<string, bool>[]),
             typeof(KeyValuePair<string, long>[]),
-            EqualityComparer<string>.Default.GetType());
+            EqualityComparer<string>.Default.GetType(),
+            // the type .NET writes for the default string comparer
+            System.Type.GetType("System.Collections.Generic.GenericEqualityComparer`1[System.String]"));
 
         public List<Event> GetSavedEvents()
         {

@@ -5,7 +5,6 @@ using DrumsScripts.AbTest;
 using DrumsScripts.AdditionalContent;
 using DrumsScripts.ApplicationFocus;
 using DrumsScripts.Async;
-using DrumsScripts.Common.Data;
 using DrumsScripts.Config;
 using DrumsScripts.Devices;
 using DrumsScripts.Event;

@@ -36,7 +36,7 @@ namespace DrumsScripts.Blur
 			this._screens.Add(screen);
 
 			// quality is low, do not blur
-			if (this._qualityManager.GetQuality() == QualityManager.GameQuality.Low)
+			if (this._qualityManager.GetQuality() == Quality.Quality.Low)
 			{
 				return false;
 			}

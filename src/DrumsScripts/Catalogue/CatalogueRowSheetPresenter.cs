@@ -150,7 +150,7 @@ namespace DrumsScripts.Catalogue
 			}
 
 			var previewTotalTime = (float) _previewManager.GetPreviewTotalTime();
-			if (Comparers.FloatComparer.AreEqual(previewTotalTime, 0f, 0.001f))
+			if (UnityEngine.Assertions.Comparers.FloatComparer.AreEqual(previewTotalTime, 0f, 0.001f))
 			{
 				throw new Exception("Total time should not be null");
 			}
@@ -238,7 +238,7 @@ namespace DrumsScripts.Catalogue
 										}
 
 										var shouldShowDrumFirstScreen = _featureDiscoveryManager.GetDiscoveryState(Feature.FinishTutoLesson) == DiscoveryState.ToDiscover;
-										LaunchDifficultySelection(_model, shouldShowDrumFirstScreen ?  GameMode.Curriculum : GameMode.Score);
+										LaunchDifficultySelection(_model, shouldShowDrumFirstScreen ?  GameMode.Tutorial : GameMode.NormalGame);
 									});
 								break;
 							case PlacementLoadingState.SDKNotInitialized:
@@ -257,7 +257,7 @@ namespace DrumsScripts.Catalogue
 			else
 			{
 				var shouldShowDrumFirstScreen = _featureDiscoveryManager.GetDiscoveryState(Feature.FinishTutoLesson) == DiscoveryState.ToDiscover;
-				LaunchDifficultySelection(_model, shouldShowDrumFirstScreen ?  GameMode.Curriculum : GameMode.Score);
+				LaunchDifficultySelection(_model, shouldShowDrumFirstScreen ?  GameMode.Tutorial : GameMode.NormalGame);
 			}
 		}
 

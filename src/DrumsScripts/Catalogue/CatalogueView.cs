@@ -3,7 +3,7 @@
  * switches list scrolling, and reports visibility.
  */
 using System.Collections.Generic;
-using DrumsScripts.Screen.ScreenBehaviour;
+using static DrumsScripts.Screen.ScreenBehaviour;
 
 namespace DrumsScripts.Catalogue
 {

@@ -4,7 +4,7 @@
  * locked, easy can be highlighted, and two background qualities are toggled separately.
  */
 using DrumsScripts.Screen;
-using DrumsScripts.Screen.ScreenBehaviour;
+using static DrumsScripts.Screen.ScreenBehaviour;
 using UnityEngine;
 
 namespace DrumsScripts.DifficultySelection

@@ -2,7 +2,7 @@
  * One drum-pack item: title, sprite, pack type together with its unlocked flag, a selected mark,
  * and a call that reports a click for a given pack.
  */
-using DrumsScripts.Screen.ScreenBehaviour;
+using static DrumsScripts.Screen.ScreenBehaviour;
 using DrumsScripts.Sample;
 using UnityEngine;
 

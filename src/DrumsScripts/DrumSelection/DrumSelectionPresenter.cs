@@ -101,7 +101,7 @@ namespace DrumsScripts.DrumSelection
 			_inAppManager.OnInAppsUnlockedDelegate += OnInAppUnlocked;
 			_qualityManager.QualityChangedEvent += QualityManagerOnQualityChangedEvent;
 			SyncBackgroundVisibility();
-			if (_deviceManager.GetRuntimeType() == DeviceManager.RuntimeType.Editor)
+			if (_deviceManager.GetRuntimeType() == RuntimeType.Editor)
 			{
 				_view.DisableListInertia();
 			}

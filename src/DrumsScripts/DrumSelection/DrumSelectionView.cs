@@ -3,7 +3,7 @@
  * updates one pack's locked state without repopulating the list.
  */
 using DrumsScripts.Screen;
-using DrumsScripts.Screen.ScreenBehaviour;
+using static DrumsScripts.Screen.ScreenBehaviour;
 using DrumsScripts.Sample;
 using DrumsScripts.UnlockSamplePack;
 using System.Collections.Generic;

@@ -1,57 +1,8 @@
 /*
- * Event type names, plus the enums that qualify some EventManager calls.
+ * The enums that qualify some EventManager calls (event type names are in EventTypeApp.cs).
  */
 namespace DrumsScripts.Event
 {
-    /// <summary>
-    /// Internal, with no explicit values, so each member's number is its position from 0:
-    /// AdvertisingId is 0 and GameReport is 4. Inserting or reordering members shifts every later
-    /// number.
-    /// </summary>
-    enum EventTypeApp
-    {
-        AdvertisingId,
-        InappPurchased,
-        AdRequested,
-        AdDisplayed,
-        GameReport,
-        OnBoardingOpen,
-        OnBoardingSecondSlideDisplayed,
-        OnBoardingThirdSlideDisplayed,
-        OnBoardingCloseToMainInterface,
-        OnBoardingSubscriptionSlideAppLaunchDisplay,
-        OnBoardingSubscriptionSlideAppLaunchDismiss,
-        OnBoardingCompletionWithOnly4thSlideSeen,
-        OnBoarding4thSlideShowSplashStore,
-        OnBoardingInactivityPopupDisplay,
-        OnBoardingInactivityPopupClose,
-        StoreOpen,
-        StoreClose,
-        TrackStoreOpen,
-        TrackStoreClose,
-        StoreSplashOpen,
-        StoreSplashClose,
-        DrumSelectionOpened,
-        FreeStyleDrumChanged,
-        BuyClicked,
-        InAppTransaction,
-        InAppReceipt,
-        DifficultyUnlocked,
-        DifficultyChanged,
-        AppStart,
-        CustomRatingPopupDisplayed,
-        CustomRatingPopupFillStarsNegative,
-        CustomRatingPopupFillStarsPositive,
-        CustomRatingPopupClickNoThanks,
-        AdditionalContentSynchronizationError,
-        SheetDownloaderError,
-        SettingsOpened,
-        SettingsFAQOpened,
-        FreeCatalogueOpen,
-        FreeCataloguePlayMusic,
-        LocalNotificationClicked
-    }
-
     /// <summary>
     /// Where a buy click came from, passed to SendBuyClicked.
     /// </summary>

@@ -71,13 +71,13 @@ namespace DrumsScripts.FreeStyleCatalogue
                 return;
             }
 
-            float tt = _previewManager.GetPreviewTotalTime();
+            float tt = (float) _previewManager.GetPreviewTotalTime();
             if (FloatComparer.AreEqual(tt, 0, 0.001f))
             {
                 throw new Exception("Total time should not be null");
             }
 
-            long ct = _previewManager.GetPreviewCurrentTime();
+            long ct = (long) _previewManager.GetPreviewCurrentTime();
             _view.SetProgress((float)ct / tt);
         }
 

@@ -4,7 +4,7 @@
  */
 using System;
 using System.Collections.Generic;
-using DrumsScripts.Screen.ScreenBehaviour;
+using static DrumsScripts.Screen.ScreenBehaviour;
 
 namespace DrumsScripts.FreeStyleCatalogue
 {

@@ -1,7 +1,6 @@
 using DrumsScripts.Common;
 using DrumsScripts.Drums;
 using DrumsScripts.InGame;
-using DrumsScripts.Model;
 using DrumsScripts.Sample;
 using JetBrains.Annotations;
 

@@ -62,7 +62,7 @@ namespace DrumsScripts.InHouseAds
 
             var currentTime = _getCurrentTimeFunction.Invoke();
             var delta = currentTime - _lastShowTime;
-            var shouldDisplayInHouseAds = inHouseDisplayFrom == InHouseDisplayFrom.OnMainMenu
+            var shouldDisplayInHouseAds = inHouseDisplayFrom == InHouseDisplayFrom.StartApplication
                                           ||
                                           delta >= MinimumTimeBetweenTwoInHouseAds;
             if (shouldDisplayInHouseAds)

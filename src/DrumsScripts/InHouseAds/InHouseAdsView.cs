@@ -2,7 +2,7 @@
  * Sets store content visibility and the price and trial-time strings, offers two hide calls
  * (PostHide takes a float duration), and reports visibility.
  */
-using DrumsScripts.Screen.ScreenBehaviour;
+using static DrumsScripts.Screen.ScreenBehaviour;
 
 namespace DrumsScripts.InHouseAds
 {

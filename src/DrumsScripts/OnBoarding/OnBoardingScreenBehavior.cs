@@ -119,7 +119,7 @@ namespace DrumsScripts.OnBoarding
             SwipeRecognizer.StartInputCoroutine();
             SwipeRecognizer.SwipeDetected += OnSwipeDetected;
 
-            if (DrumsScripts.ApplicationPackage.ApplicationGraph.GetDeviceManager().GetRuntimeType() == DrumsScripts.Device.RuntimeType.Android)
+            if (DrumsScripts.ApplicationPackage.ApplicationGraph.GetDeviceManager().GetRuntimeType() == DrumsScripts.Devices.RuntimeType.Android)
             {
                 _privacyPoliciesContainer = _privacyPoliciesContainerAndroid;
             } else

@@ -38,7 +38,7 @@ namespace DrumsScripts.OnBoarding
         {
             switch (contentType)
             {
-                case OnBoardingSlideContentType.Images:
+                case OnBoardingSlideContentType.DefaultImage:
                     
                     // Once destroyed, Unity's overloaded null check treats _video as null, so
                     // later play, pause and cleanup calls skip it.

@@ -86,7 +86,7 @@ namespace DrumsScripts.Result
             base.OnVisibilityChanged();
 
             Visibility visibility = GetVisibility();
-            if (visibility == Visibility.Visible)
+            if (visibility == Visibility.Shown)
             {
                 _presenter.OnViewDisplayed();
             }

@@ -32,7 +32,7 @@ namespace DrumsScripts.Settings
         {
             _presenter = CreatePresenter();
             DeviceManager deviceManager = ApplicationGraph.GetDeviceManager();
-            if (deviceManager.GetDeviceTarget() == DeviceManager.DeviceTarget.Android)
+            if (deviceManager.GetDeviceTarget() == DeviceTarget.Android)
             {
                 _androidContainer.SetActive(true);
                 _iOsContainer.SetActive(false);

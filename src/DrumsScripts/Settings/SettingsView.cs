@@ -7,7 +7,7 @@ using ScreenBehaviour = DrumsScripts.Screen.ScreenBehaviour;
 
 namespace DrumsScripts.Settings
 {
-    public interface SettingsView : Screen
+    public interface SettingsView : Screen.Screen
     {
         void EnableLowQualityButton();
 

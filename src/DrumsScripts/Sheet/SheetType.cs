@@ -1,3 +1,6 @@
+/*
+ * Access tiers for sheets: free, rewarded or VIP.
+ */
 using System;
 
 namespace DrumsScripts.Sheet

@@ -63,7 +63,7 @@ namespace DrumsScripts.StartApplication
             {
                 float start = Time.realtimeSinceStartup;
                 yield return new WaitUntil(() => (
-                    inAppManager.GetStatus() != InAppManager.Status.Initializing
+                    inAppManager.GetStatus() != InAppManagerStatus.Initializing
                     || Time.realtimeSinceStartup - start > InAppManagerInitializationByPass));
             } 
 

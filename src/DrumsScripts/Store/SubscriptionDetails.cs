@@ -14,15 +14,15 @@ namespace DrumsScripts.Store
         private readonly string _isoCurrencyCode;
         private readonly decimal _localizedPrice;
         
-        public SubscriptionDetails(string localizedPriceString, int freeTrialPeriod,
-            SubscriptionDuration subscriptionDuration, string isoCurrencyCode, decimal localizedPrice)
+        public SubscriptionDetails(string productLocalizedPrice, int trialDurationDays,
+            SubscriptionDuration duration, string isoCurrencyCode, decimal localizedPrice)
         {
-            Precondition.CheckNotNull(localizedPriceString);
+            Precondition.CheckNotNull(productLocalizedPrice);
             Precondition.CheckNotNull(isoCurrencyCode);
 
-            _localizedPriceString = localizedPriceString;
-            _freeTrialPeriod = freeTrialPeriod;
-            _subscriptionDuration = subscriptionDuration;
+            _localizedPriceString = productLocalizedPrice;
+            _freeTrialPeriod = trialDurationDays;
+            _subscriptionDuration = duration;
             _isoCurrencyCode = isoCurrencyCode;
             _localizedPrice = localizedPrice;
         }

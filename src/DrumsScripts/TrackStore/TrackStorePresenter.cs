@@ -14,7 +14,6 @@ using DrumsScripts.i18n;
 using DrumsScripts.Screen;
 using DrumsScripts.Sheet;
 using DrumsScripts.Store;
-using DrumsScripts.Store.Payment;
 using DrumsScripts.SubscriptionAbTest;
 
 namespace DrumsScripts.TrackStore
@@ -202,7 +201,7 @@ namespace DrumsScripts.TrackStore
             }
         }
 
-        private void BuyCallback(Result result)
+        private void BuyCallback(Payment.Result result)
         {
             // A failed purchase leaves the screen open and sends no event; a success sends the
             // dismissal event with the bought product id and hides the screen.

@@ -151,7 +151,6 @@ namespace DrumsScripts.Utils
                 // These ids are listed only for completeness and end up in the same throw as any
                 // unlisted value.
                 case DrumId.None:
-                case DrumId.Undefined:
                 case DrumId.CowBell:
                 case DrumId.Applause:
                 case DrumId.StarFilled:

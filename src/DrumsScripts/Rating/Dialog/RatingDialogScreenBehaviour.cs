@@ -48,7 +48,7 @@ namespace DrumsScripts.Rating.Dialog
             _presenter = new RatingDialogPresenter(this, blurManager, ratingManager, eventManager);
         }
 
-        public new void Show(ScreenTransitionOrientation orientation = ScreenTransitionOrientation.Bottom)
+        public override void Show(ScreenTransitionOrientation orientation = ScreenTransitionOrientation.Bottom)
         {
             _presenter.OnShow();
             

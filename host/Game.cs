@@ -1,0 +1,203 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using DrumsScripts.Screen;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+
+namespace DrumsHost
+{
+    /// <summary>
+    /// Unity's part: sets the data folders, registers the scenes, runs the frame loop and plays typed commands.
+    /// </summary>
+    public class Game
+    {
+        public const float FrameTime = 1f / 30f;
+
+        public readonly Options Options;
+        public bool Quit { get; private set; }
+
+        public Game(Options options)
+        {
+            Options = options;
+        }
+
+        public void Start()
+        {
+            // The code pages that the zip library reads sheet archives with.
+            System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
+            EngineLoop.Reset();
+            Blank.Reset();
+            MNPopup.ResetState();
+            Application.SetPersistentDataPath(Options.DataPath);
+            Application.quitting += () => Quit = true;
+            if (Environment.GetEnvironmentVariable("DRUMS_TRACE") != null)
+            {
+                Application.logMessageReceived += (message, trace, type) => Console.Error.WriteLine(trace);
+            }
+            Resources.DataFolder = Options.ResourcesPath;
+            if (Options.Server != null)
+            {
+                UnityEngine.Networking.UnityWebRequest.ServerOverride = Options.Server;
+            }
+            Scenes.Register(Options);
+            SceneManager.LoadNow(0);
+            EngineLoop.Step(FrameTime);
+        }
+
+        public void Wait(float seconds)
+        {
+            EngineLoop.Run(seconds, FrameTime);
+        }
+
+        // Plays one command line and returns what it prints.
+        public string Execute(string line)
+        {
+            var words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0 || words[0].StartsWith("#"))
+            {
+                return "";
+            }
+            var argument = words.Length > 1 ? words[1].Trim() : "";
+            string output = "";
+            switch (words[0])
+            {
+                case "wait":
+                    Wait(float.Parse(argument, CultureInfo.InvariantCulture));
+                    return "";
+                case "click":
+                    output = Click(argument);
+                    break;
+                case "press":
+                    EventSystem.SendPointerDown(Find(argument));
+                    break;
+                case "release":
+                    EventSystem.SendPointerUp(Find(argument));
+                    break;
+                case "back":
+                    Input.PressKey(KeyCode.Escape);
+                    break;
+                case "focus":
+                    EngineLoop.SendApplicationFocus(argument != "off");
+                    break;
+                case "pause":
+                    EngineLoop.SendApplicationPause(argument != "off");
+                    break;
+                case "popup":
+                    MNPopup.PressAction(argument);
+                    break;
+                case "screen":
+                    return Describe();
+                case "quit":
+                    Quit = true;
+                    return "";
+                default:
+                    return "unknown command: " + words[0] + "\n";
+            }
+            EngineLoop.Step(FrameTime);
+            return output;
+        }
+
+        // click Type.Method [argument]: the handler a scene button would call; click Name: a Button's press.
+        private string Click(string argument)
+        {
+            var parts = argument.Split(' ', 2);
+            var dot = parts[0].LastIndexOf('.');
+            if (dot < 0)
+            {
+                var button = Find(parts[0]).GetComponent<Button>();
+                return button != null && button.Press() ? "" : "not clickable: " + parts[0] + "\n";
+            }
+            var typeName = parts[0].Substring(0, dot);
+            var methodName = parts[0].Substring(dot + 1);
+            var target = Live<MonoBehaviour>().LastOrDefault(b => b.GetType().Name == typeName);
+            if (target == null)
+            {
+                return "not shown: " + typeName + "\n";
+            }
+            var method = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                .First(m => m.Name == methodName);
+            var arguments = method.GetParameters()
+                .Select(p => Convert(parts.Length > 1 ? parts[1] : null, p.ParameterType))
+                .ToArray();
+            method.Invoke(target, arguments);
+            return "";
+        }
+
+        private static object Convert(string text, Type type)
+        {
+            if (text == null)
+            {
+                return type.IsValueType ? Activator.CreateInstance(type) : null;
+            }
+            return type.IsEnum ? Enum.Parse(type, text) : System.Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+        }
+
+        public static GameObject Find(string name)
+        {
+            return Live<Transform>().Select(t => t.gameObject).LastOrDefault(g => g.name == name)
+                   ?? throw new ArgumentException("no shown object named " + name);
+        }
+
+        private static IEnumerable<T> Live<T>() where T : Object
+        {
+            return Object.FindObjectsOfType<T>().Where(c => c is Component component && component.gameObject.activeInHierarchy);
+        }
+
+        // The visible screens with their texts, and an open popup.
+        public string Describe()
+        {
+            var text = new StringBuilder();
+            foreach (var screen in Live<MonoBehaviour>().Where(IsShownScreen))
+            {
+                text.Append("[").Append(screen.GetType().Name).Append("]");
+                foreach (var label in Texts(screen.gameObject))
+                {
+                    text.Append(" | ").Append(label);
+                }
+                text.AppendLine();
+            }
+            if (MNPopup.Current != null)
+            {
+                text.AppendLine("popup: " + MNPopup.Current.Title + " — " + MNPopup.Current.Message + " [" +
+                                string.Join(", ", MNPopup.Current.ActionNames) + "]");
+            }
+            return text.ToString();
+        }
+
+        private static bool IsShownScreen(MonoBehaviour behaviour)
+        {
+            if (behaviour is ScreenBehaviour)
+            {
+                var visibility = Blank.Get(behaviour, "_currentVisibility").ToString();
+                return visibility == "Shown" || visibility == "Showing";
+            }
+            var name = behaviour.GetType().Name;
+            return name.EndsWith("Screen") || name.EndsWith("ScreenBehavior") || name.EndsWith("ScreenBehaviour");
+        }
+
+        private static IEnumerable<string> Texts(GameObject root)
+        {
+            foreach (var component in root.GetComponentsInChildren<Component>())
+            {
+                string value = component switch
+                {
+                    Text text when text.enabled => text.text,
+                    TMPro.TMP_Text tmp when tmp.enabled => tmp.text,
+                    _ => null
+                };
+                if (!string.IsNullOrEmpty(value))
+                {
+                    yield return component.name + "=" + value.Replace("\n", " ");
+                }
+            }
+        }
+    }
+}

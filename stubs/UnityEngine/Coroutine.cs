@@ -1,0 +1,312 @@
+// Stand-in for Unity's coroutine scheduler and yield instructions (Coroutine, WaitForSeconds, WaitUntil, AsyncOperation...).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class YieldInstruction
+    {
+    }
+
+    public sealed partial class Coroutine : YieldInstruction
+    {
+        private static readonly List<Coroutine> _running = new List<Coroutine>();
+        private readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
+        private readonly List<Coroutine> _waiters = new List<Coroutine>();
+        private object _wait;
+        private int _waitFrame;
+        private float _waitUntil;
+
+        internal MonoBehaviour Owner { get; private set; }
+        internal IEnumerator Root { get; private set; }
+        internal string MethodName { get; private set; }
+        internal bool Done { get; private set; }
+
+        private Coroutine()
+        {
+        }
+
+        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
+        {
+            var c = new Coroutine { Owner = owner, Root = routine, MethodName = methodName };
+            c._stack.Push(routine);
+            _running.Add(c);
+            c.Advance();
+            return c;
+        }
+
+        internal void Stop()
+        {
+            Done = true;
+            _running.Remove(this);
+        }
+
+        internal static void StopWhere(Predicate<Coroutine> match)
+        {
+            foreach (var c in _running.ToArray())
+            {
+                if (match(c))
+                {
+                    c.Stop();
+                }
+            }
+        }
+
+        internal static void ResetAll() => _running.Clear();
+
+        // Resumes every coroutine whose wait is over; endOfFrame selects the WaitForEndOfFrame ones.
+        internal static void StepAll(bool endOfFrame)
+        {
+            foreach (var c in _running.ToArray())
+            {
+                if (c.Done)
+                {
+                    continue;
+                }
+                if (Object.IsNull(c.Owner))
+                {
+                    c.Stop();
+                    continue;
+                }
+                if ((c._wait is WaitForEndOfFrame) == endOfFrame && c.Ready())
+                {
+                    c.Advance();
+                }
+            }
+        }
+
+        private bool Ready()
+        {
+            if (_wait is WaitForEndOfFrame)
+            {
+                return true;
+            }
+            if (Time.frameCount <= _waitFrame)
+            {
+                return false;
+            }
+            switch (_wait)
+            {
+                case WaitForSeconds _:
+                    return Time.time >= _waitUntil;
+                case WaitForSecondsRealtime _:
+                    return Time.realtimeSinceStartup >= _waitUntil;
+                case CustomYieldInstruction custom:
+                    return !custom.keepWaiting;
+                case AsyncOperation op:
+                    return op.isDone;
+                case Coroutine other:
+                    return other.Done;
+                default:
+                    return true;
+            }
+        }
+
+        private void Advance()
+        {
+            while (!Done)
+            {
+                var top = _stack.Peek();
+                bool moved;
+                try
+                {
+                    moved = top.MoveNext();
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                    Finish();
+                    return;
+                }
+                if (Done)
+                {
+                    return;
+                }
+                if (!moved)
+                {
+                    _stack.Pop();
+                    if (_stack.Count == 0)
+                    {
+                        Finish();
+                        return;
+                    }
+                    continue;
+                }
+                var current = top.Current;
+                _waitFrame = Time.frameCount;
+                _wait = current;
+                switch (current)
+                {
+                    case WaitForSeconds w:
+                        _waitUntil = Time.time + w.Seconds;
+                        return;
+                    case WaitForSecondsRealtime w:
+                        _waitUntil = Time.realtimeSinceStartup + w.waitTime;
+                        return;
+                    case CustomYieldInstruction custom:
+                        if (!custom.keepWaiting)
+                        {
+                            continue;
+                        }
+                        return;
+                    case Coroutine other:
+                        if (other.Done)
+                        {
+                            continue;
+                        }
+                        other._waiters.Add(this);
+                        return;
+                    case IEnumerator nested:
+                        _stack.Push(nested);
+                        continue;
+                    default:
+                        return;
+                }
+            }
+        }
+
+        private void Finish()
+        {
+            Stop();
+            foreach (var w in _waiters.ToArray())
+            {
+                if (!w.Done && w._wait == this && !Object.IsNull(w.Owner))
+                {
+                    w.Advance();
+                }
+            }
+            _waiters.Clear();
+        }
+    }
+
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal readonly float Seconds;
+
+        public WaitForSeconds(float seconds)
+        {
+            Seconds = seconds;
+        }
+    }
+
+    public sealed class WaitForEndOfFrame : YieldInstruction
+    {
+    }
+
+    public sealed class WaitForFixedUpdate : YieldInstruction
+    {
+    }
+
+    public abstract class CustomYieldInstruction : IEnumerator
+    {
+        public abstract bool keepWaiting { get; }
+
+        public object Current => null;
+
+        public bool MoveNext() => keepWaiting;
+
+        public virtual void Reset()
+        {
+        }
+    }
+
+    public class WaitForSecondsRealtime : CustomYieldInstruction
+    {
+        public float waitTime { get; set; }
+
+        private float _until = -1f;
+
+        public WaitForSecondsRealtime(float time)
+        {
+            waitTime = time;
+        }
+
+        public override bool keepWaiting
+        {
+            get
+            {
+                if (_until < 0f)
+                {
+                    _until = Time.realtimeSinceStartup + waitTime;
+                }
+                if (Time.realtimeSinceStartup < _until)
+                {
+                    return true;
+                }
+                _until = -1f;
+                return false;
+            }
+        }
+    }
+
+    public sealed class WaitUntil : CustomYieldInstruction
+    {
+        private readonly Func<bool> _predicate;
+
+        public WaitUntil(Func<bool> predicate)
+        {
+            _predicate = predicate;
+        }
+
+        public override bool keepWaiting => !_predicate();
+    }
+
+    public sealed class WaitWhile : CustomYieldInstruction
+    {
+        private readonly Func<bool> _predicate;
+
+        public WaitWhile(Func<bool> predicate)
+        {
+            _predicate = predicate;
+        }
+
+        public override bool keepWaiting => _predicate();
+    }
+
+    // Done when the work finishes; subclasses (web requests, scene loads) call Complete().
+    public partial class AsyncOperation : YieldInstruction
+    {
+        private bool _isDone;
+        private float _progress;
+        private Action<AsyncOperation> _completed;
+
+        public virtual bool isDone => _isDone;
+
+        public virtual float progress
+        {
+            get => _isDone ? 1f : _progress;
+            protected internal set => _progress = value;
+        }
+
+        public bool allowSceneActivation { get; set; } = true;
+
+        public int priority { get; set; }
+
+        public event Action<AsyncOperation> completed
+        {
+            add
+            {
+                if (_isDone)
+                {
+                    value(this);
+                }
+                else
+                {
+                    _completed += value;
+                }
+            }
+            remove => _completed -= value;
+        }
+
+        protected internal void Complete()
+        {
+            if (_isDone)
+            {
+                return;
+            }
+            _isDone = true;
+            _completed?.Invoke(this);
+        }
+    }
+}

@@ -1,0 +1,323 @@
+// Stand-in for Unity's player loop: the host drives frames; lifecycle calls, coroutines, invokes, destroys, scene loads.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+    public static class EngineLoop
+    {
+        internal static readonly List<GameObject> GameObjects = new List<GameObject>();
+        internal static readonly List<Behaviour> Behaviours = new List<Behaviour>();
+        private static readonly List<(Object obj, float time)> _pendingDestroys = new List<(Object, float)>();
+        private static readonly List<InvokeEntry> _invokes = new List<InvokeEntry>();
+        private static int _buildDepth;
+
+        public static event Action FrameEnded;
+
+        private class InvokeEntry
+        {
+            public MonoBehaviour Target;
+            public string Method;
+            public float Time;
+            public float Repeat;
+        }
+
+        // Runs build with Awake/OnEnable held back until it returns, like a scene or prefab being loaded.
+        public static void Build(Action build)
+        {
+            _buildDepth++;
+            try
+            {
+                build();
+            }
+            finally
+            {
+                _buildDepth--;
+            }
+            if (_buildDepth == 0)
+            {
+                foreach (var go in GameObjects.Where(g => !g._destroyed && g.transform.parent == null).ToArray())
+                {
+                    SyncTree(go);
+                }
+            }
+        }
+
+        internal static bool Building => _buildDepth > 0;
+
+        // Host: a new prefab root: an asset outside the scene (never awake, not found, kept across scene loads)
+        // whose Instantiate copies are live objects. Children parented under it are part of the prefab.
+        public static GameObject NewPrefab(string name, params Type[] components)
+        {
+            GameObject go = null;
+            Build(() =>
+            {
+                go = new GameObject(name, components);
+                go._isPrefab = true;
+            });
+            return go;
+        }
+
+        internal static void Register(Behaviour b) => Behaviours.Add(b);
+
+        // Brings a behaviour's Awake/OnEnable/OnDisable state in line with its object's activity.
+        internal static void Sync(Behaviour b)
+        {
+            if (Building || b._destroyed || b.gameObject == null)
+            {
+                return;
+            }
+            bool active = b.gameObject.activeInHierarchy;
+            if (active && !b._awoken)
+            {
+                b._awoken = true;
+                b.EngineAwake();
+                if (b._destroyed)
+                {
+                    return;
+                }
+                active = b.gameObject.activeInHierarchy;
+            }
+            bool live = active && b.enabled && b._awoken;
+            if (live && !b._live)
+            {
+                b._live = true;
+                b.EngineEnable();
+            }
+            else if (!live && b._live)
+            {
+                b._live = false;
+                b.EngineDisable();
+            }
+        }
+
+        internal static void SyncTree(GameObject go)
+        {
+            if (Building || go == null || go._destroyed)
+            {
+                return;
+            }
+            foreach (var b in go.Components.OfType<Behaviour>().ToArray())
+            {
+                Sync(b);
+            }
+            foreach (var child in go.transform.Children.ToArray())
+            {
+                SyncTree(child.gameObject);
+            }
+        }
+
+        internal static void ScheduleDestroy(Object obj, float delay)
+        {
+            obj._pendingDestroy = true;
+            _pendingDestroys.Add((obj, Time.time + delay));
+        }
+
+        internal static void DestroyNow(Object obj)
+        {
+            if (Object.IsNull(obj))
+            {
+                return;
+            }
+            switch (obj)
+            {
+                case GameObject go:
+                    foreach (var child in go.transform.Children.ToArray())
+                    {
+                        DestroyNow(child.gameObject);
+                    }
+                    foreach (var c in go.Components.ToArray().Reverse())
+                    {
+                        if (!(c is Transform))
+                        {
+                            DestroyNow(c);
+                        }
+                    }
+                    go.transform.parent?.Children.Remove(go.transform);
+                    go.transform._destroyed = true;
+                    go._destroyed = true;
+                    GameObjects.Remove(go);
+                    break;
+                case Transform t:
+                    DestroyNow(t.gameObject);
+                    break;
+                case Behaviour b:
+                    if (b._live)
+                    {
+                        b._live = false;
+                        b.EngineDisable();
+                    }
+                    if (b._awoken)
+                    {
+                        b.EngineDestroy();
+                    }
+                    b.gameObject.Components.Remove(b);
+                    b._destroyed = true;
+                    Behaviours.Remove(b);
+                    break;
+                case Component c:
+                    c.gameObject.Components.Remove(c);
+                    c._destroyed = true;
+                    break;
+                case ScriptableObject so:
+                    MagicMethods.Call(so, "OnDisable");
+                    MagicMethods.Call(so, "OnDestroy");
+                    so._destroyed = true;
+                    break;
+                default:
+                    obj._destroyed = true;
+                    break;
+            }
+        }
+
+        internal static void AddInvoke(MonoBehaviour target, string method, float time, float repeat) =>
+            _invokes.Add(new InvokeEntry { Target = target, Method = method, Time = Time.time + time, Repeat = repeat });
+
+        internal static void CancelInvoke(MonoBehaviour target, string method) =>
+            _invokes.RemoveAll(i => i.Target == (object)target && (method == null || i.Method == method));
+
+        internal static bool IsInvoking(MonoBehaviour target, string method) =>
+            _invokes.Any(i => i.Target == (object)target && (method == null || i.Method == method));
+
+        // One frame: time, input, scene load, Start, Update, invokes, coroutines, animation events, LateUpdate, end of frame.
+        public static void Step(float deltaTime)
+        {
+            Time.Advance(deltaTime);
+            Input.BeginFrame();
+            SceneManager.ProcessPendingLoad();
+            RunStarts();
+            ForEachLive(b => b is MonoBehaviour mb && b._started, b => MagicMethods.Call((MonoBehaviour)b, "Update"));
+            RunInvokes();
+            Coroutine.StepAll(false);
+            Animator.StepAll();
+            RunStarts();
+            ForEachLive(b => b is MonoBehaviour && b._started, b => MagicMethods.Call((MonoBehaviour)b, "LateUpdate"));
+            Coroutine.StepAll(true);
+            RunDestroys();
+            FrameEnded?.Invoke();
+        }
+
+        // Steps frames of deltaTime until seconds of game time have passed.
+        public static void Run(float seconds, float deltaTime = 1f / 30f)
+        {
+            float end = Time.time + seconds - deltaTime * 0.5f;
+            while (Time.time < end)
+            {
+                Step(deltaTime);
+            }
+        }
+
+        private static void RunStarts()
+        {
+            foreach (var b in Behaviours.ToArray())
+            {
+                if (b._live && !b._started && !b._destroyed)
+                {
+                    b._started = true;
+                    if (b is MonoBehaviour mb)
+                    {
+                        MagicMethods.Call(mb, "Start");
+                    }
+                }
+            }
+        }
+
+        private static void ForEachLive(Func<Behaviour, bool> filter, Action<Behaviour> call)
+        {
+            foreach (var b in Behaviours.ToArray())
+            {
+                if (!b._destroyed && b._live && filter(b))
+                {
+                    call(b);
+                }
+            }
+        }
+
+        private static void RunInvokes()
+        {
+            foreach (var entry in _invokes.ToArray())
+            {
+                if (entry.Time > Time.time || !_invokes.Contains(entry))
+                {
+                    continue;
+                }
+                if (Object.IsNull(entry.Target))
+                {
+                    _invokes.Remove(entry);
+                    continue;
+                }
+                if (entry.Repeat > 0f)
+                {
+                    entry.Time += entry.Repeat;
+                }
+                else
+                {
+                    _invokes.Remove(entry);
+                }
+                if (entry.Target.gameObject.activeInHierarchy)
+                {
+                    MagicMethods.Call(entry.Target, entry.Method);
+                }
+            }
+        }
+
+        private static void RunDestroys()
+        {
+            foreach (var entry in _pendingDestroys.ToArray())
+            {
+                if (entry.time <= Time.time)
+                {
+                    _pendingDestroys.Remove(entry);
+                    DestroyNow(entry.obj);
+                }
+            }
+        }
+
+        public static void SendApplicationFocus(bool focus) => SendToAll("OnApplicationFocus", focus);
+
+        public static void SendApplicationPause(bool pause) => SendToAll("OnApplicationPause", pause);
+
+        public static void SendApplicationQuit() => SendToAll("OnApplicationQuit", null);
+
+        private static void SendToAll(string method, object arg)
+        {
+            foreach (var b in Behaviours.ToArray())
+            {
+                if (b is MonoBehaviour mb && !mb._destroyed && mb._awoken)
+                {
+                    if (arg == null)
+                    {
+                        MagicMethods.Call(mb, method);
+                    }
+                    else
+                    {
+                        MagicMethods.Call(mb, method, arg);
+                    }
+                }
+            }
+        }
+
+        // Clears the whole world: objects, time, scenes, resources, input and application settings.
+        public static void Reset()
+        {
+            GameObjects.Clear();
+            Behaviours.Clear();
+            _pendingDestroys.Clear();
+            _invokes.Clear();
+            _buildDepth = 0;
+            FrameEnded = null;
+            Coroutine.ResetAll();
+            Time.ResetClock();
+            Input.ResetState();
+            SceneManager.ResetState();
+            Resources.ResetState();
+            Application.ResetState();
+            Animator.ResetState();
+            Screen.ResetState();
+            QualitySettings.ResetState();
+            Random.InitState(0);
+        }
+    }
+}

@@ -1,0 +1,122 @@
+// Stand-in for Unity's UnityEngine.Events: UnityAction delegates and UnityEvent with runtime and persistent (copied with prefabs) listeners.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
+    public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
+
+    // A listener wired like in the editor: a target object and a method name (remapped when a prefab is copied).
+    [Serializable]
+    public class PersistentCall
+    {
+        public Object target;
+        public string methodName;
+    }
+
+    [Serializable]
+    public abstract class UnityEventBase
+    {
+        [SerializeField] private List<PersistentCall> _persistentCalls = new List<PersistentCall>();
+        [NonSerialized] private List<Delegate> _runtimeCalls = new List<Delegate>();
+
+        private List<Delegate> Runtime => _runtimeCalls ??= new List<Delegate>();
+
+        public int GetPersistentEventCount() => _persistentCalls.Count;
+
+        public string GetPersistentMethodName(int index) => _persistentCalls[index].methodName;
+
+        public Object GetPersistentTarget(int index) => _persistentCalls[index].target;
+
+        // Host: wire a listener the way a scene would (target's method by name, public or not).
+        public void AddPersistentListener(Object target, string methodName) => _persistentCalls.Add(new PersistentCall { target = target, methodName = methodName });
+
+        public void RemoveAllListeners() => Runtime.Clear();
+
+        protected void AddCall(Delegate call) => Runtime.Add(call);
+
+        protected void RemoveCall(Delegate call)
+        {
+            int i = Runtime.LastIndexOf(call);
+            if (i >= 0)
+            {
+                Runtime.RemoveAt(i);
+            }
+        }
+
+        protected void InvokeAll(params object[] args)
+        {
+            foreach (var p in _persistentCalls.ToArray())
+            {
+                if (!p.target)
+                {
+                    continue;
+                }
+                var method = p.target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                    .Where(m => m.Name == p.methodName)
+                    .OrderByDescending(m => m.GetParameters().Length == args.Length)
+                    .FirstOrDefault(m => m.GetParameters().Length == args.Length || m.GetParameters().Length == 0);
+                if (method == null)
+                {
+                    Debug.LogError($"Persistent listener {p.methodName} not found on {p.target}");
+                    continue;
+                }
+                Call(() => method.Invoke(p.target, method.GetParameters().Length == 0 ? null : args));
+            }
+            foreach (var d in Runtime.ToArray())
+            {
+                Call(() => d.DynamicInvoke(args));
+            }
+        }
+
+        private static void Call(Action action)
+        {
+            try
+            {
+                action();
+            }
+            catch (TargetInvocationException e)
+            {
+                Debug.LogException(e.InnerException ?? e);
+            }
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent : UnityEventBase
+    {
+        public void AddListener(UnityAction call) => AddCall(call);
+        public void RemoveListener(UnityAction call) => RemoveCall(call);
+        public void Invoke() => InvokeAll();
+    }
+
+    [Serializable]
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0> call) => AddCall(call);
+        public void RemoveListener(UnityAction<T0> call) => RemoveCall(call);
+        public void Invoke(T0 arg0) => InvokeAll(arg0);
+    }
+
+    [Serializable]
+    public class UnityEvent<T0, T1> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0, T1> call) => AddCall(call);
+        public void RemoveListener(UnityAction<T0, T1> call) => RemoveCall(call);
+        public void Invoke(T0 arg0, T1 arg1) => InvokeAll(arg0, arg1);
+    }
+
+    [Serializable]
+    public class UnityEvent<T0, T1, T2> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0, T1, T2> call) => AddCall(call);
+        public void RemoveListener(UnityAction<T0, T1, T2> call) => RemoveCall(call);
+        public void Invoke(T0 arg0, T1 arg1, T2 arg2) => InvokeAll(arg0, arg1, arg2);
+    }
+}

@@ -1,0 +1,152 @@
+// Stand-in for Unity's UnityEngine.SceneManagement: scenes by build index, built by code the host registers.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine.SceneManagement
+{
+    public enum LoadSceneMode
+    {
+        Single,
+        Additive
+    }
+
+    public struct Scene
+    {
+        internal int Index;
+        internal bool Loaded;
+
+        public int buildIndex => Index;
+        public string name => SceneManager.NameOf(Index);
+        public string path => "Assets/Scenes/" + name + ".unity";
+        public bool isLoaded => Loaded;
+        public int rootCount => GetRootGameObjects().Length;
+
+        public bool IsValid() => Index >= 0;
+
+        public GameObject[] GetRootGameObjects() => EngineLoop.GameObjects.Where(g => !g._destroyed && g.transform.parent == null && !g._dontDestroyOnLoad && !g._isPrefab).ToArray();
+
+        public static bool operator ==(Scene a, Scene b) => a.Index == b.Index;
+        public static bool operator !=(Scene a, Scene b) => a.Index != b.Index;
+        public override bool Equals(object obj) => obj is Scene s && s.Index == Index;
+        public override int GetHashCode() => Index;
+    }
+
+    public static class SceneManager
+    {
+        private static readonly Dictionary<int, (string name, Action build)> _scenes = new Dictionary<int, (string, Action)>();
+        private static readonly List<(int index, LoadSceneMode mode, AsyncOperation op)> _pending = new List<(int, LoadSceneMode, AsyncOperation)>();
+        private static int _active = -1;
+
+        public static event UnityEngine.Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
+        public static event UnityEngine.Events.UnityAction<Scene> sceneUnloaded;
+        public static event UnityEngine.Events.UnityAction<Scene, Scene> activeSceneChanged;
+
+        public static int sceneCountInBuildSettings => _scenes.Count == 0 ? 0 : _scenes.Keys.Max() + 1;
+        public static int sceneCount => _active >= 0 ? 1 : 0;
+
+        // Host: the code that builds the scene of that build index (it runs with Awake held back until it returns).
+        public static void RegisterScene(int buildIndex, string name, Action build) => _scenes[buildIndex] = (name, build);
+
+        internal static string NameOf(int index) => _scenes.TryGetValue(index, out var s) ? s.name : "";
+
+        public static Scene GetActiveScene() => new Scene { Index = _active, Loaded = _active >= 0 };
+
+        public static Scene GetSceneByBuildIndex(int buildIndex) => new Scene { Index = buildIndex, Loaded = buildIndex == _active };
+
+        public static Scene GetSceneByName(string name) => GetSceneByBuildIndex(IndexOf(name));
+
+        public static Scene GetSceneAt(int index) => GetActiveScene();
+
+        public static bool SetActiveScene(Scene scene) => scene.Index == _active;
+
+        private static int IndexOf(string name)
+        {
+            foreach (var pair in _scenes)
+            {
+                if (pair.Value.name == name || pair.Value.name.EndsWith("/" + name))
+                {
+                    return pair.Key;
+                }
+            }
+            return -1;
+        }
+
+        public static void LoadScene(int sceneBuildIndex) => LoadScene(sceneBuildIndex, LoadSceneMode.Single);
+
+        public static void LoadScene(string sceneName) => LoadScene(IndexOf(sceneName), LoadSceneMode.Single);
+
+        public static void LoadScene(string sceneName, LoadSceneMode mode) => LoadScene(IndexOf(sceneName), mode);
+
+        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => Queue(sceneBuildIndex, mode);
+
+        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => Queue(sceneBuildIndex, LoadSceneMode.Single);
+
+        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) => Queue(sceneBuildIndex, mode);
+
+        public static AsyncOperation LoadSceneAsync(string sceneName) => Queue(IndexOf(sceneName), LoadSceneMode.Single);
+
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => Queue(IndexOf(sceneName), mode);
+
+        private static AsyncOperation Queue(int index, LoadSceneMode mode)
+        {
+            if (!_scenes.ContainsKey(index))
+            {
+                Debug.LogError($"Scene with build index {index} couldn't be loaded because it has not been added to the build settings");
+                return null;
+            }
+            var op = new AsyncOperation();
+            op.progress = 0.9f;
+            _pending.Add((index, mode, op));
+            return op;
+        }
+
+        // Runs at the start of a frame: loads queued scenes (an async one waits while allowSceneActivation is false).
+        internal static void ProcessPendingLoad()
+        {
+            while (_pending.Count > 0 && _pending[0].op.allowSceneActivation)
+            {
+                var (index, mode, op) = _pending[0];
+                _pending.RemoveAt(0);
+                LoadNow(index, mode);
+                op.Complete();
+            }
+        }
+
+        // Host: load a scene at once (the first scene at start).
+        public static void LoadNow(int index, LoadSceneMode mode = LoadSceneMode.Single)
+        {
+            var old = GetActiveScene();
+            if (mode == LoadSceneMode.Single)
+            {
+                foreach (var go in old.GetRootGameObjects())
+                {
+                    EngineLoop.DestroyNow(go);
+                }
+                if (old.Index >= 0)
+                {
+                    sceneUnloaded?.Invoke(old);
+                }
+                _active = index;
+                Time.MarkLevelLoad();
+            }
+            EngineLoop.Build(_scenes[index].build);
+            var scene = GetSceneByBuildIndex(index);
+            if (mode == LoadSceneMode.Single)
+            {
+                activeSceneChanged?.Invoke(old, scene);
+            }
+            sceneLoaded?.Invoke(scene, mode);
+        }
+
+        internal static void ResetState()
+        {
+            _scenes.Clear();
+            _pending.Clear();
+            _active = -1;
+            sceneLoaded = null;
+            sceneUnloaded = null;
+            activeSceneChanged = null;
+        }
+    }
+}

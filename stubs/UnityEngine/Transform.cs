@@ -1,0 +1,423 @@
+// Stand-in for Unity's UnityEngine.Transform and RectTransform: hierarchy, local/world placement, rect layout numbers.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum Space
+    {
+        World,
+        Self
+    }
+
+    public partial class Transform : Component, IEnumerable
+    {
+        internal readonly List<Transform> Children = new List<Transform>();
+        private Transform _parent;
+        private Vector3 _localPosition;
+        private Quaternion _localRotation = Quaternion.identity;
+        private Vector3 _localScale = Vector3.one;
+
+        internal virtual void MoveStateTo(Transform t)
+        {
+            t._parent = _parent;
+            t.Children.AddRange(Children);
+            foreach (var c in Children)
+            {
+                c._parent = t;
+            }
+            if (_parent != null)
+            {
+                _parent.Children[_parent.Children.IndexOf(this)] = t;
+            }
+            t._localPosition = _localPosition;
+            t._localRotation = _localRotation;
+            t._localScale = _localScale;
+        }
+
+        internal virtual void CopyPlacementFrom(Transform t)
+        {
+            _localPosition = t._localPosition;
+            _localRotation = t._localRotation;
+            _localScale = t._localScale;
+        }
+
+        public Transform parent
+        {
+            get => _parent;
+            set => SetParent(value, true);
+        }
+
+        public void SetParent(Transform p) => SetParent(p, true);
+
+        public void SetParent(Transform p, bool worldPositionStays)
+        {
+            if (p == _parent)
+            {
+                return;
+            }
+            Vector3 pos = position, scale = lossyScale;
+            Quaternion rot = rotation;
+            _parent?.Children.Remove(this);
+            _parent = p;
+            p?.Children.Add(this);
+            if (worldPositionStays)
+            {
+                position = pos;
+                rotation = rot;
+                var ps = p == null ? Vector3.one : p.lossyScale;
+                _localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
+            }
+            EngineLoop.SyncTree(gameObject);
+        }
+
+        private static float Div(float a, float b) => b == 0f ? a : a / b;
+
+        public Transform root => _parent == null ? this : _parent.root;
+
+        public int childCount => Children.Count;
+
+        public Transform GetChild(int index) => Children[index];
+
+        public IEnumerator GetEnumerator() => Children.ToList().GetEnumerator();
+
+        public Transform Find(string n)
+        {
+            var t = this;
+            foreach (var part in n.Split('/'))
+            {
+                t = part == ".." ? t._parent : t?.Children.FirstOrDefault(c => c.name == part);
+                if (t == null)
+                {
+                    return null;
+                }
+            }
+            return t;
+        }
+
+        public bool IsChildOf(Transform p)
+        {
+            for (var t = this; t != null; t = t._parent)
+            {
+                if (t == p)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        public void DetachChildren()
+        {
+            foreach (var c in Children.ToArray())
+            {
+                c.SetParent(null, true);
+            }
+        }
+
+        public int GetSiblingIndex() => _parent == null ? 0 : _parent.Children.IndexOf(this);
+
+        public void SetSiblingIndex(int index)
+        {
+            if (_parent == null)
+            {
+                return;
+            }
+            var list = _parent.Children;
+            list.Remove(this);
+            list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
+        }
+
+        public void SetAsFirstSibling() => SetSiblingIndex(0);
+
+        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
+
+        public Vector3 localPosition
+        {
+            get => GetLocalPosition();
+            set => SetLocalPosition(value);
+        }
+
+        internal virtual Vector3 GetLocalPosition() => _localPosition;
+
+        internal virtual void SetLocalPosition(Vector3 value) => _localPosition = value;
+
+        public Quaternion localRotation
+        {
+            get => _localRotation;
+            set => _localRotation = value;
+        }
+
+        public Vector3 localScale
+        {
+            get => _localScale;
+            set => _localScale = value;
+        }
+
+        public Vector3 localEulerAngles
+        {
+            get => _localRotation.eulerAngles;
+            set => _localRotation = Quaternion.Euler(value);
+        }
+
+        public Vector3 lossyScale => _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale);
+
+        public Vector3 position
+        {
+            get => _parent == null ? localPosition : _parent.TransformPoint(localPosition);
+            set => localPosition = _parent == null ? value : _parent.InverseTransformPoint(value);
+        }
+
+        public Quaternion rotation
+        {
+            get => _parent == null ? _localRotation : _parent.rotation * _localRotation;
+            set => _localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value;
+        }
+
+        public Vector3 eulerAngles
+        {
+            get => rotation.eulerAngles;
+            set => rotation = Quaternion.Euler(value);
+        }
+
+        public Vector3 right => rotation * Vector3.right;
+
+        public Vector3 up => rotation * Vector3.up;
+
+        public Vector3 forward => rotation * Vector3.forward;
+
+        public bool hasChanged { get; set; }
+
+        public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
+
+        public Vector3 InverseTransformPoint(Vector3 p)
+        {
+            var local = Quaternion.Inverse(rotation) * (p - position);
+            var s = lossyScale;
+            return new Vector3(Div(local.x, s.x), Div(local.y, s.y), Div(local.z, s.z));
+        }
+
+        public Vector3 TransformDirection(Vector3 d) => rotation * d;
+
+        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
+
+        public void Translate(Vector3 translation) => Translate(translation, Space.Self);
+
+        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z), Space.Self);
+
+        public void Translate(Vector3 translation, Space relativeTo) => position += relativeTo == Space.World ? translation : TransformDirection(translation);
+
+        public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
+
+        public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z), Space.Self);
+
+        public void Rotate(Vector3 eulers, Space relativeTo)
+        {
+            var q = Quaternion.Euler(eulers);
+            if (relativeTo == Space.Self)
+            {
+                _localRotation = _localRotation * q;
+            }
+            else
+            {
+                rotation = q * rotation;
+            }
+        }
+
+        public void LookAt(Vector3 worldPosition) => rotation = Quaternion.LookRotation(worldPosition - position);
+
+        public void LookAt(Transform target) => LookAt(target.position);
+
+        public void SetPositionAndRotation(Vector3 p, Quaternion r)
+        {
+            position = p;
+            rotation = r;
+        }
+    }
+
+    public sealed partial class RectTransform : Transform
+    {
+        public enum Edge
+        {
+            Left,
+            Right,
+            Top,
+            Bottom
+        }
+
+        public enum Axis
+        {
+            Horizontal,
+            Vertical
+        }
+
+        private Vector2 _anchorMin = new Vector2(0.5f, 0.5f);
+        private Vector2 _anchorMax = new Vector2(0.5f, 0.5f);
+        private Vector2 _anchoredPosition;
+        private Vector2 _sizeDelta = new Vector2(100f, 100f);
+        private Vector2 _pivot = new Vector2(0.5f, 0.5f);
+
+        internal override void MoveStateTo(Transform t)
+        {
+            base.MoveStateTo(t);
+            (t as RectTransform)?.CopyPlacementFrom(this);
+        }
+
+        internal override void CopyPlacementFrom(Transform t)
+        {
+            base.CopyPlacementFrom(t);
+            if (t is RectTransform r)
+            {
+                _anchorMin = r._anchorMin;
+                _anchorMax = r._anchorMax;
+                _anchoredPosition = r._anchoredPosition;
+                _sizeDelta = r._sizeDelta;
+                _pivot = r._pivot;
+            }
+        }
+
+        // The anchor reference point in the parent's space: between the anchors, interpolated by the pivot.
+        private Vector2 AnchorReference
+        {
+            get
+            {
+                if (!(parent is RectTransform p))
+                {
+                    return Vector2.zero;
+                }
+                var r = p.rect;
+                return r.min + Vector2.Scale(r.size, _anchorMin + Vector2.Scale(_anchorMax - _anchorMin, _pivot));
+            }
+        }
+
+        internal override Vector3 GetLocalPosition()
+        {
+            var p = AnchorReference + _anchoredPosition;
+            return new Vector3(p.x, p.y, base.GetLocalPosition().z);
+        }
+
+        internal override void SetLocalPosition(Vector3 value)
+        {
+            _anchoredPosition = new Vector2(value.x, value.y) - AnchorReference;
+            base.SetLocalPosition(new Vector3(0f, 0f, value.z));
+        }
+
+        // Size of the parent rect (a root rect stands for the screen).
+        private Vector2 ParentSize => parent is RectTransform p ? p.rect.size : new Vector2(Screen.width, Screen.height);
+
+        public Vector2 anchorMin
+        {
+            get => _anchorMin;
+            set => _anchorMin = value;
+        }
+
+        public Vector2 anchorMax
+        {
+            get => _anchorMax;
+            set => _anchorMax = value;
+        }
+
+        public Vector2 anchoredPosition
+        {
+            get => _anchoredPosition;
+            set => _anchoredPosition = value;
+        }
+
+        public Vector3 anchoredPosition3D
+        {
+            get => new Vector3(_anchoredPosition.x, _anchoredPosition.y, localPosition.z);
+            set => _anchoredPosition = new Vector2(value.x, value.y);
+        }
+
+        public Vector2 sizeDelta
+        {
+            get => _sizeDelta;
+            set => _sizeDelta = value;
+        }
+
+        public Vector2 pivot
+        {
+            get => _pivot;
+            set => _pivot = value;
+        }
+
+        public Rect rect
+        {
+            get
+            {
+                var size = Vector2.Scale(ParentSize, _anchorMax - _anchorMin) + _sizeDelta;
+                return new Rect(-_pivot.x * size.x, -_pivot.y * size.y, size.x, size.y);
+            }
+        }
+
+        public Vector2 offsetMin
+        {
+            get => _anchoredPosition - Vector2.Scale(_sizeDelta, _pivot);
+            set
+            {
+                var offset = value - offsetMin;
+                _sizeDelta -= offset;
+                _anchoredPosition += Vector2.Scale(offset, Vector2.one - _pivot);
+            }
+        }
+
+        public Vector2 offsetMax
+        {
+            get => _anchoredPosition + Vector2.Scale(_sizeDelta, Vector2.one - _pivot);
+            set
+            {
+                var offset = value - offsetMax;
+                _sizeDelta += offset;
+                _anchoredPosition += Vector2.Scale(offset, _pivot);
+            }
+        }
+
+        public void SetSizeWithCurrentAnchors(Axis axis, float size)
+        {
+            int i = (int)axis;
+            var s = _sizeDelta;
+            s[i] = size - ParentSize[i] * (_anchorMax[i] - _anchorMin[i]);
+            _sizeDelta = s;
+        }
+
+        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
+        {
+            int axis = edge == Edge.Top || edge == Edge.Bottom ? 1 : 0;
+            bool end = edge == Edge.Top || edge == Edge.Right;
+            float anchor = end ? 1f : 0f;
+            Vector2 min = _anchorMin, max = _anchorMax, s = _sizeDelta, p = _anchoredPosition;
+            min[axis] = anchor;
+            max[axis] = anchor;
+            s[axis] = size;
+            p[axis] = end ? -inset - size * (1f - _pivot[axis]) : inset + size * _pivot[axis];
+            _anchorMin = min;
+            _anchorMax = max;
+            _sizeDelta = s;
+            _anchoredPosition = p;
+        }
+
+        public void GetLocalCorners(Vector3[] corners)
+        {
+            var r = rect;
+            corners[0] = new Vector3(r.xMin, r.yMin);
+            corners[1] = new Vector3(r.xMin, r.yMax);
+            corners[2] = new Vector3(r.xMax, r.yMax);
+            corners[3] = new Vector3(r.xMax, r.yMin);
+        }
+
+        public void GetWorldCorners(Vector3[] corners)
+        {
+            GetLocalCorners(corners);
+            for (int i = 0; i < 4; i++)
+            {
+                corners[i] = TransformPoint(corners[i]);
+            }
+        }
+
+        public void ForceUpdateRectTransforms()
+        {
+        }
+    }
+}
