@@ -36,6 +36,8 @@ namespace DrumsHost
             EngineLoop.Reset();
             Blank.Reset();
             MNPopup.ResetState();
+            MoPubAndroid.ResetState();
+            Java.JavaSide.Reset();
             Application.SetPersistentDataPath(Options.DataPath);
             Application.quitting += () => Quit = true;
             if (Environment.GetEnvironmentVariable("DRUMS_TRACE") != null)

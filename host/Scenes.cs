@@ -36,9 +36,17 @@ namespace DrumsHost
 
         public static void Register(Options options)
         {
+            Animations.Register();
+            if (options.Demo != null)
+            {
+                if (!Demos.Register(options.Demo))
+                {
+                    throw new System.ArgumentException("no demo named " + options.Demo);
+                }
+                return;
+            }
             SceneManager.RegisterScene(0, "Splash", () => BuildApplication(options));
             SceneManager.RegisterScene(1, "Drums", BuildDrums);
-            Animations.Register();
         }
 
         // Scene 0: the application graph with the objects it switches on, and the splash screen.
@@ -78,17 +86,50 @@ namespace DrumsHost
             var graph = new GameObject("DrumsSceneGraph").AddComponent<DrumsSceneGraph>();
             graph.InternalMainCamera = Blank.Make<Camera>("MainCamera");
             graph.InternalEventSystem = Blank.Make<EventSystem>("EventSystem");
-            graph.InternalScreenManagerBehaviour = ScreenManagers.Build();
-            graph.InternalSamplePackRepository = SamplePacks();
-            graph.InternalPreviewManager = Blank.Make<PreviewManagerImpl>("PreviewManager");
-            graph.InternalApplicationStatusHolder = Blank.Make<ApplicationStatusHolderBehaviour>("ApplicationStatusHolder");
-            graph.InternalMoPubWrapper = Blank.Make<BRAROTIAMoPubWrapper>("MoPubWrapper");
-            graph.InternalAudioEngineFactory = Blank.Make<BRAROTIA.Audio.AudioEngineFactory>("AudioEngineFactory");
-            graph.InternalBlurManagerBehaviour = Blank.Make<BlurManagerBehaviour>("BlurManager");
-            graph.InternalGlobalInputManager = Blank.Make<GlobalInputManagerImpl>("GlobalInput");
-            graph.InternalConsentDialog = Blank.Make<BRAROTIAConsentDialog>("ConsentDialog");
-            Blank.Set(graph, "_inAppEventSenderIos", Blank.Make<InAppEventSenderIOS>("InAppEventSenderIOS"));
-            Blank.Set(graph, "_drumColorManager", DrumColors());
+            // The objects the graph switches on itself.
+            graph.InternalScreenManagerBehaviour = Inactive(ScreenManagers.Build());
+            graph.InternalSamplePackRepository = Inactive(SamplePacks());
+            graph.InternalPreviewManager = Inactive(Blank.Make<PreviewManagerImpl>("PreviewManager"));
+            graph.InternalApplicationStatusHolder = Inactive(Blank.Make<ApplicationStatusHolderBehaviour>("ApplicationStatusHolder"));
+            graph.InternalAudioEngineFactory = Inactive(Blank.Make<BRAROTIA.Audio.AudioEngineFactory>("AudioEngineFactory"));
+            graph.InternalBlurManagerBehaviour = Inactive(Blank.Make<BlurManagerBehaviour>("BlurManager"));
+            graph.InternalGlobalInputManager = Inactive(Blank.Make<GlobalInputManagerImpl>("GlobalInput"));
+            Blank.Set(graph, "_inAppEventSenderIos", Inactive(Blank.Make<InAppEventSenderIOS>("InAppEventSenderIOS")));
+            Blank.Set(graph, "_drumColorManager", Inactive(DrumColors()));
+            graph.InternalMoPubWrapper = MoPub();
+            graph.InternalConsentDialog = Inactive(Blank.Make<BRAROTIAConsentDialog>("ConsentDialog"));
+            ScreenManagers.BuildScreens(graph.InternalScreenManagerBehaviour);
+        }
+
+        private static T Inactive<T>(T component) where T : Component
+        {
+            component.gameObject.SetActive(false);
+            return component;
+        }
+
+        // The ads wrapper with its configuration and the placements the game names.
+        private static BRAROTIAMoPubWrapper MoPub()
+        {
+            var wrapper = Blank.Make<BRAROTIAMoPubWrapper>("MoPubWrapper");
+            wrapper.Configuration.Interstitials = true;
+            wrapper.Configuration.Banners = true;
+            wrapper.Configuration.RewardedVideos = true;
+            wrapper.PlacementsContainer.ApplicationPlacements = new List<Placement>
+            {
+                Placement<BRAROTIAMoPubPlacement_RewardVideo>("DrumsBrarotiaRewardVideoPlacement"),
+                Placement<BRAROTIAMoPubPlacement_Interstitial>("DrumsBrarotiaMopubHomeInterstitial")
+            };
+            return wrapper;
+        }
+
+        private static Placement Placement<T>(string name) where T : Placement
+        {
+            var placement = ScriptableObject.CreateInstance<T>();
+            Blank.Fill(placement);
+            placement.name = name;
+            placement.InternalPlacementIdAndroidBRAROTIA = name.ToLowerInvariant();
+            placement.InternalPlacementIdAndroid = name.ToLowerInvariant();
+            return placement;
         }
 
         public static T Child<T>(string name, Component parent) where T : Component

@@ -36,7 +36,16 @@ namespace DrumsHost
             Blank.Set(manager, "_settingsScreenPrefab", settings.gameObject);
             Blank.Set(manager, "_blackStartScreenPrefab", Prefab<ScreenBehaviour>("BlackStartScreen").gameObject);
 
-            Blank.Set(manager, "_inGameScreenBehaviour", InGame.Build(Screen<InGameScreenBehaviour>("InGameScreen")));
+            Blank.Set(manager, "_menuCamera", Blank.Make<Camera>("MenuCamera"));
+            Blank.Set(manager, "_drumsCamera", Blank.Make<Camera>("DrumsCamera"));
+            Blank.Set(manager, "_blurCamera", Blank.Make<CameraBlur>("BlurCamera"));
+            return manager;
+        }
+
+        // The scene's screens: roots that wake after the graph has made what they read.
+        public static void BuildScreens(ScreenManagerBehaviour manager)
+        {
+            Blank.Set(manager, "_inGameScreenBehaviour", Screen<InGameScreenBehaviour>("InGameScreen"));
             Blank.Set(manager, "_freeStyleScreen", Screen<FreeStyleScreen>("FreeStyleScreen"));
             Blank.Set(manager, "_freeStyleCatalogueScreenBehaviorPrefab", Prefab<FreeStyleCatalogueScreenBehavior>("FreeStyleCatalogueScreen"));
             Blank.Set(manager, "_drumSelection", Screen<DrumSelectionScreen>("DrumSelectionScreen"));
@@ -47,10 +56,10 @@ namespace DrumsHost
             Blank.Set(manager, "_onBoardingInactivityPopupScreenPrefab", Prefab<OnBoardingInactivityPopupScreenBehavior>("OnBoardingInactivityPopupScreen"));
             Blank.Set(manager, "_storeScreenPrefab", Prefab<StoreScreen>("StoreScreen"));
             Blank.Set(manager, "_inHouseAdsScreenPrefab", Prefab<InHouseAdsScreen>("InHouseAdsScreen"));
-            Blank.Set(manager, "_menuCamera", Blank.Make<Camera>("MenuCamera"));
-            Blank.Set(manager, "_drumsCamera", Blank.Make<Camera>("DrumsCamera"));
-            Blank.Set(manager, "_blurCamera", Blank.Make<CameraBlur>("BlurCamera"));
-            return manager;
+            PlayScreens.Configure(manager);
+            FreeStyleScreens.Configure(manager);
+            StoreScreens.Configure(manager);
+            DialogScreens.Configure(manager);
         }
 
         // A screen of the scene, hidden until the screen manager shows it.

@@ -275,7 +275,11 @@ namespace UnityEngine
             }
         }
 
-        public static void SendApplicationFocus(bool focus) => SendToAll("OnApplicationFocus", focus);
+        public static void SendApplicationFocus(bool focus)
+        {
+            Application.SetFocus(focus);
+            SendToAll("OnApplicationFocus", focus);
+        }
 
         public static void SendApplicationPause(bool pause) => SendToAll("OnApplicationPause", pause);
 
