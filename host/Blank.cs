@@ -126,6 +126,11 @@ namespace DrumsHost
             {
                 return null;
             }
+            if (name.EndsWith("Prefab", StringComparison.OrdinalIgnoreCase))
+            {
+                // A prefab field holds an asset, not an object of the scene.
+                owner = Assets.transform;
+            }
             if (type == typeof(GameObject))
             {
                 var gameObject = NewObject(name);
@@ -138,7 +143,7 @@ namespace DrumsHost
             if (owner != null && (type == typeof(Animator) || type == typeof(Canvas)) && name.ToLowerInvariant().Contains("internal"))
             {
                 // A screen's own canvas and animator sit on the screen's object: the clips' events reach it there.
-                return owner.GetComponent(type) ?? owner.gameObject.AddComponent(type);
+                return owner.gameObject.GetComponent(type) ?? owner.gameObject.AddComponent(type);
             }
             if (typeof(Component).IsAssignableFrom(type))
             {

@@ -92,6 +92,9 @@ namespace DrumsHost
                 case "pause":
                     EngineLoop.SendApplicationPause(argument != "off");
                     break;
+                case "network":
+                    Application.internetReachability = argument == "off" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
+                    break;
                 case "popup":
                     MNPopup.PressAction(argument);
                     break;
@@ -107,10 +110,13 @@ namespace DrumsHost
             return output;
         }
 
-        // click Type.Method [argument]: the handler a scene button would call; click Name: a Button's press.
+        // click Type.Method [argument] [@text]: the handler a scene button would call, on the shown component of that
+        // type (the one showing that text); click Name: a Button's press.
         private string Click(string argument)
         {
-            var parts = argument.Split(' ', 2);
+            var at = argument.IndexOf(" @");
+            var text = at < 0 ? null : argument.Substring(at + 2);
+            var parts = (at < 0 ? argument : argument.Substring(0, at)).Split(' ', 2);
             var dot = parts[0].LastIndexOf('.');
             if (dot < 0)
             {
@@ -119,7 +125,8 @@ namespace DrumsHost
             }
             var typeName = parts[0].Substring(0, dot);
             var methodName = parts[0].Substring(dot + 1);
-            var target = Live<MonoBehaviour>().LastOrDefault(b => b.GetType().Name == typeName);
+            var target = Live<MonoBehaviour>().LastOrDefault(b => b.GetType().Name == typeName &&
+                (text == null || Texts(b.gameObject).Any(t => t.EndsWith("=" + text))));
             if (target == null)
             {
                 return "not shown: " + typeName + "\n";
@@ -182,7 +189,7 @@ namespace DrumsHost
                 return visibility == "Shown" || visibility == "Showing";
             }
             var name = behaviour.GetType().Name;
-            return name.EndsWith("Screen") || name.EndsWith("ScreenBehavior") || name.EndsWith("ScreenBehaviour");
+            return name.EndsWith("Screen") || name.EndsWith("ScreenBehavior") || name.EndsWith("ScreenBehaviour") || name.EndsWith("ConsentDialog");
         }
 
         private static IEnumerable<string> Texts(GameObject root)

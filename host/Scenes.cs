@@ -45,6 +45,7 @@ namespace DrumsHost
                 }
                 return;
             }
+            Onboarding.Register();
             SceneManager.RegisterScene(0, "Splash", () => BuildApplication(options));
             SceneManager.RegisterScene(1, "Drums", BuildDrums);
         }

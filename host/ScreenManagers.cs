@@ -39,6 +39,7 @@ namespace DrumsHost
             Blank.Set(manager, "_menuCamera", Blank.Make<Camera>("MenuCamera"));
             Blank.Set(manager, "_drumsCamera", Blank.Make<Camera>("DrumsCamera"));
             Blank.Set(manager, "_blurCamera", Blank.Make<CameraBlur>("BlurCamera"));
+            Catalogue.Configure(manager);
             return manager;
         }
 

@@ -26,6 +26,20 @@ namespace DrumsTests
 
         public string DataPath => Game.Options.DataPath;
 
+        // The onboarding's pages, as a first-run player leaves them with Next (no server: no purchase page).
+        public static readonly string[] Onboarding =
+        {
+            "wait 8", "click NextButton", "wait 1", "click NextButton", "wait 1", "click NextButton", "wait 3"
+        };
+
+        // A first run taken through the onboarding to the catalogue.
+        public static Session AtCatalogue(Action<Options> configure = null)
+        {
+            var session = new Session(null, configure);
+            session.Run(Onboarding);
+            return session;
+        }
+
         public static string NewDataPath()
         {
             return Path.Combine(Path.GetTempPath(), "drums-test-" + Guid.NewGuid().ToString("N"));

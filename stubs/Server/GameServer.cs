@@ -48,12 +48,13 @@ namespace DrumsServer
         public const string OriginalHostHeader = "X-Original-Host";
         public const string EventsPath = "/v1/events";
 
-        // Every SKU variation the game accepts, less subscription.annually.07.99.99 that billing does not register.
+        // The SKU variations the game accepts and shows on its purchase pages (weekly, monthly, annual), less
+        // subscription.annually.07.99.99 that billing does not register.
         public string[] PriceVariations =
         {
             "subscription.weekly.07.04.99", "subscription.weekly.07.07.99", "subscription.weekly.07.09.99",
             "subscription.monthly.00.12.99", "subscription.monthly.07.19.99", "subscription.monthly.07.29.99",
-            "subscription.monthly.07.39.99", "subscription.biannually.00.39.99", "subscription.annually.07.49.99",
+            "subscription.monthly.07.39.99", "subscription.annually.07.49.99",
             "subscription.annually.07.79.99"
         };
         public string[] OnboardingVariations = { "control", "variation_splashstore", "carousel_image_4" };
@@ -62,6 +63,9 @@ namespace DrumsServer
         private readonly List<ReceivedEvent> _events = new List<ReceivedEvent>();
         private readonly List<string> _requests = new List<string>();
         private HttpListener _listener;
+
+        // When set, every game route answers 200 with a page that is not JSON (as a captive portal would).
+        public bool Unreadable;
 
         public GameServer(string dataFolder = null)
         {
@@ -90,7 +94,7 @@ namespace DrumsServer
             get { lock (_events) return new List<ReceivedEvent>(_events); }
         }
 
-        // "METHOD host/path" of every request received, in order.
+        // "METHOD host/path?query" of every request received, in order.
         public List<string> Requests
         {
             get { lock (_requests) return new List<string>(_requests); }
@@ -157,7 +161,7 @@ namespace DrumsServer
             {
                 request.Body = reader.ReadToEnd();
             }
-            lock (_requests) _requests.Add(request.Method + " " + request.Host + request.Path);
+            lock (_requests) _requests.Add(request.Method + " " + request.Host + raw.Url.PathAndQuery);
 
             ServerResponse response;
             try
@@ -192,6 +196,10 @@ namespace DrumsServer
             if (route.Handler == null && request.Method == "POST" && request.Path.EndsWith("/events", StringComparison.Ordinal))
             {
                 route.Handler = ReceiveEvents;
+            }
+            if (Unreadable && route.Handler != ListEvents)
+            {
+                return new ServerResponse { ContentType = "text/html", Body = Encoding.UTF8.GetBytes("<html>Sign in to the network</html>") };
             }
             if (route.Handler == null)
             {

@@ -19,9 +19,6 @@ namespace UnityEngine
             MagicMethods.Call(so, "OnEnable");
             return so;
         }
-
-        public static ScriptableObject CreateInstance(string className) =>
-            CreateInstance(AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetTypes().FirstOrDefault(t => t.Name == className)).First(t => t != null));
     }
 
     public partial class TextAsset : Object
@@ -53,8 +50,6 @@ namespace UnityEngine
                 return s.Length > 0 && s[0] == '\uFEFF' ? s.Substring(1) : s;
             }
         }
-
-        public long dataSize => _bytes.LongLength;
 
         public override string ToString() => text;
     }
@@ -124,52 +119,11 @@ namespace UnityEngine
                 .FirstOrDefault();
         }
 
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            var prefix = path.TrimEnd('/') + "/";
-            var found = _registered.Where(p => p.Key == path || p.Key.StartsWith(prefix)).Select(p => p.Value).OfType<T>().ToList();
-            var dir = Path.Combine(DataFolder, path);
-            if (typeof(T).IsAssignableFrom(typeof(TextAsset)) && Directory.Exists(dir))
-            {
-                foreach (var f in Directory.GetFiles(dir).Where(f => !f.EndsWith(".meta")).OrderBy(f => f, StringComparer.Ordinal))
-                {
-                    found.Add(Load<TextAsset>(prefix + Path.GetFileNameWithoutExtension(f)) as T);
-                }
-            }
-            return found.Where(o => o != null).ToArray();
-        }
-
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object => new ResourceRequest(Load<T>(path));
-
-        public static ResourceRequest LoadAsync(string path) => new ResourceRequest(Load(path));
-
-        public static void UnloadAsset(Object assetToUnload)
-        {
-        }
-
-        public static AsyncOperation UnloadUnusedAssets()
-        {
-            var op = new AsyncOperation();
-            op.Complete();
-            return op;
-        }
-
         internal static void ResetState()
         {
             _registered.Clear();
             _loaded.Clear();
             DataFolder = DefaultDataFolder;
-        }
-    }
-
-    public class ResourceRequest : AsyncOperation
-    {
-        public Object asset { get; }
-
-        internal ResourceRequest(Object asset)
-        {
-            this.asset = asset;
-            Complete();
         }
     }
 }

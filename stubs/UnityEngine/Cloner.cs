@@ -53,8 +53,6 @@ namespace UnityEngine
         private static GameObject CopyTree(GameObject source, Dictionary<object, object> map)
         {
             var copy = new GameObject(source.name, source.transform is RectTransform ? new[] { typeof(RectTransform) } : Type.EmptyTypes);
-            copy.tag = source.tag;
-            copy.layer = source.layer;
             copy.transform.CopyPlacementFrom(source.transform);
             map[source] = copy;
             map[source.transform] = copy.transform;

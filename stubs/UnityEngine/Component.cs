@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Component, Behaviour and MonoBehaviour: lifecycle state, coroutines, Invoke.
+// Stand-in for Unity's UnityEngine.Component, Behaviour and MonoBehaviour: lifecycle state and coroutines.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -26,19 +26,9 @@ namespace UnityEngine
             }
         }
 
-        public string tag
-        {
-            get => _gameObject.tag;
-            set => _gameObject.tag = value;
-        }
-
-        public bool CompareTag(string t) => _gameObject.CompareTag(t);
-
         public T GetComponent<T>() => _gameObject.GetComponent<T>();
 
         public Component GetComponent(Type type) => _gameObject.GetComponent(type);
-
-        public bool TryGetComponent<T>(out T component) => _gameObject.TryGetComponent(out component);
 
         public T[] GetComponents<T>() => _gameObject.GetComponents<T>();
 
@@ -53,18 +43,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive) => _gameObject.GetComponentsInChildren<T>(includeInactive);
 
         public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) => _gameObject.GetComponentsInChildren(includeInactive, results);
-
-        public T GetComponentInParent<T>() => _gameObject.GetComponentInParent<T>();
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => _gameObject.GetComponentsInParent<T>(includeInactive);
-
-        public void SendMessage(string methodName) => _gameObject.SendMessage(methodName);
-
-        public void SendMessage(string methodName, object value) => _gameObject.SendMessage(methodName, value);
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => _gameObject.SendMessage(methodName, value, options);
-
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => _gameObject.BroadcastMessage(methodName, value, options);
     }
 
     public partial class Behaviour : Component
@@ -109,8 +87,6 @@ namespace UnityEngine
 
     public partial class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout { get; set; } = true;
-
         internal override void EngineAwake() => MagicMethods.Call(this, "Awake");
 
         internal override void EngineEnable() => MagicMethods.Call(this, "OnEnable");
@@ -127,7 +103,6 @@ namespace UnityEngine
         internal override void EngineDestroy()
         {
             StopAllCoroutines();
-            CancelInvoke();
             MagicMethods.Call(this, "OnDestroy");
         }
 
@@ -145,45 +120,12 @@ namespace UnityEngine
             return Coroutine.Start(this, routine, null);
         }
 
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            var method = MagicMethods.Find(GetType(), methodName, value == null ? 0 : 1);
-            if (method == null)
-            {
-                Debug.LogError($"Coroutine '{methodName}' couldn't be started!");
-                return null;
-            }
-            var routine = (IEnumerator)method.Invoke(this, value == null ? null : new[] { value });
-            if (_destroyed || !gameObject.activeInHierarchy)
-            {
-                return null;
-            }
-            return Coroutine.Start(this, routine, methodName);
-        }
-
         public void StopCoroutine(Coroutine routine) => routine?.Stop();
 
         public void StopCoroutine(IEnumerator routine) => Coroutine.StopWhere(c => c.Owner == this && c.Root == routine);
 
-        public void StopCoroutine(string methodName) => Coroutine.StopWhere(c => c.Owner == this && c.MethodName == methodName);
-
         public void StopAllCoroutines() => Coroutine.StopWhere(c => c.Owner == this);
 
-        public void Invoke(string methodName, float time) => EngineLoop.AddInvoke(this, methodName, time, -1f);
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => EngineLoop.AddInvoke(this, methodName, time, repeatRate);
-
-        public void CancelInvoke() => EngineLoop.CancelInvoke(this, null);
-
-        public void CancelInvoke(string methodName) => EngineLoop.CancelInvoke(this, methodName);
-
-        public bool IsInvoking() => EngineLoop.IsInvoking(this, null);
-
-        public bool IsInvoking(string methodName) => EngineLoop.IsInvoking(this, methodName);
-
-        public static void print(object message) => Debug.Log(message);
     }
 
     // Finds magic methods (Awake, Update, OnApplicationPause...) by name at any access level, cached per type.

@@ -144,11 +144,8 @@ namespace UnityEngine
                     case WaitForSecondsRealtime w:
                         _waitUntil = Time.realtimeSinceStartup + w.waitTime;
                         return;
-                    case CustomYieldInstruction custom:
-                        if (!custom.keepWaiting)
-                        {
-                            continue;
-                        }
+                    case CustomYieldInstruction _:
+                        // Checked from the next frame on, like Unity (a yield never resumes in the same call).
                         return;
                     case Coroutine other:
                         if (other.Done)
@@ -191,10 +188,6 @@ namespace UnityEngine
     }
 
     public sealed class WaitForEndOfFrame : YieldInstruction
-    {
-    }
-
-    public sealed class WaitForFixedUpdate : YieldInstruction
     {
     }
 
@@ -280,8 +273,6 @@ namespace UnityEngine
         }
 
         public bool allowSceneActivation { get; set; } = true;
-
-        public int priority { get; set; }
 
         public event Action<AsyncOperation> completed
         {

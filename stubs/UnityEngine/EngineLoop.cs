@@ -1,4 +1,4 @@
-// Stand-in for Unity's player loop: the host drives frames; lifecycle calls, coroutines, invokes, destroys, scene loads.
+// Stand-in for Unity's player loop: the host drives frames; lifecycle calls, coroutines, animation events, destroys, scene loads.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,18 +11,9 @@ namespace UnityEngine
         internal static readonly List<GameObject> GameObjects = new List<GameObject>();
         internal static readonly List<Behaviour> Behaviours = new List<Behaviour>();
         private static readonly List<(Object obj, float time)> _pendingDestroys = new List<(Object, float)>();
-        private static readonly List<InvokeEntry> _invokes = new List<InvokeEntry>();
         private static int _buildDepth;
 
         public static event Action FrameEnded;
-
-        private class InvokeEntry
-        {
-            public MonoBehaviour Target;
-            public string Method;
-            public float Time;
-            public float Repeat;
-        }
 
         // Runs build with Awake/OnEnable held back until it returns, like a scene or prefab being loaded.
         public static void Build(Action build)
@@ -172,16 +163,8 @@ namespace UnityEngine
             }
         }
 
-        internal static void AddInvoke(MonoBehaviour target, string method, float time, float repeat) =>
-            _invokes.Add(new InvokeEntry { Target = target, Method = method, Time = Time.time + time, Repeat = repeat });
-
-        internal static void CancelInvoke(MonoBehaviour target, string method) =>
-            _invokes.RemoveAll(i => i.Target == (object)target && (method == null || i.Method == method));
-
-        internal static bool IsInvoking(MonoBehaviour target, string method) =>
-            _invokes.Any(i => i.Target == (object)target && (method == null || i.Method == method));
-
-        // One frame: time, input, scene load, Start, Update, invokes, coroutines, animation events, LateUpdate, end of frame.
+        // One frame: time, input, scene load, Start, Update, coroutines, animation events, LateUpdate,
+        // end-of-frame coroutines, destroys, then FrameEnded (the other stand-ins finish their async work there).
         public static void Step(float deltaTime)
         {
             Time.Advance(deltaTime);
@@ -189,10 +172,8 @@ namespace UnityEngine
             SceneManager.ProcessPendingLoad();
             RunStarts();
             ForEachLive(b => b is MonoBehaviour mb && b._started, b => MagicMethods.Call((MonoBehaviour)b, "Update"));
-            RunInvokes();
             Coroutine.StepAll(false);
             Animator.StepAll();
-            RunStarts();
             ForEachLive(b => b is MonoBehaviour && b._started, b => MagicMethods.Call((MonoBehaviour)b, "LateUpdate"));
             Coroutine.StepAll(true);
             RunDestroys();
@@ -235,34 +216,6 @@ namespace UnityEngine
             }
         }
 
-        private static void RunInvokes()
-        {
-            foreach (var entry in _invokes.ToArray())
-            {
-                if (entry.Time > Time.time || !_invokes.Contains(entry))
-                {
-                    continue;
-                }
-                if (Object.IsNull(entry.Target))
-                {
-                    _invokes.Remove(entry);
-                    continue;
-                }
-                if (entry.Repeat > 0f)
-                {
-                    entry.Time += entry.Repeat;
-                }
-                else
-                {
-                    _invokes.Remove(entry);
-                }
-                if (entry.Target.gameObject.activeInHierarchy)
-                {
-                    MagicMethods.Call(entry.Target, entry.Method);
-                }
-            }
-        }
-
         private static void RunDestroys()
         {
             foreach (var entry in _pendingDestroys.ToArray())
@@ -275,11 +228,7 @@ namespace UnityEngine
             }
         }
 
-        public static void SendApplicationFocus(bool focus)
-        {
-            Application.SetFocus(focus);
-            SendToAll("OnApplicationFocus", focus);
-        }
+        public static void SendApplicationFocus(bool focus) => SendToAll("OnApplicationFocus", focus);
 
         public static void SendApplicationPause(bool pause) => SendToAll("OnApplicationPause", pause);
 
@@ -306,10 +255,15 @@ namespace UnityEngine
         // Clears the whole world: objects, time, scenes, resources, input and application settings.
         public static void Reset()
         {
+            // The objects of the world that ends read as destroyed (== null), as the game's singletons expect of a new run.
+            foreach (var gameObject in GameObjects)
+            {
+                gameObject._destroyed = true;
+                gameObject.Components.ForEach(c => c._destroyed = true);
+            }
             GameObjects.Clear();
             Behaviours.Clear();
             _pendingDestroys.Clear();
-            _invokes.Clear();
             _buildDepth = 0;
             FrameEnded = null;
             Coroutine.ResetAll();
@@ -321,7 +275,6 @@ namespace UnityEngine
             Animator.ResetState();
             Screen.ResetState();
             QualitySettings.ResetState();
-            Random.InitState(0);
         }
     }
 }

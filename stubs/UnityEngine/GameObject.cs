@@ -55,12 +55,6 @@ namespace UnityEngine
 
         public GameObject gameObject => this;
 
-        public string tag { get; set; } = "Untagged";
-
-        public int layer { get; set; }
-
-        public bool CompareTag(string t) => tag == t;
-
         public bool activeSelf => _activeSelf;
 
         [System.Obsolete("GameObject.active is obsolete. Use GameObject.SetActive(), GameObject.activeSelf or GameObject.activeInHierarchy.")]
@@ -76,8 +70,6 @@ namespace UnityEngine
         internal bool IsPrefabPart => _transform.root.gameObject._isPrefab;
 
         private bool ActiveSelfChain => _activeSelf && (_transform.parent == null || _transform.parent.gameObject.ActiveSelfChain);
-
-        public bool isStatic { get; set; }
 
         public SceneManagement.Scene scene => SceneManagement.SceneManager.GetActiveScene();
 
@@ -128,14 +120,6 @@ namespace UnityEngine
 
         public Component GetComponent(Type type) => Components.FirstOrDefault(c => !c._destroyed && type.IsInstanceOfType(c));
 
-        public Component GetComponent(string type) => Components.FirstOrDefault(c => !c._destroyed && c.GetType().Name == type);
-
-        public bool TryGetComponent<T>(out T component)
-        {
-            component = GetComponent<T>();
-            return component != null;
-        }
-
         public T[] GetComponents<T>() => Components.Where(c => !c._destroyed && c is T).Cast<T>().ToArray();
 
         public void GetComponents<T>(List<T> results)
@@ -164,10 +148,6 @@ namespace UnityEngine
             results.AddRange(GetComponentsInChildren<T>(includeInactive));
         }
 
-        public T GetComponentInParent<T>() => SelfAndAncestors().Select(g => g.GetComponent<T>()).FirstOrDefault(c => c != null);
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => SelfAndAncestors().Where(g => includeInactive || g.activeInHierarchy).SelectMany(g => g.GetComponents<T>()).ToArray();
-
         internal IEnumerable<GameObject> SelfAndDescendants(bool includeInactive)
         {
             if (!includeInactive && !activeInHierarchy && !(IsPrefabPart && ActiveSelfChain))
@@ -181,14 +161,6 @@ namespace UnityEngine
                 {
                     yield return g;
                 }
-            }
-        }
-
-        internal IEnumerable<GameObject> SelfAndAncestors()
-        {
-            for (var t = _transform; t != null; t = t.parent)
-            {
-                yield return t.gameObject;
             }
         }
 
@@ -210,12 +182,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static GameObject FindWithTag(string tag) => EngineLoop.GameObjects.FirstOrDefault(g => !g._destroyed && g.activeInHierarchy && g.tag == tag);
-
-        public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
-
-        public static GameObject[] FindGameObjectsWithTag(string tag) => EngineLoop.GameObjects.Where(g => !g._destroyed && g.activeInHierarchy && g.tag == tag).ToArray();
-
         public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
 
         public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
@@ -235,21 +201,6 @@ namespace UnityEngine
             }
         }
 
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (var g in SelfAndDescendants(true).ToArray())
-            {
-                g.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-            }
-        }
-
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (var g in SelfAndAncestors().ToArray())
-            {
-                g.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-            }
-        }
     }
 
     public enum SendMessageOptions

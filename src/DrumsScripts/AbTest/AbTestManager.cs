@@ -3,6 +3,7 @@ using System.Collections;
 using System.Text;
 using DrumsScripts.Common;
 using BRAROTIA.GameEvent;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -77,7 +78,17 @@ namespace DrumsScripts.AbTest
                 {
                     string response = request.downloadHandler.text;
 
-                    JObject jsonResponse = JObject.Parse(response);
+                    JObject jsonResponse;
+                    try
+                    {
+                        jsonResponse = JObject.Parse(response);
+                    }
+                    catch (JsonReaderException e)
+                    {
+                        Debug.LogWarning("[AbTestManager] Server response parsing fail: " + e);
+                        callback(onFailureVariationName);
+                        yield break;
+                    }
                     string variationName = jsonResponse["key"].ToObject<string>();
                     VariationsValue variationenum = VariationUtils.GetVariationValueForString(variationName);
 

@@ -11,6 +11,7 @@ using System.Collections;
 using DrumsScripts.Async;
 using DrumsScripts.Common;
 using JetBrains.Annotations;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -160,7 +161,18 @@ namespace DrumsScripts.SubscriptionAbTest
                     // Reads variation, user_group_key and test_id from the response object. The
                     // SKU is built from the variation, e.g. prefix "abc." and variation "x" give
                     // "abc.x".
-                    JObject data = JObject.Parse(text);
+                    JObject data;
+                    try
+                    {
+                        data = JObject.Parse(text);
+                    }
+                    catch (JsonReaderException e)
+                    {
+                        // An answer it cannot read is handled like an error.
+                        Debug.LogWarning("[SubscriptionAbTest] Server response parsing fail: " + e);
+                        callback();
+                        yield break;
+                    }
 
                     string variation = data["variation"].ToObject<string>();
 

@@ -10,7 +10,6 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
     public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
-    public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
     // A listener wired like in the editor: a target object and a method name (remapped when a prefab is copied).
     [Serializable]
@@ -27,12 +26,6 @@ namespace UnityEngine.Events
         [NonSerialized] private List<Delegate> _runtimeCalls = new List<Delegate>();
 
         private List<Delegate> Runtime => _runtimeCalls ??= new List<Delegate>();
-
-        public int GetPersistentEventCount() => _persistentCalls.Count;
-
-        public string GetPersistentMethodName(int index) => _persistentCalls[index].methodName;
-
-        public Object GetPersistentTarget(int index) => _persistentCalls[index].target;
 
         // Host: wire a listener the way a scene would (target's method by name, public or not).
         public void AddPersistentListener(Object target, string methodName) => _persistentCalls.Add(new PersistentCall { target = target, methodName = methodName });

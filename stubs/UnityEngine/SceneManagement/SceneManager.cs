@@ -18,11 +18,7 @@ namespace UnityEngine.SceneManagement
 
         public int buildIndex => Index;
         public string name => SceneManager.NameOf(Index);
-        public string path => "Assets/Scenes/" + name + ".unity";
         public bool isLoaded => Loaded;
-        public int rootCount => GetRootGameObjects().Length;
-
-        public bool IsValid() => Index >= 0;
 
         public GameObject[] GetRootGameObjects() => EngineLoop.GameObjects.Where(g => !g._destroyed && g.transform.parent == null && !g._dontDestroyOnLoad && !g._isPrefab).ToArray();
 
@@ -39,11 +35,6 @@ namespace UnityEngine.SceneManagement
         private static int _active = -1;
 
         public static event UnityEngine.Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
-        public static event UnityEngine.Events.UnityAction<Scene> sceneUnloaded;
-        public static event UnityEngine.Events.UnityAction<Scene, Scene> activeSceneChanged;
-
-        public static int sceneCountInBuildSettings => _scenes.Count == 0 ? 0 : _scenes.Keys.Max() + 1;
-        public static int sceneCount => _active >= 0 ? 1 : 0;
 
         // Host: the code that builds the scene of that build index (it runs with Awake held back until it returns).
         public static void RegisterScene(int buildIndex, string name, Action build) => _scenes[buildIndex] = (name, build);
@@ -53,12 +44,6 @@ namespace UnityEngine.SceneManagement
         public static Scene GetActiveScene() => new Scene { Index = _active, Loaded = _active >= 0 };
 
         public static Scene GetSceneByBuildIndex(int buildIndex) => new Scene { Index = buildIndex, Loaded = buildIndex == _active };
-
-        public static Scene GetSceneByName(string name) => GetSceneByBuildIndex(IndexOf(name));
-
-        public static Scene GetSceneAt(int index) => GetActiveScene();
-
-        public static bool SetActiveScene(Scene scene) => scene.Index == _active;
 
         private static int IndexOf(string name)
         {
@@ -123,19 +108,10 @@ namespace UnityEngine.SceneManagement
                 {
                     EngineLoop.DestroyNow(go);
                 }
-                if (old.Index >= 0)
-                {
-                    sceneUnloaded?.Invoke(old);
-                }
                 _active = index;
-                Time.MarkLevelLoad();
             }
             EngineLoop.Build(_scenes[index].build);
             var scene = GetSceneByBuildIndex(index);
-            if (mode == LoadSceneMode.Single)
-            {
-                activeSceneChanged?.Invoke(old, scene);
-            }
             sceneLoaded?.Invoke(scene, mode);
         }
 
@@ -145,8 +121,6 @@ namespace UnityEngine.SceneManagement
             _pending.Clear();
             _active = -1;
             sceneLoaded = null;
-            sceneUnloaded = null;
-            activeSceneChanged = null;
         }
     }
 }

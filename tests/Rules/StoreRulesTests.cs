@@ -1,0 +1,175 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using BRAROTIA.Ads;
+using DrumsScripts.Ads;
+using DrumsScripts.ApplicationPackage;
+using DrumsScripts.InHouseAds;
+using DrumsScripts.Reward;
+using DrumsScripts.Sample;
+using DrumsScripts.Screen;
+using DrumsScripts.Sheet;
+using DrumsScripts.Store;
+using DrumsScripts.SubscriptionAbTest;
+using DrumsServer;
+using UnityEngine.Networking;
+using Xunit;
+
+namespace DrumsTests.Rules
+{
+    public class StoreRulesTests
+    {
+        // An interface answered by Answer(method name, arguments), every call kept.
+        public class Fake<T> : DispatchProxy
+        {
+            public readonly List<(string Method, object[] Args)> Calls = new List<(string, object[])>();
+            public Func<string, object[], object> Answer = (method, args) => null;
+
+            public static Fake<T> Make(Func<string, object[], object> answer = null)
+            {
+                var fake = (Fake<T>)(object)Create<T, Fake<T>>();
+                fake.Answer = answer ?? fake.Answer;
+                return fake;
+            }
+
+            public T It => (T)(object)this;
+
+            public int Count(string method) => Calls.FindAll(c => c.Method == method).Count;
+
+            protected override object Invoke(MethodInfo method, object[] args)
+            {
+                Calls.Add((method.Name, args));
+                var value = Answer(method.Name, args);
+                return value == null && method.ReturnType.IsValueType && method.ReturnType != typeof(void)
+                    ? Activator.CreateInstance(method.ReturnType)
+                    : value;
+            }
+        }
+
+        [Fact]
+        public void SkusGiveTheirDurationTrialAndPriceAndAnUnknownSkuThrows()
+        {
+            using var session = new Session();
+            session.Run("wait 2");
+            var inApp = ApplicationGraph.GetInAppManager();
+            var cases = new (string Sku, SubscriptionDuration Duration, int Trial, string Price)[]
+            {
+                ("gplay.com.brarotia.drum.subscription.weekly.07.04.99", SubscriptionDuration.Weekly, 7, "$4.99"),
+                ("gplay.com.brarotia.drum.subscription.monthly.00.12.99", SubscriptionDuration.Monthly, 0, "$12.99"),
+                ("gplay.com.brarotia.drum.subscription.biannually.00.39.99", SubscriptionDuration.Biannually, 0, "$39.99"),
+                ("gplay.com.brarotia.drum.subscription.annually.07.79.99", SubscriptionDuration.Annually, 7, "$79.99"),
+                ("gplay.com.brarotia.drum.nonconsumable.00.49.99", SubscriptionDuration.Unknown, 0, "$49.99"),
+                ("googleplay.com.brarotia.drum.weeklypremiumsub", SubscriptionDuration.Unknown, 0, "")
+            };
+            foreach (var (sku, duration, trial, price) in cases)
+            {
+                var details = inApp.GetSubscriptionDetails(sku);
+                Assert.Equal((duration, trial, price), (details.GetSubscriptionDuration(), details.GetFreeTrialPeriod(), details.GetLocalizedPriceString()));
+            }
+            Assert.Throws<Exception>(() => inApp.GetSubscriptionDetails("gplay.com.brarotia.drum.subscription.annually.07.99.99"));
+            Assert.Equal("4.99", InAppManagerImpl.ExtractEditorPrice("subscription.weekly.07.04.99".Split('.'), true));
+            Assert.Equal("49", InAppManagerImpl.ExtractEditorPrice("nonconsumable.00.49.00".Split('.'), false));
+        }
+
+        [Fact]
+        public void OnlyAnAbTestSkuOfThisStoreReplacesTheDefaultSku()
+        {
+            using var server = new GameServer();
+            server.Start();
+            try
+            {
+                using var session = new Session(configure: o => o.Server = server.Url);
+                session.Run("wait 2");
+                var savedResult = (string)typeof(SubscriptionAbTestRepositoryImpl)
+                    .GetField("SubscriptionAbTestResultFilePath", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+                foreach (var (variation, expected) in new[]
+                         {
+                             ("subscription.weekly.07.04.99", "gplay.com.brarotia.drum.subscription.weekly.07.04.99"),
+                             ("subscription.weekly.01.02.99", "gplay.com.brarotia.drum.subscription.weekly.07.07.99")
+                         })
+                {
+                    File.Delete(savedResult);
+                    server.PriceVariations = new[] { variation };
+                    var manager = new SubscriptionAbTestModule().ProvideSubscriptionAbTestManager();
+                    var answered = false;
+                    manager.Request(() => answered = true);
+                    session.Run("wait 1");
+                    Assert.True(answered);
+                    Assert.Equal(expected, manager.GetSku());
+                    Assert.Equal(expected.EndsWith(variation), manager.GetResult() != null);
+                }
+            }
+            finally
+            {
+                UnityWebRequest.ServerOverride = null;
+            }
+        }
+
+        [Fact]
+        public void InHouseAdsSkipSubscribersUnreadyStoreOffersAndRepeatsWithin30Seconds()
+        {
+            var now = 100f;
+            var subscribed = false;
+            var deployed = false;
+            var shown = 0;
+            var storage = Fake<InHouseAdsStorage>.Make((m, a) => m == "ReadNumberOfAdsShown" ? 3 : null);
+            var screens = Fake<ScreenManager>.Make();
+            var inApp = Fake<InAppManager>.Make((m, a) => m switch
+            {
+                "IsSubscribe" => subscribed,
+                "GetStatus" => InAppManagerStatus.Initialized,
+                _ => null
+            });
+            var status = Fake<ApplicationStatusHolder>.Make((m, a) => m == "IsDeployed" ? deployed : null);
+            var manager = new InHouseAdsManagerPersistent(storage.It, screens.It, () => now, inApp.It, status.It);
+
+            Assert.False(manager.ShowInHouseAdsIfAppropriate(InHouseDisplayFrom.StartApplication, ScreenTransitionOrientation.Bottom, InHouseAdsPlacement.InternalStoreAd));
+            deployed = true;
+            Assert.True(manager.ShowInHouseAdsIfAppropriate(InHouseDisplayFrom.StartApplication, ScreenTransitionOrientation.Bottom, InHouseAdsPlacement.InternalStoreAd));
+            now += 29f;
+            Assert.False(manager.ShowInHouseAdsIfAppropriate(InHouseDisplayFrom.ResultScreen));
+            now += 1f;
+            Assert.True(manager.ShowInHouseAdsIfAppropriate(InHouseDisplayFrom.ResultScreen));
+            now += 60f;
+            subscribed = true;
+            Assert.False(manager.ShowInHouseAdsIfAppropriate(InHouseDisplayFrom.StartApplication));
+
+            Assert.Equal(new object[] { InHouseAdsPlacement.InternalStoreAd, InHouseAdsPlacement.ExternalInterstitialAd },
+                screens.Calls.FindAll(c => c.Method == "ShowInHouseAds").ConvertAll(c => c.Args[0]));
+            Assert.Equal(5, storage.Calls.FindLast(c => c.Method == "WriteNumberOfAdsShown").Args[0]);
+        }
+
+        [Fact]
+        public void RewardIsGrantedOnlyWhenTheLoadedVideoRewardsAndTheNextOneIsPreloaded()
+        {
+            var loaded = new List<Action<PlacementLoadingState>>();
+            var closed = new List<Action<PlacementInteractionState>>();
+            var ads = Fake<ExternalAdsWrapper>.Make((m, a) =>
+            {
+                if (m == "LoadContent") loaded.Add((Action<PlacementLoadingState>)a[2]);
+                if (m == "DisplayContent") closed.Add((Action<PlacementInteractionState>)a[3]);
+                return null;
+            });
+            var rewards = new RewardManagerImpl(ads.It);
+            var sheet = new Sheet("bonus_groove", new List<SheetStep>(), new List<SheetStep>(), new List<SheetStep>(), 1f,
+                "Bonus Groove", "Electro", SheetType.Rewarded, SamplePackId.SamplePackIdElectro, "acc", "prev");
+            var results = new List<string>();
+
+            rewards.RequestReward(sheet, (s, ok) => results.Add(s.GetId() + ":" + ok));
+            loaded[0](PlacementLoadingState.Loading);
+            loaded[0](PlacementLoadingState.Loaded);
+            closed[0](PlacementInteractionState.Clicked);
+            closed[0](PlacementInteractionState.Rewarded);
+            Assert.Equal(3, loaded.Count); // the request, then a preload after each closing
+
+            rewards.RequestReward(SamplePackId.SamplePackIdJazz, (p, ok) => results.Add(p + ":" + ok));
+            loaded[3](PlacementLoadingState.Loaded);
+            closed[1](PlacementInteractionState.None);
+            rewards.RequestReward(sheet, (s, ok) => results.Add(s.GetId() + ":" + ok));
+            loaded[5](PlacementLoadingState.SDKNotInitialized);
+
+            Assert.Equal(new[] { "bonus_groove:True", "SamplePackIdJazz:False", "bonus_groove:False" }, results);
+        }
+    }
+}
