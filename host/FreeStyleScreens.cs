@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using DrumsScripts.Catalogue;
 using DrumsScripts.Common.TableView;
 using DrumsScripts.Drums;
@@ -33,7 +34,7 @@ namespace DrumsHost
         // One drum view per drum, with the animator and image it reads on its own object; the player's buttons and seek bar.
         private static void ConfigureFreeStyle(FreeStyleScreen screen)
         {
-            var drums = new System.Collections.Generic.List<FreeStyleDrumView>();
+            var drums = new List<FreeStyleDrumView>();
             foreach (var drumId in Drums)
             {
                 var drum = Blank.Make<FreeStyleDrumView>("FreeDrum" + drumId, screen);
@@ -43,6 +44,7 @@ namespace DrumsHost
                 drums.Add(drum);
             }
             Blank.Set(screen, "_drums", drums);
+            Blank.Make<FreeDrumRightMarginBehaviour>("DrumsArea", screen);
             Button(screen, "FreeStyleCatalogueButton", screen, "OnGoCatalogueButtonClicked");
             Button(screen, "FreeStyleStoreButton", screen, "OnGoStoreButtonClicked");
             Button(screen, "FreeStyleDrumsListButton", screen, "OnGoDrumsListButtonClicked");

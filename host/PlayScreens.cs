@@ -4,7 +4,6 @@ using System.Linq;
 using DrumsScripts.DifficultySelection;
 using DrumsScripts.Drums;
 using DrumsScripts.InGame;
-using DrumsScripts.InGameColumn;
 using DrumsScripts.InGameNote;
 using DrumsScripts.Pause;
 using DrumsScripts.Result;
@@ -39,7 +38,7 @@ namespace DrumsHost
             BuildPause(inGame);
         }
 
-        // Colours per column, one drum view per drum, the column and note prefabs, the start message's animator, sizes.
+        // Colours per column, one drum view per drum, the note prefab, the start message's animator, sizes.
         private static void ConfigureInGame(InGameScreenBehaviour screen, Camera camera)
         {
             Blank.Set(screen, "_colorNoteList", Enumerable.Repeat(Color.white, 7).ToList());
@@ -63,8 +62,6 @@ namespace DrumsHost
                 Blank.Set(drum, "_drumId", id);
             })).ToList());
 
-            Replace(screen, "_inGameColumnViewPrefab", Blank.Prefab<InGameColumnView>("InGameColumn"));
-            Replace(screen, "_linkerPrefab", Blank.Make<Transform>("Linker", Blank.Assets.transform).gameObject);
             Replace(screen, "_notePrefab", Part<NoteView>("Note", Blank.Assets.transform, note =>
             {
                 note.InternalAnimator = Part<Animator>("NoteAnimation", note.transform, null);

@@ -64,8 +64,8 @@ namespace DrumsServer
         private readonly List<string> _requests = new List<string>();
         private HttpListener _listener;
 
-        // When set, every game route answers 200 with a page that is not JSON (as a captive portal would).
-        public bool Unreadable;
+        // The requests ("host/path?query") that get a 200 page that is not what was asked (as from a captive portal).
+        public Predicate<string> Unreadable = request => false;
 
         public GameServer(string dataFolder = null)
         {
@@ -197,7 +197,7 @@ namespace DrumsServer
             {
                 route.Handler = ReceiveEvents;
             }
-            if (Unreadable && route.Handler != ListEvents)
+            if (route.Handler != ListEvents && Unreadable(request.Host + request.Path + "?" + request.Query))
             {
                 return new ServerResponse { ContentType = "text/html", Body = Encoding.UTF8.GetBytes("<html>Sign in to the network</html>") };
             }

@@ -2,7 +2,8 @@
 // shared HttpClient. A request sent in a frame completes at the end of that frame (the frame waits for the answer),
 // so the game sees it in the next frame whatever the pace of the host's fixed-step clock.
 // DRUMS_SERVER (or UnityWebRequest.ServerOverride) sends every request to that server instead, with the original
-// host in the X-Original-Host header and the original path and query kept.
+// host in the X-Original-Host header and the original path and query kept. While the device has no network
+// (Application.internetReachability NotReachable), every request fails as a network error.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -78,7 +79,10 @@ namespace UnityEngine.Networking
             _operation = new UnityWebRequestAsyncOperation(this);
             int seconds = timeout > 0 ? timeout : DefaultTimeoutSeconds;
             _cancel.CancelAfter(TimeSpan.FromSeconds(seconds));
-            _task = Send(BuildMessage(), _cancel.Token);
+            // A device without network (Application.internetReachability NotReachable) reaches no server.
+            _task = Application.internetReachability == NetworkReachability.NotReachable
+                ? Task.FromResult((0L, (byte[])null, "Cannot resolve destination host", true))
+                : Send(BuildMessage(), _cancel.Token);
             InFlight.Add(this);
             EngineLoop.FrameEnded -= CompleteInFlight;
             EngineLoop.FrameEnded += CompleteInFlight;

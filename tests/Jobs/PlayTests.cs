@@ -23,13 +23,6 @@ namespace DrumsTests.Jobs
     {
         private static readonly string[] Drums = { "Kick", "Snare", "Kick", "Snare", "Kick", "Snare", "Kick", "Snare", "Kick", "Snare", "Crash1" };
 
-        public static Session AtCatalogue(string dataPath = null, bool godMode = false)
-        {
-            var session = new Session(dataPath, o => o.GodMode = godMode);
-            session.Run("wait 8", "click OnBoardingScreenBehavior.OnContinueWithLimitedVersionClicked", "wait 3");
-            return session;
-        }
-
         // Catalogue row Play on Basic Beat past the tutorial, then Easy.
         private static void PlayBasicBeat(Session session)
         {
@@ -62,7 +55,7 @@ namespace DrumsTests.Jobs
         [Fact]
         public void DifficultySelectionShowsTheBestScoresAndKeepsMediumLockedWithoutAnEasyStar()
         {
-            using var session = AtCatalogue();
+            using var session = Session.AtCatalogue();
             session.Run("click CatalogueRowSheetViewBehaviour.OnPlayClicked @Basic Beat", "wait 1", "click MediumButton", "wait 1");
             var screen = session.Screen();
             Assert.Contains("[DifficultySelectionScreenBehaviour] | title=Basic Beat | sheetStyleText=Rock | scoreEasy=<b>0</b> PTS", screen);
@@ -74,7 +67,7 @@ namespace DrumsTests.Jobs
         [Fact]
         public void PressingTheRightDrumsInTimeScoresEveryNoteUntilTheMusicEnds()
         {
-            using var session = AtCatalogue();
+            using var session = Session.AtCatalogue();
             PlayBasicBeat(session);
             session.Run("wait 4.8");
             Assert.Equal(2, Object.FindObjectsOfType<NoteView>().Count(n => n.gameObject.activeInHierarchy));
@@ -96,7 +89,7 @@ namespace DrumsTests.Jobs
         [Fact]
         public void PauseStopsTheGameAndResumesRestartsOrLeavesToTheCatalogue()
         {
-            using var session = AtCatalogue();
+            using var session = Session.AtCatalogue();
             PlayBasicBeat(session);
             session.Run("wait 5", "back", "wait 0.5");
             var position = MusicPosition();
@@ -126,7 +119,7 @@ namespace DrumsTests.Jobs
         [Fact]
         public void ResultShowsScoreStarsAndKeepsTheBestScoreWhichUnlocksMedium()
         {
-            using var session = AtCatalogue();
+            using var session = Session.AtCatalogue();
             PlayBasicBeat(session);
             session.Run(Presses(4.9f, 0, 11));
             session.Run("wait 5");
@@ -151,7 +144,7 @@ namespace DrumsTests.Jobs
         [Fact]
         public void TrainingWaitsForTheRightDrumTheTutorialStopsOnEachNewDrumAndGodModePlaysItself()
         {
-            using (var session = AtCatalogue())
+            using (var session = Session.AtCatalogue())
             {
                 session.Run("click CatalogueRowSheetViewBehaviour.OnTrainClicked @Basic Beat", "wait 8", "press DrumSnare", "release DrumSnare", "wait 1");
                 Assert.Equal(2.0, MusicPosition(), 2);
@@ -164,7 +157,7 @@ namespace DrumsTests.Jobs
                 Assert.Contains("textMessage=Tap the glowing drum to go on", session.Screen());
                 Assert.Equal(2.0, MusicPosition(), 2);
             }
-            using (var session = AtCatalogue(godMode: true))
+            using (var session = Session.AtCatalogue(o => o.GodMode = true))
             {
                 PlayBasicBeat(session);
                 session.Run("wait 22");

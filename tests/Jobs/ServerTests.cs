@@ -9,7 +9,6 @@ using DrumsScripts.FeatureDiscovery;
 using DrumsScripts.SubscriptionAbTest;
 using DrumsServer;
 using Java.MusicGaming;
-using UnityEngine;
 using UnityEngine.Networking;
 using Xunit;
 
@@ -55,7 +54,9 @@ namespace DrumsTests.Jobs
             var music = AudioEngine.Engines.Last().MultiPlayer.Players[0];
             Assert.EndsWith(Path.Combine("Sheet", "server_groove_01", "server_groove_01_acc.mp3"), music.File);
             Assert.True(music.Playing);
-            Assert.DoesNotContain("score=<b>0</b> PTS", session.Screen());
+            var screen = session.Screen();
+            Assert.Contains("subTextMessage=Server Groove", screen);
+            Assert.DoesNotContain("score=<b>0</b> PTS", screen);
         }
 
         [Fact]
@@ -64,10 +65,9 @@ namespace DrumsTests.Jobs
             var data = Session.NewDataPath();
             try
             {
-                using (var offline = new Session(data))
+                using (var offline = new Session(data, o => o.Server = _server.Url))
                 {
-                    Application.internetReachability = NetworkReachability.NotReachable;
-                    offline.Run("wait 12");
+                    offline.Run("network off", "wait 12");
                     Assert.Contains("[OnBoardingScreenBehavior]", offline.Screen());
                 }
                 Assert.Empty(_server.Events);

@@ -1,15 +1,13 @@
 using System.Linq;
 using BRAROTIA.GameEvent;
 using DrumsScripts.ApplicationPackage;
-using DrumsScripts.SubscriptionAbTest;
 using DrumsServer;
-using UnityEngine;
 using UnityEngine.Networking;
 using Xunit;
 
 namespace DrumsTests.Rules
 {
-    // What jobs 21, 22 and 24 rest on: unreadable answers, SKUs the store lacks, the content cache, the offline cap.
+    // What jobs 21, 22 and 24 rest on: unreadable answers, the content kept for later runs, the offline cap.
     public class ServerRulesTests : System.IDisposable
     {
         private readonly GameServer _server = new GameServer();
@@ -28,24 +26,12 @@ namespace DrumsTests.Rules
         [Fact]
         public void UnreadableAnswersFromEveryServerStillLetTheStartComplete()
         {
-            _server.Unreadable = true;
+            _server.Unreadable = request => true;
             using var session = new Session(configure: o => o.Server = _server.Url);
             session.Run("wait 12");
 
             Assert.Contains("$7.99 per week", session.Screen());
             Assert.DoesNotContain("server_groove_01", ApplicationGraph.GetSheetManager().GetAllSheets().Select(s => s.GetId()));
-        }
-
-        [Fact]
-        public void APriceVariationTheStoreLacksIsNeitherUsedNorKept()
-        {
-            _server.PriceVariations = new[] { "subscription.weekly.99.99.99" };
-            using var session = new Session(configure: o => o.Server = _server.Url);
-            session.Run("wait 12");
-
-            Assert.Contains("$7.99 per week", session.Screen());
-            Assert.Null(new SubscriptionAbTestRepositoryImpl().LoadSubscriptionAbTestResult());
-            Assert.DoesNotContain(_server.Events, e => e.Json.Contains("inapp_tests"));
         }
 
         [Fact]
@@ -75,8 +61,7 @@ namespace DrumsTests.Rules
         public void AtMostFiftyEventsAreKeptOfflineTheOldestDropped()
         {
             using var session = new Session();
-            session.Run("wait 12");
-            Application.internetReachability = NetworkReachability.NotReachable;
+            session.Run("wait 12", "network off");
             for (var i = 0; i < 60; i++)
             {
                 GameEventSender.Instance().SendEvent("rule_event", i.ToString());
@@ -84,6 +69,7 @@ namespace DrumsTests.Rules
 
             var kept = new GameEventStorage().GetSavedEvents();
             Assert.Equal(50, kept.Count);
+            Assert.Contains("\"value\":\"10\"", Event.ToJson(kept.GetRange(0, 1)));
             Assert.Contains("\"value\":\"59\"", Event.ToJson(kept.GetRange(49, 1)));
         }
     }

@@ -14,6 +14,7 @@ using DrumsScripts.Store;
 using DrumsScripts.SubscriptionAbTest;
 using DrumsServer;
 using UnityEngine.Networking;
+using UnityEngine.Purchasing;
 using Xunit;
 
 namespace DrumsTests.Rules
@@ -67,7 +68,7 @@ namespace DrumsTests.Rules
                 var details = inApp.GetSubscriptionDetails(sku);
                 Assert.Equal((duration, trial, price), (details.GetSubscriptionDuration(), details.GetFreeTrialPeriod(), details.GetLocalizedPriceString()));
             }
-            Assert.Throws<Exception>(() => inApp.GetSubscriptionDetails("gplay.com.brarotia.drum.subscription.annually.07.99.99"));
+            Assert.Throws<Exception>(() => inApp.GetSubscriptionDetails("gplay.com.brarotia.drum.subscription.weekly.01.02.99"));
             Assert.Equal("4.99", InAppManagerImpl.ExtractEditorPrice("subscription.weekly.07.04.99".Split('.'), true));
             Assert.Equal("49", InAppManagerImpl.ExtractEditorPrice("nonconsumable.00.49.00".Split('.'), false));
         }
@@ -170,6 +171,31 @@ namespace DrumsTests.Rules
             loaded[5](PlacementLoadingState.SDKNotInitialized);
 
             Assert.Equal(new[] { "bonus_groove:True", "SamplePackIdJazz:False", "bonus_groove:False" }, results);
+        }
+
+        [Fact]
+        public void PaidBillingWhoseReceiptTheValidationServerRefusesUnlocksNothing()
+        {
+            using var server = new GameServer();
+            server.Start();
+            StandardPurchasingModule.TestPaid = true;
+            try
+            {
+                using var session = Session.AtCatalogue();
+                UnityWebRequest.ServerOverride = server.Url;
+                session.Run("click CatalogueScreen.OnStoreButtonClicked", "wait 1", "click StoreScreen.OnPurchaseButtonWeekClicked", "wait 2");
+                Assert.Contains(server.Requests, r => r.Contains("/in_app/validation/android"));
+                var screen = session.Screen();
+                Assert.Contains("[StoreScreen]", screen);
+                Assert.DoesNotContain("[ScreenBehaviour]", screen);
+                Assert.False(ApplicationGraph.GetInAppManager().IsSubscribe());
+                Assert.Contains("playButtonText=Premium", screen);
+            }
+            finally
+            {
+                StandardPurchasingModule.TestPaid = false;
+                UnityWebRequest.ServerOverride = null;
+            }
         }
     }
 }
