@@ -69,6 +69,51 @@ namespace DrumsTests.Jobs
         }
 
         [Fact]
+        public void CatalogueRowsShowStarsFromBestScoresAndTheNewBadgeOfADownloadedSheet()
+        {
+            using var server = new GameServer();
+            var url = server.Start();
+            var dataPath = Session.NewDataPath();
+            using (var first = new Session(dataPath, options => options.Server = url))
+            {
+                first.Run("wait 8", "click NextButton", "wait 1", "click NextButton", "wait 1", "click NextButton", "wait 1",
+                    "click ContinueButton", "wait 3", "click InHouseAdsScreen.OnBackButtonClicked", "wait 2", "click ContinueButton", "wait 3");
+                var scores = DrumsScripts.ApplicationPackage.ApplicationGraph.GetScoreManager();
+                scores.StartScoreMeasure("basic_beat", DrumsScripts.Sheet.SheetDifficulty.Easy);
+                for (var i = 0; i < 12; i++)
+                {
+                    scores.IncrementScore(DrumsScripts.Score.ScoreIncrement.ScoreIncrementGood);
+                }
+                scores.SaveScores(1f);
+            }
+            using var second = new Session(dataPath, options => options.Server = url);
+            second.Run("wait 6");
+            Assert.Contains("[CatalogueScreen]", second.Screen());
+            Assert.True(Row("Server Groove", "_badgeNewVisibility").activeSelf);
+            Assert.False(Row("Basic Beat", "_badgeNewVisibility").activeSelf);
+            Assert.True(FirstStar("Basic Beat") > 0f);
+            Assert.Equal(0f, FirstStar("Steady Groove"));
+            System.IO.Directory.Delete(dataPath, true);
+        }
+
+        private static string Title(CatalogueRowSheetViewBehaviour row)
+        {
+            return ((UnityEngine.UI.Text)DrumsHost.Blank.Get(row, "_title")).text;
+        }
+
+        private static float FirstStar(string title)
+        {
+            var row = Object.FindObjectsOfType<CatalogueRowSheetViewBehaviour>().Single(r => r.gameObject.activeInHierarchy && Title(r) == title);
+            return ((System.Collections.Generic.List<UnityEngine.UI.Image>)DrumsHost.Blank.Get(row, "_stars"))[0].fillAmount;
+        }
+
+        private static GameObject Row(string title, string field)
+        {
+            return (GameObject)DrumsHost.Blank.Get(Object.FindObjectsOfType<CatalogueRowSheetViewBehaviour>()
+                .Single(r => r.gameObject.activeInHierarchy && Title(r) == title), field);
+        }
+
+        [Fact]
         public void TextsAreEnglishAndAnUnknownKeyOrLanguageFallsBack()
         {
             using var session = new Session();
