@@ -190,6 +190,20 @@ namespace DrumsHost
             return null;
         }
 
+        // A button on a new child object, wired to a handler the way the scene wires it.
+        public static UnityEngine.UI.Button Button(Component parent, string name, Object target, string method)
+        {
+            return Wire(Make<Transform>(name, parent), target, method);
+        }
+
+        // A scene button's OnClick entry, on the object's own Button (added when it has none).
+        public static UnityEngine.UI.Button Wire(Component owner, Object target, string method)
+        {
+            var button = owner.gameObject.GetComponent<UnityEngine.UI.Button>() ?? owner.gameObject.AddComponent<UnityEngine.UI.Button>();
+            button.onClick.AddPersistentListener(target, method);
+            return button;
+        }
+
         // Objects of a canvas carry a RectTransform.
         public static GameObject NewObject(string name)
         {

@@ -26,7 +26,7 @@ namespace DrumsHost
             cell.gameObject.AddComponent<TableViewCell>();
             var sheetRow = (CatalogueRowSheetViewBehaviour)Blank.Get(cell, "_catalogueRowSheetViewBehaviourPrefab");
             Blank.Set(sheetRow, "_stars", Enumerable.Range(1, 3).Select(i => Blank.Make<Image>("Star" + i, sheetRow)).ToList());
-            Onboarding.Wire((Button)Blank.Get(sheetRow, "_rowButton"), sheetRow, nameof(CatalogueRowSheetViewBehaviour.OnPlayClicked));
+            Blank.Wire((Button)Blank.Get(sheetRow, "_rowButton"), sheetRow, nameof(CatalogueRowSheetViewBehaviour.OnPlayClicked));
             table.CellPrefab = cell.gameObject;
         }
     }

@@ -24,18 +24,18 @@ namespace DrumsHost
                 var starsButton = image.gameObject.AddComponent<RatingStarsButton>();
                 starsButton.StarNumber = star;
                 starsButton.RatingDialogScreenBehaviour = rating;
-                Wire(image, rating, "OnStar" + star + "Clicked");
+                Blank.Wire(image, rating, "OnStar" + star + "Clicked");
             }
-            Wire(Named((Component)Blank.Get(rating, "_dismissButton"), "RatingNoThanks"), rating, "OnDismissClicked");
+            Blank.Wire(Named((Component)Blank.Get(rating, "_dismissButton"), "RatingNoThanks"), rating, "OnDismissClicked");
 
             var settings = ((GameObject)Blank.Get(manager, "_settingsScreenPrefab")).GetComponent<SettingsScreenBehaviour>();
-            Wire(Named((Component)Blank.Get(settings, "_lowQualityImage"), "SettingsLow"), settings, "OnLowQualityClicked");
-            Wire(Named((Component)Blank.Get(settings, "_highQualityImage"), "SettingsHigh"), settings, "OnHighQualityClicked");
-            Wire(Blank.Make<Transform>("SettingsFaq", ((GameObject)Blank.Get(settings, "_androidContainer")).transform), settings, "OnInfosClicked");
-            Wire(Blank.Make<Transform>("SettingsBack", settings), settings, "OnBackClicked");
+            Blank.Wire(Named((Component)Blank.Get(settings, "_lowQualityImage"), "SettingsLow"), settings, "OnLowQualityClicked");
+            Blank.Wire(Named((Component)Blank.Get(settings, "_highQualityImage"), "SettingsHigh"), settings, "OnHighQualityClicked");
+            Blank.Wire(Blank.Make<Transform>("SettingsFaq", ((GameObject)Blank.Get(settings, "_androidContainer")).transform), settings, "OnInfosClicked");
+            Blank.Wire(Blank.Make<Transform>("SettingsBack", settings), settings, "OnBackClicked");
 
             var unlock = (UnlockDialogScreenBehaviour)Blank.Get(manager, "_unlockDialogScreenBehaviour");
-            Wire(Blank.Make<Transform>("UnlockOk", unlock), unlock, "OnOkClicked");
+            Blank.Wire(Blank.Make<Transform>("UnlockOk", unlock), unlock, "OnOkClicked");
 
             // The device's notification shade: lists what is scheduled and taps a notification.
             Blank.Make<NotificationShade>("NotificationShade");
@@ -45,12 +45,6 @@ namespace DrumsHost
         {
             component.name = name;
             return component;
-        }
-
-        private static void Wire(Component owner, Object target, string method)
-        {
-            var button = owner.gameObject.AddComponent<Button>();
-            button.onClick.AddPersistentListener(target, method);
         }
     }
 }

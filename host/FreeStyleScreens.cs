@@ -45,13 +45,13 @@ namespace DrumsHost
             }
             Blank.Set(screen, "_drums", drums);
             Blank.Make<FreeDrumRightMarginBehaviour>("DrumsArea", screen);
-            Button(screen, "FreeStyleCatalogueButton", screen, "OnGoCatalogueButtonClicked");
-            Button(screen, "FreeStyleStoreButton", screen, "OnGoStoreButtonClicked");
-            Button(screen, "FreeStyleDrumsListButton", screen, "OnGoDrumsListButtonClicked");
+            Blank.Button(screen, "FreeStyleCatalogueButton", screen, "OnGoCatalogueButtonClicked");
+            Blank.Button(screen, "FreeStyleStoreButton", screen, "OnGoStoreButtonClicked");
+            Blank.Button(screen, "FreeStyleDrumsListButton", screen, "OnGoDrumsListButtonClicked");
 
             var player = (FreeStylePlayerViewBehaviour)Blank.Get(screen, "_player");
-            Button(player, "FreeStyleImportButton", player, "OnImportMusicButtonClicked");
-            Button(((GameObject)Blank.Get(player, "_playPauseContainer")).transform, "FreeStylePlayPauseButton", player, "OnPlayPauseButtonClicked");
+            Blank.Button(player, "FreeStyleImportButton", player, "OnImportMusicButtonClicked");
+            Blank.Button(((GameObject)Blank.Get(player, "_playPauseContainer")).transform, "FreeStylePlayPauseButton", player, "OnPlayPauseButtonClicked");
             var slider = (Slider)Blank.Get(player, "_progressSlider");
             slider.name = "FreeStyleSeekBar";
             slider.onValueChanged.AddPersistentListener(player, "OnSeekBarProgressChanged");
@@ -67,7 +67,7 @@ namespace DrumsHost
             item.gameObject.AddComponent<Button>().onClick.AddPersistentListener(item, "OnClicked");
             item.gameObject.AddComponent<NamedAfterText>().Prefix = "Pack";
             Blank.Set(screen, "_itemPrefab", item);
-            Button(screen, "DrumSelectionBackButton", screen, "OnBackClicked");
+            Blank.Button(screen, "DrumSelectionBackButton", screen, "OnBackClicked");
         }
 
         // The table's cells: a TableViewCell with the row wrapper, whose sheet row and store row are prefabs of their own.
@@ -85,14 +85,14 @@ namespace DrumsHost
             var names = row.gameObject.AddComponent<NamedAfterSheet>();
             names.Prefix = "Free";
             names.Row = rowButton;
-            names.Preview = Button(row, "PreviewButton", row, "OnPreviewClicked");
+            names.Preview = Blank.Button(row, "PreviewButton", row, "OnPreviewClicked");
 
             var cell = Blank.Prefab<TableViewCell>("FreeStyleCatalogueCell");
             var wrapper = cell.gameObject.AddComponent<FreeStyleCatalogueRowWrapperViewBehaviour>();
             Blank.Set(wrapper, "_freeStyleCatalogueRowViewBehaviourPrefab", row);
             Blank.Set(wrapper, "_catalogueRowStoreViewBehaviourPrefab", Blank.Prefab<CatalogueRowStoreViewBehaviour>("FreeStyleCatalogueStoreRow"));
             table.CellPrefab = cell.gameObject;
-            Button(screen, "FreeStyleCatalogueBackButton", screen, "OnBackClicked");
+            Blank.Button(screen, "FreeStyleCatalogueBackButton", screen, "OnBackClicked");
             Blank.Make<AudioMonitor>("Audio", screen);
         }
 
@@ -101,16 +101,8 @@ namespace DrumsHost
         {
             var cell = screen.TableView.CellPrefab;
             var row = (CatalogueRowSheetViewBehaviour)Blank.Get(cell.GetComponent<CatalogueRowWrapperViewBehaviour>(), "_catalogueRowSheetViewBehaviourPrefab");
-            row.gameObject.AddComponent<NamedAfterSheet>().Preview = Button(row, "PreviewButton", row, "OnPreviewClicked");
+            row.gameObject.AddComponent<NamedAfterSheet>().Preview = Blank.Button(row, "PreviewButton", row, "OnPreviewClicked");
             Blank.Make<AudioMonitor>("Audio", screen);
-        }
-
-        // A button on a new child object, wired to a handler the way the scene wires it.
-        private static Button Button(Component parent, string name, Object target, string method)
-        {
-            var button = Blank.Make<Button>(name, parent);
-            button.onClick.AddPersistentListener(target, method);
-            return button;
         }
     }
 

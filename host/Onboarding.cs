@@ -49,12 +49,12 @@ namespace DrumsHost
             screen.Pager.Dots = Enumerable.Range(1, Pages).Select(i => Blank.Make<Image>("Dot" + i, screen.Pager)).ToArray();
             Blank.Make<Text>("Label", screen.NextButton);
 
-            Wire(screen.NextButton, screen, nameof(OnBoardingScreenBehavior.OnNextButtonClicked));
-            Wire(screen.PurchaseButton, screen, nameof(OnBoardingScreenBehavior.OnPurchaseButtonClicked));
+            Blank.Wire(screen.NextButton, screen, nameof(OnBoardingScreenBehavior.OnNextButtonClicked));
+            Blank.Wire(screen.PurchaseButton, screen, nameof(OnBoardingScreenBehavior.OnPurchaseButtonClicked));
             screen.ContinueButton.AddComponent<CanvasGroup>();
-            Wire(screen.ContinueButton.AddComponent<Button>(), screen, nameof(OnBoardingScreenBehavior.OnContinueWithLimitedVersionClicked));
+            Blank.Wire(screen.ContinueButton.transform, screen, nameof(OnBoardingScreenBehavior.OnContinueWithLimitedVersionClicked));
             var premium = (GameObject)Blank.Get(screen, "_btnPremiumVersion");
-            Wire(premium.AddComponent<Button>(), screen, nameof(OnBoardingScreenBehavior.OnContinueWithFreePremiumVersionClicked));
+            Blank.Wire(premium.transform, screen, nameof(OnBoardingScreenBehavior.OnContinueWithFreePremiumVersionClicked));
             return screen.gameObject;
         }
 
@@ -63,12 +63,6 @@ namespace DrumsHost
             var slide = Blank.Make<OnBoardingSlide>(name, parent);
             Blank.Set(slide, "_imagesVariationList", new List<Sprite> { Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero) });
             return slide;
-        }
-
-        // A scene button's OnClick entry.
-        public static void Wire(Button button, Object target, string method)
-        {
-            button.onClick.AddPersistentListener(target, method);
         }
     }
 }

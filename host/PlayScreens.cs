@@ -73,24 +73,24 @@ namespace DrumsHost
 
             var message = (StartGameMessage)Blank.Get(screen, "_startMessage");
             Replace(screen, "_startMessageAnimator", message.gameObject.AddComponent<Animator>());
-            Button(screen, "PlayPauseButton", screen, "TogglePlayPause");
+            Blank.Button(screen, "PlayPauseButton", screen, "TogglePlayPause");
         }
 
         private static void ConfigureDifficultySelection(DifficultySelectionScreenBehaviour screen)
         {
-            Button(screen, "EasyButton", screen, "OnEasyClicked");
-            Button(screen, "MediumButton", screen, "OnMediumClicked");
-            Button(screen, "HardButton", screen, "OnHardClicked");
-            Button(screen, "DifficultyBackButton", screen, "OnCatalogueClicked");
+            Blank.Button(screen, "EasyButton", screen, "OnEasyClicked");
+            Blank.Button(screen, "MediumButton", screen, "OnMediumClicked");
+            Blank.Button(screen, "HardButton", screen, "OnHardClicked");
+            Blank.Button(screen, "DifficultyBackButton", screen, "OnCatalogueClicked");
         }
 
         // Three stars to fill.
         private static void ConfigureResult(ResultScreen screen)
         {
             Blank.Set(screen, "_stars", Enumerable.Range(1, 3).Select(i => Blank.Make<Image>("Star" + i, screen)).ToList());
-            Button(screen, "ResultNextButton", screen, "OnNextClicked");
-            Button(screen, "ResultRestartButton", screen, "OnRestartClicked");
-            Button(screen, "ResultCatalogueButton", screen, "OnGoToCatalogueClicked");
+            Blank.Button(screen, "ResultNextButton", screen, "OnNextClicked");
+            Blank.Button(screen, "ResultRestartButton", screen, "OnRestartClicked");
+            Blank.Button(screen, "ResultCatalogueButton", screen, "OnGoToCatalogueClicked");
         }
 
         // The pause screen sits in the scene beside the in-game screen and shows itself when a sheet is paused.
@@ -98,9 +98,9 @@ namespace DrumsHost
         {
             var screen = Part<PauseScreen>("PauseScreen", (Transform)null, pause => Blank.Set(pause, "_inGameScreenBehaviour", inGame));
             ((Canvas)Blank.Get(screen, "_internalCanvas")).enabled = false;
-            Button(screen, "PauseResumeButton", screen, "OnResumeClicked");
-            Button(screen, "PauseRestartButton", screen, "OnRestartClicked");
-            Button(screen, "PauseCatalogueButton", screen, "OnCatalogueClicked");
+            Blank.Button(screen, "PauseResumeButton", screen, "OnResumeClicked");
+            Blank.Button(screen, "PauseRestartButton", screen, "OnRestartClicked");
+            Blank.Button(screen, "PauseCatalogueButton", screen, "OnCatalogueClicked");
         }
 
         // A component whose fields named in setup are set before the rest is blank-filled.
@@ -128,13 +128,6 @@ namespace DrumsHost
             var old = Blank.Get(owner, field);
             Object.DestroyImmediate(old is Component component ? component.gameObject : (Object)old);
             Blank.Set(owner, field, value);
-        }
-
-        private static Button Button(Component parent, string name, Object target, string method)
-        {
-            var button = Blank.Make<Button>(name, parent);
-            button.onClick.AddPersistentListener(target, method);
-            return button;
         }
     }
 }
