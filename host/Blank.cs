@@ -16,27 +16,10 @@ namespace DrumsHost
     {
         private const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-        // Inactive holder of the prefabs: they get no lifecycle calls, their copies do.
+        // Holder of the prefabs, an asset outside the scene: its parts get no lifecycle calls, their copies do.
         private static GameObject _assets;
 
-        public static GameObject Assets
-        {
-            get
-            {
-                if (_assets == null)
-                {
-                    _assets = new GameObject("Assets");
-                    _assets.SetActive(false);
-                    Object.DontDestroyOnLoad(_assets);
-                }
-                return _assets;
-            }
-        }
-
-        public static void Reset()
-        {
-            _assets = null;
-        }
+        public static GameObject Assets => _assets != null ? _assets : _assets = EngineLoop.NewPrefab("Assets");
 
         public static T Make<T>(string name, Component parent = null) where T : Component
         {
@@ -55,7 +38,7 @@ namespace DrumsHost
             return component;
         }
 
-        // A prefab: a filled object under the inactive asset holder.
+        // A prefab: a filled object under the asset holder.
         public static T Prefab<T>(string name) where T : Component
         {
             return Make<T>(name, Assets.transform);

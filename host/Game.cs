@@ -34,7 +34,6 @@ namespace DrumsHost
             // The code pages that the zip library reads sheet archives with.
             System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
             EngineLoop.Reset();
-            Blank.Reset();
             MNPopup.ResetState();
             MoPubAndroid.ResetState();
             Java.JavaSide.Reset();
