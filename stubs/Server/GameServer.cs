@@ -64,9 +64,6 @@ namespace DrumsServer
         private readonly List<string> _requests = new List<string>();
         private HttpListener _listener;
 
-        // The requests ("host/path?query") that get a 200 page that is not what was asked (as from a captive portal).
-        public Predicate<string> Unreadable = request => false;
-
         public GameServer(string dataFolder = null)
         {
             Content = new ContentStore(dataFolder ?? Path.Combine(AppContext.BaseDirectory, "Data"));
@@ -196,10 +193,6 @@ namespace DrumsServer
             if (route.Handler == null && request.Method == "POST" && request.Path.EndsWith("/events", StringComparison.Ordinal))
             {
                 route.Handler = ReceiveEvents;
-            }
-            if (route.Handler != ListEvents && Unreadable(request.Host + request.Path + "?" + request.Query))
-            {
-                return new ServerResponse { ContentType = "text/html", Body = Encoding.UTF8.GetBytes("<html>Sign in to the network</html>") };
             }
             if (route.Handler == null)
             {

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Text;
 using DrumsScripts.Common;
 using BRAROTIA.GameEvent;
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -78,17 +77,7 @@ namespace DrumsScripts.AbTest
                 {
                     string response = request.downloadHandler.text;
 
-                    JObject jsonResponse;
-                    try
-                    {
-                        jsonResponse = JObject.Parse(response);
-                    }
-                    catch (JsonReaderException e)
-                    {
-                        Debug.LogWarning("[AbTestManager] Server response parsing fail: " + e);
-                        callback(onFailureVariationName);
-                        yield break;
-                    }
+                    JObject jsonResponse = JObject.Parse(response);
                     string variationName = jsonResponse["key"].ToObject<string>();
                     VariationsValue variationenum = VariationUtils.GetVariationValueForString(variationName);
 

@@ -58,20 +58,7 @@ namespace DrumsScripts.Config
 				{
 					string encodedJson = request.downloadHandler.text;
 
-					WeeklyFeaturedTrack trackConfig;
-					try
-					{
-						trackConfig = JsonUtility.FromJson<WeeklyFeaturedTrack>(encodedJson);
-					}
-					catch (Exception e)
-					{
-						// An answer it cannot read is handled like an error.
-						Debug.LogWarning("[WeeklyFeaturedTrack] Server response parsing fail: " + e.Message);
-						_configStorage.SaveConfig(new ConfigStorageContainer(false));
-						_configStorage.SaveConfig(new ConfigSlideStorageContainer(false));
-						callback();
-						yield break;
-					}
+					WeeklyFeaturedTrack trackConfig = JsonUtility.FromJson<WeeklyFeaturedTrack>(encodedJson);
 					// Saving free user config
 					_configStorage.SaveConfig(new ConfigStorageContainer(trackConfig.muted));
 					_configStorage.SaveConfig(new ConfigSlideStorageContainer(trackConfig.preview));

@@ -1,6 +1,6 @@
 /*
  * Ids of the unlocked in-app products, kept as a JSON list in a file under Unity's persistent data
- * path. A missing or unreadable file means nothing is unlocked.
+ * path. A missing file means nothing is unlocked.
  */
 using System.Collections.Generic;
 using System.IO;
@@ -27,16 +27,7 @@ namespace DrumsScripts.Store
                 return new InAppStorage(new List<string>());
             }
 
-            List<string> data;
-            try
-            {
-                data = JsonConvert.DeserializeObject<List<string>>(File.ReadAllText(UnlockedIaPsDataPath));
-            }
-            catch (JsonException)
-            {
-                data = null;
-            }
-
+            var data = JsonConvert.DeserializeObject<List<string>>(File.ReadAllText(UnlockedIaPsDataPath));
             return new InAppStorage(data ?? new List<string>());
         }
 

@@ -11,7 +11,6 @@ using System.Collections;
 using DrumsScripts.Async;
 using DrumsScripts.Common;
 using JetBrains.Annotations;
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -161,18 +160,7 @@ namespace DrumsScripts.SubscriptionAbTest
                     // Reads variation, user_group_key and test_id from the response object. The
                     // SKU is built from the variation, e.g. prefix "abc." and variation "x" give
                     // "abc.x".
-                    JObject data;
-                    try
-                    {
-                        data = JObject.Parse(text);
-                    }
-                    catch (JsonReaderException e)
-                    {
-                        // An answer it cannot read is handled like an error.
-                        Debug.LogWarning("[SubscriptionAbTest] Server response parsing fail: " + e);
-                        callback();
-                        yield break;
-                    }
+                    JObject data = JObject.Parse(text);
 
                     string variation = data["variation"].ToObject<string>();
 
