@@ -30,9 +30,11 @@ namespace DrumsTests.Jobs
         {
             using var session = Session.AtCatalogue();
             var lastUsed = Path.Combine(session.DataPath, "last-used-sample-pack");
+            var events = new StoreTests.EventLog();
             var output = session.Run(OpenFreeStyle, "wait 1", "click FreeStyleDrumsListButton", "wait 1", "screen",
                 "click PackElectro", "wait 1", "press FreeDrumSnare");
             Assert.Contains("title=Rock | title=Electro | title=Jazz | title=Metal | title=Djembe", output);
+            Assert.Contains("ad_displayed", events.Types);
             Assert.Equal("SamplesBRAROTIA/electropack_mid42_snare.opus", SamplerUnit.Played.Last());
             Assert.Equal("1", File.ReadAllText(lastUsed));
 

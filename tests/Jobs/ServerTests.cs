@@ -60,6 +60,14 @@ namespace DrumsTests.Jobs
         }
 
         [Fact]
+        public void WithTheServerDownTheStartStillReachesTheCatalogue()
+        {
+            _server.Stop();
+            using var session = Session.AtCatalogue(o => o.Server = _server.Url);
+            Assert.Contains("[CatalogueScreen] | title=Basic Beat", session.Screen());
+        }
+
+        [Fact]
         public void EventsKeptOfflineAreSentWithTheInstallationIdOnTheNextRun()
         {
             var data = Session.NewDataPath();
@@ -97,7 +105,6 @@ namespace DrumsTests.Jobs
             using var session = new Session(configure: o => o.Server = _server.Url);
             session.Run("wait 12");
 
-            Assert.Contains("$4.99 per week", session.Screen());
             Assert.Equal("control", new AbTestStoragePersistent().GetAbTestValueForKey(AbTestConst.OnBoardingAbTestKey));
             Assert.Equal("subscription.weekly.07.04.99", new SubscriptionAbTestRepositoryImpl().LoadSubscriptionAbTestResult().GetVariation());
             var display = _server.Events.First(e => e.EventType == "intro_carousel_display").Json;

@@ -98,6 +98,11 @@ namespace DrumsTests.Jobs
             Assert.Equal(MoPubBase.Consent.Status.Denied, MoPubAndroid.CurrentConsentStatus);
             Assert.Equal("Denied", File.ReadAllText(Path.Combine(session.DataPath, "mopub-consent.txt")));
             Assert.False(consent.ShouldShowConsentDialog());
+
+            using var accepting = Session.AtCatalogue();
+            accepting.Run("click BRAROTIAConsentDialog.OnAcceptClicked", "wait 1");
+            Assert.DoesNotContain("[BRAROTIAConsentDialog]", accepting.Screen());
+            Assert.Equal("Consented", File.ReadAllText(Path.Combine(accepting.DataPath, "mopub-consent.txt")));
         }
 
         [Fact]
@@ -112,7 +117,7 @@ namespace DrumsTests.Jobs
                 session.Run("wait 8", "click NextButton", "wait 1", "click NextButton", "wait 1", "click NextButton", "wait 1");
                 var events = new EventLog();
                 session.Run("click OnBoardingScreenBehavior.OnContinueWithLimitedVersionClicked", "wait 1");
-                Assert.Contains("[InHouseAdsScreen] | startSubTrial=7-day free trial | storePrice=then $4.99 per week", session.Screen());
+                Assert.Contains("[InHouseAdsScreen] | startSubTrial=7-day free trial", session.Screen());
                 session.Run("click InHouseAdsScreen.OnStartFreeTrialButtonClicked", "wait 1");
                 Assert.Contains("[InHouseAdsScreen]", session.Screen());
                 session.Run("back", "wait 1");

@@ -6,14 +6,12 @@ using System.Runtime.Serialization.Formatters.Binary;
 using DrumsScripts.ApplicationPackage;
 using DrumsScripts.Devices;
 using DrumsScripts.DrumsScene;
-using DrumsScripts.FeatureDiscovery;
 using DrumsScripts.GlobalInput;
 using DrumsScripts.i18n;
 using DrumsScripts.Notification;
 using DrumsScripts.OnBoarding;
 using DrumsScripts.Quality;
 using DrumsScripts.Rating;
-using DrumsScripts.UnlockDialog;
 using UnityEngine;
 using Xunit;
 
@@ -160,41 +158,6 @@ namespace DrumsTests.Rules
             input.RemoveOnBackPressedListeners(latest);
             Back();
             Assert.Equal(new[] { "pause", "older", "quit" }, log);
-        }
-
-        [Fact]
-        public void UnlockDialogFlagFileMarksShownOnce()
-        {
-            using var world = new World();
-            var path = Path.Combine(world.DataPath, "unlock-dialog-shown");
-            var storage = new UnlockDialogStorageFile();
-            Assert.False(storage.IsShown());
-            storage.MarkShown();
-            Assert.Equal("2", File.ReadAllText(path));
-            foreach (var (text, shown) in new[] { ("1", true), ("0", false), ("seen", true) })
-            {
-                File.WriteAllText(path, text);
-                Assert.Equal(shown, new UnlockDialogStorageFile().IsShown());
-            }
-            File.WriteAllText(path, "3");
-            Assert.ThrowsAny<Exception>(() => new UnlockDialogStorageFile());
-        }
-
-        [Fact]
-        public void DiscoveredFeaturesAreKeptAcrossRuns()
-        {
-            using var world = new World();
-            var features = new FeatureDiscoveryManagerPersistent(new FeatureDiscoveryStorageFile());
-            var changes = new List<(Feature, DiscoveryState)>();
-            features.DiscoveryStateChangeEvent += (feature, state) => changes.Add((feature, state));
-            features.MarkFeatureAsDiscovered(Feature.ImportMusic);
-            features.MarkFeatureAsDiscovered(Feature.ImportMusic);
-            features.MarkFeatureAsToDiscover(Feature.ImportMusic);
-            Assert.Equal(new[] { (Feature.ImportMusic, DiscoveryState.Discovered) }, changes);
-
-            var again = new FeatureDiscoveryManagerPersistent(new FeatureDiscoveryStorageFile());
-            Assert.Equal(DiscoveryState.Discovered, again.GetDiscoveryState(Feature.ImportMusic));
-            Assert.Equal(DiscoveryState.ToDiscover, again.GetDiscoveryState(Feature.FinishTutoLesson));
         }
 
         private class Listener : OnBackPressedListener

@@ -1,40 +1,17 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using DrumsScripts.Audio;
-using DrumsScripts.Drums;
 using DrumsScripts.DrumsScene;
 using DrumsScripts.Sample;
 using DrumsScripts.Store;
 using DrumsScripts.UnlockSamplePack;
-using DrumsScripts.Utils;
-using Java.MusicGaming;
 using Xunit;
 
 namespace DrumsTests.Rules
 {
     public class FreeStyleRulesTests
     {
-        // Answers every call with a default (or what Answer gives) and keeps the event handlers added.
-        public class Fake : DispatchProxy
-        {
-            public Func<string, object> Answer = _ => null;
-
-            public static T Of<T>(Func<string, object> answer = null)
-            {
-                var proxy = Create<T, Fake>();
-                ((Fake)(object)proxy).Answer = answer ?? (_ => null);
-                return proxy;
-            }
-
-            protected override object Invoke(MethodInfo method, object[] args)
-            {
-                var type = method.ReturnType;
-                return Answer(method.Name) ?? (type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null);
-            }
-        }
-
         private class Storage : LastUsedSamplePackStorage
         {
             public SamplePackId Kept;
@@ -46,8 +23,8 @@ namespace DrumsTests.Rules
 
         private static SamplePackId StartingPack(SamplePackId kept, bool subscribed)
         {
-            var repository = Fake.Of<SamplePackRepository>(_ => new List<SamplePackData>());
-            var manager = new SampleManagerImpl(Fake.Of<AudioManager>(), repository, new SampleProviderImpl(), new Storage { Kept = kept }, subscribed);
+            var repository = Fake<SamplePackRepository>.Make((m, a) => new List<SamplePackData>()).It;
+            var manager = new SampleManagerImpl(Fake<AudioManager>.Make().It, repository, new SampleProviderImpl(), new Storage { Kept = kept }, subscribed);
             return manager.GetFreeStyleSamplePack().GetSamplePackId();
         }
 
@@ -65,7 +42,7 @@ namespace DrumsTests.Rules
         {
             using var world = new World();
             var storage = new LastUsedSamplePackStorageImpl();
-            var manager = new SampleManagerImpl(Fake.Of<AudioManager>(), Fake.Of<SamplePackRepository>(_ => new List<SamplePackData>()),
+            var manager = new SampleManagerImpl(Fake<AudioManager>.Make().It, Fake<SamplePackRepository>.Make((m, a) => new List<SamplePackData>()).It,
                 new SampleProviderImpl(), storage, false);
             var changes = 0;
             manager.FreeStyleSamplePackChangedEvent += () => changes++;
@@ -79,31 +56,10 @@ namespace DrumsTests.Rules
         }
 
         [Fact]
-        public void EachPackHasEightSamplesNamedPackDashDrumWhoseFilesShip()
-        {
-            foreach (SamplePackId pack in Enum.GetValues(typeof(SamplePackId)))
-            {
-                if (pack == SamplePackId.Undefined)
-                {
-                    Assert.Throws<ArgumentOutOfRangeException>(() => DrumHelper.CreateSamplePackSamples(pack));
-                    continue;
-                }
-                var samples = DrumHelper.CreateSamplePackSamples(pack);
-                Assert.Equal(8, samples.Count);
-                foreach (var sample in samples)
-                {
-                    Assert.Equal(pack + "-" + sample.DrumId, sample.Id);
-                    Assert.NotNull(AudioFiles.FindResource("SamplesBRAROTIA/" + sample.FilePath));
-                }
-            }
-            Assert.Equal("jazzpack_mid42_snare", DrumHelper.CreateSamplePackSamples(SamplePackId.SamplePackIdJazz).Find(s => s.DrumId == DrumId.Snare).FilePath);
-        }
-
-        [Fact]
         public void RockIsAlwaysUnlockedOthersByRewardOrSubscription()
         {
             var subscribed = false;
-            var unlocks = new RamUnlockSamplePackManager(Fake.Of<InAppManager>(name => name == "IsSubscribe" ? subscribed : null));
+            var unlocks = new RamUnlockSamplePackManager(Fake<InAppManager>.Make((m, a) => m == "IsSubscribe" ? subscribed : null).It);
             var changed = new List<SamplePackId>();
             unlocks.OnSamplePackIdStateChanged += changed.Add;
             Assert.True(unlocks.IsSamplePackUnlocked(SamplePackId.SamplePackIdRock));

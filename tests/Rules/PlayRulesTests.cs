@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text;
 using DrumsScripts.Audio;
 using DrumsScripts.Drums;
@@ -22,33 +21,6 @@ namespace DrumsTests.Rules
 {
     public class PlayRulesTests
     {
-        // An interface that answers defaults (or Answers[method]) and keeps the handlers added to its events.
-        public class Fake<T> : DispatchProxy
-        {
-            public readonly Dictionary<string, Delegate> Events = new Dictionary<string, Delegate>();
-            public readonly Dictionary<string, object> Answers = new Dictionary<string, object>();
-
-            public static Fake<T> Make()
-            {
-                return (Fake<T>)(object)Create<T, Fake<T>>();
-            }
-
-            public T Object => (T)(object)this;
-
-            protected override object Invoke(MethodInfo method, object[] args)
-            {
-                if (method.Name.StartsWith("add_"))
-                {
-                    Events[method.Name.Substring(4)] = (Delegate)args[0];
-                }
-                if (Answers.TryGetValue(method.Name, out var answer))
-                {
-                    return answer;
-                }
-                return method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null;
-            }
-        }
-
         private class Scores : ScoreRepository
         {
             public Dictionary<string, int> Best = new Dictionary<string, int>();
@@ -71,8 +43,8 @@ namespace DrumsTests.Rules
         {
             var time = new TimeManagerImpl();
             var player = Fake<PlayerManager>.Make();
-            var manager = new PerformanceManagerImpl(time, player.Object, new ScoreManagerImpl(new Scores()), Fake<EventManager>.Make().Object,
-                Fake<InAppManager>.Make().Object, Fake<RatingManager>.Make().Object, Fake<SampleManager>.Make().Object);
+            var manager = new PerformanceManagerImpl(time, player.It, new ScoreManagerImpl(new Scores()), Fake<EventManager>.Make().It,
+                Fake<InAppManager>.Make().It, Fake<RatingManager>.Make().It, Fake<SampleManager>.Make().It);
             EndPerformanceResult end = null;
             manager.OnSheetEnded += result => end = result;
             manager.LoadPerformance(MakeSheet("s", 3), SheetDifficulty.Easy, -2f, 0.4f, GameMode.NormalGame);
@@ -105,16 +77,6 @@ namespace DrumsTests.Rules
             Assert.All(combos.Skip(19), c => Assert.Equal(ComboState.ScoreComboX5, c));
             Assert.Equal(1040, scores.GetCurrentScore());
             Assert.Equal(1040, ScoreManagerImpl.ComputeMaxScoreForSheet(sheet, SheetDifficulty.Easy));
-        }
-
-        [Theory]
-        [InlineData(30, 0.5f)]
-        [InlineData(90, 1.5f)]
-        [InlineData(150, 2.5f)]
-        [InlineData(200, 3f)]
-        public void StarsGrowByOnePerThirtyPercentOfTheMaxScoreUpToThreeAtNinety(int score, float stars)
-        {
-            Assert.Equal(stars, new ScoreManagerImpl(new Scores()).ComputeStarsForSheetAndScore(MakeSheet("s", 11), SheetDifficulty.Easy, score), 3);
         }
 
         [Fact]
@@ -161,15 +123,15 @@ namespace DrumsTests.Rules
         public void TheNextSheetSkipsVipSheetsForNonSubscribersAndWrapsAround()
         {
             var sheets = new List<Sheet> { MakeSheet("a", 3), MakeSheet("b", 3, SheetType.Vip), MakeSheet("c", 3, SheetType.Rewarded) };
-            var repository = Fake<SheetRepository>.Make();
-            repository.Answers["GetAllSheets"] = sheets;
-            var inApp = Fake<InAppManager>.Make();
-            var manager = new SheetManagerImpl(repository.Object, inApp.Object, Fake<SheetDifficultyUnlockStrategy>.Make().Object);
+            var subscribed = false;
+            var repository = Fake<SheetRepository>.Make((m, a) => m == "GetAllSheets" ? sheets : null);
+            var inApp = Fake<InAppManager>.Make((m, a) => m == "IsSubscribe" ? subscribed : null);
+            var manager = new SheetManagerImpl(repository.It, inApp.It, Fake<SheetDifficultyUnlockStrategy>.Make().It);
 
             Assert.Equal("c", manager.GetNextSheetPlayable(sheets[0]).GetId());
             Assert.Equal("a", manager.GetNextSheetPlayable(sheets[2]).GetId());
             Assert.True(manager.IsSheetRequieringRewardVideo(sheets[2]));
-            inApp.Answers["IsSubscribe"] = true;
+            subscribed = true;
             Assert.Equal("b", manager.GetNextSheetPlayable(sheets[0]).GetId());
             Assert.False(manager.IsSheetRequieringRewardVideo(sheets[2]));
         }

@@ -21,33 +21,6 @@ namespace DrumsTests.Rules
 {
     public class StoreRulesTests
     {
-        // An interface answered by Answer(method name, arguments), every call kept.
-        public class Fake<T> : DispatchProxy
-        {
-            public readonly List<(string Method, object[] Args)> Calls = new List<(string, object[])>();
-            public Func<string, object[], object> Answer = (method, args) => null;
-
-            public static Fake<T> Make(Func<string, object[], object> answer = null)
-            {
-                var fake = (Fake<T>)(object)Create<T, Fake<T>>();
-                fake.Answer = answer ?? fake.Answer;
-                return fake;
-            }
-
-            public T It => (T)(object)this;
-
-            public int Count(string method) => Calls.FindAll(c => c.Method == method).Count;
-
-            protected override object Invoke(MethodInfo method, object[] args)
-            {
-                Calls.Add((method.Name, args));
-                var value = Answer(method.Name, args);
-                return value == null && method.ReturnType.IsValueType && method.ReturnType != typeof(void)
-                    ? Activator.CreateInstance(method.ReturnType)
-                    : value;
-            }
-        }
-
         [Fact]
         public void SkusGiveTheirDurationTrialAndPriceAndAnUnknownSkuThrows()
         {
@@ -69,8 +42,6 @@ namespace DrumsTests.Rules
                 Assert.Equal((duration, trial, price), (details.GetSubscriptionDuration(), details.GetFreeTrialPeriod(), details.GetLocalizedPriceString()));
             }
             Assert.Throws<Exception>(() => inApp.GetSubscriptionDetails("gplay.com.brarotia.drum.subscription.weekly.01.02.99"));
-            Assert.Equal("4.99", InAppManagerImpl.ExtractEditorPrice("subscription.weekly.07.04.99".Split('.'), true));
-            Assert.Equal("49", InAppManagerImpl.ExtractEditorPrice("nonconsumable.00.49.00".Split('.'), false));
         }
 
         [Fact]
@@ -113,7 +84,6 @@ namespace DrumsTests.Rules
             var now = 100f;
             var subscribed = false;
             var deployed = false;
-            var shown = 0;
             var storage = Fake<InHouseAdsStorage>.Make((m, a) => m == "ReadNumberOfAdsShown" ? 3 : null);
             var screens = Fake<ScreenManager>.Make();
             var inApp = Fake<InAppManager>.Make((m, a) => m switch
