@@ -21,10 +21,5 @@ namespace BRAROTIA.Audio
         {
             return _status == LoadingStatus.Ok;
         }
-
-        public LoadingStatus GetStatus()
-        {
-            return _status;
-        }
     }
 }

@@ -1,7 +1,3 @@
-/*
- * MusicGamingAudioEngine over the Android engine: hands out the Android units (null when not
- * configured) and forwards rendering and teardown to the Java engine.
- */
 using BRAROTIA.Audio.Internal.Android.Mgae;
 using UnityEngine;
 

@@ -1,7 +1,3 @@
-/*
- * One player of the Android multi-player unit, addressed by its index; load completions and events
- * of the unit are routed to the player of that index.
- */
 using System;
 using System.Collections.Generic;
 
