@@ -113,7 +113,6 @@ namespace DrumsHost
         {
             var wrapper = Blank.Make<BRAROTIAMoPubWrapper>("MoPubWrapper");
             wrapper.Configuration.Interstitials = true;
-            wrapper.Configuration.Banners = true;
             wrapper.Configuration.RewardedVideos = true;
             wrapper.PlacementsContainer.ApplicationPlacements = new List<Placement>
             {

@@ -33,7 +33,6 @@ public class MoPubAndroid : MoPubBase
 {
     private static readonly HashSet<string> _adUnits = new HashSet<string>();
     private static readonly HashSet<string> _readyAds = new HashSet<string>();
-    private static readonly Dictionary<string, bool> _banners = new Dictionary<string, bool>();
     private static Consent.Status? _consentStatus;
 
     public static bool IsSdkInitialized { get; private set; }
@@ -54,9 +53,6 @@ public class MoPubAndroid : MoPubBase
 
     // The user is taken to be in the GDPR region: the dialog is due until consent is granted or revoked.
     public static bool ShouldShowConsentDialog => IsSdkInitialized && CurrentConsentStatus == Consent.Status.Unknown;
-
-    // Banners: ad unit id -> shown.
-    public static IReadOnlyDictionary<string, bool> Banners => _banners;
 
     private static string ConsentFile => Path.Combine(Application.persistentDataPath, "mopub-consent.txt");
 
@@ -106,7 +102,6 @@ public class MoPubAndroid : MoPubBase
 
     public static void CreateBanner(string adUnitId, AdPosition position)
     {
-        _banners[adUnitId] = true;
         SdkLater.Frames(1, () =>
         {
             if (_adUnits.Contains(adUnitId))
@@ -122,13 +117,11 @@ public class MoPubAndroid : MoPubBase
 
     public static void ShowBanner(string adUnitId, bool shouldShow)
     {
-        if (_banners.ContainsKey(adUnitId))
-        {
-            _banners[adUnitId] = shouldShow;
-        }
     }
 
-    public static void DestroyBanner(string adUnitId) => _banners.Remove(adUnitId);
+    public static void DestroyBanner(string adUnitId)
+    {
+    }
 
     private static void Load(string adUnitId, Func<Action<string>> loaded, Func<Action<string, string>> failed)
     {
@@ -162,7 +155,6 @@ public class MoPubAndroid : MoPubBase
     {
         _adUnits.Clear();
         _readyAds.Clear();
-        _banners.Clear();
         _consentStatus = null;
         IsSdkInitialized = false;
         MoPubManager.ResetState();
