@@ -1,4 +1,4 @@
-// Stand-in for the AppsFlyer Unity SDK (AppsFlyer): keeps its settings, tracks nothing; the device's AppsFlyer id is made once and kept.
+// Stand-in for the AppsFlyer Unity SDK (AppsFlyer): tracks nothing; the device's AppsFlyer id is made once and kept.
 using System;
 using System.IO;
 using UnityEngine;
@@ -7,20 +7,25 @@ public class AppsFlyer
 {
     private static string _appsFlyerId;
 
-    public static string DevKey { get; private set; }
-    public static string AppId { get; private set; }
-    public static string CustomerUserId { get; private set; }
-    public static bool IsDebug { get; private set; }
+    public static void setIsDebug(bool shouldEnable)
+    {
+    }
 
-    public static void setIsDebug(bool shouldEnable) => IsDebug = shouldEnable;
+    public static void setAppsFlyerKey(string key)
+    {
+    }
 
-    public static void setAppsFlyerKey(string key) => DevKey = key;
+    public static void setCustomerUserID(string id)
+    {
+    }
 
-    public static void setCustomerUserID(string id) => CustomerUserId = id;
+    public static void setAppID(string appleAppId)
+    {
+    }
 
-    public static void setAppID(string appleAppId) => AppId = appleAppId;
-
-    public static void init(string devKey, string callbackObjectName) => DevKey = devKey;
+    public static void init(string devKey, string callbackObjectName)
+    {
+    }
 
     // AppsFlyer's id has the form "<install time in ms>-<random digits>" and stays the same for the install.
     public static string getAppsFlyerId()

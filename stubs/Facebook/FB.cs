@@ -1,4 +1,4 @@
-// Stand-in for the Facebook Unity SDK (Facebook.Unity.FB): initialises in a later frame; app activation is counted, nothing is sent.
+// Stand-in for the Facebook Unity SDK (Facebook.Unity.FB): initialises in a later frame; nothing is sent.
 namespace Facebook.Unity
 {
     public delegate void InitDelegate();
@@ -6,9 +6,6 @@ namespace Facebook.Unity
     public static class FB
     {
         public static bool IsInitialized { get; private set; }
-
-        // Number of ActivateApp calls (an app launch each).
-        public static int ActivationCount { get; private set; }
 
         public static void Init(InitDelegate onInitComplete)
         {
@@ -19,6 +16,8 @@ namespace Facebook.Unity
             });
         }
 
-        public static void ActivateApp() => ActivationCount++;
+        public static void ActivateApp()
+        {
+        }
     }
 }

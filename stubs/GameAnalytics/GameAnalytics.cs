@@ -1,10 +1,10 @@
-// Stand-in for the GameAnalytics Unity SDK (GameAnalyticsSDK.GameAnalytics): Initialize only marks the SDK as started.
+// Stand-in for the GameAnalytics Unity SDK (GameAnalyticsSDK.GameAnalytics): Initialize does nothing.
 namespace GameAnalyticsSDK
 {
     public class GameAnalytics
     {
-        public static bool Initialized { get; private set; }
-
-        public static void Initialize() => Initialized = true;
+        public static void Initialize()
+        {
+        }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Animator: keeps bool parameters and the current state; delivers the animation events the host registers for states and bools.
+// Stand-in for Unity's Animator: keeps bool parameters; delivers the animation events the host registers for states and bools.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,18 +14,13 @@ namespace UnityEngine
             public string GameObjectName;
         }
 
-        private static readonly Dictionary<int, string> _names = new Dictionary<int, string>();
         private static readonly Dictionary<int, List<EventSpec>> _events = new Dictionary<int, List<EventSpec>>();
         private static readonly List<Animator> _animators = new List<Animator>();
 
         [NonSerialized] private Dictionary<int, bool> _parameters = new Dictionary<int, bool>();
         [NonSerialized] private List<(float time, string method)> _pending = new List<(float, string)>();
-        [NonSerialized] private int _state;
 
         public float speed { get; set; } = 1f;
-
-        // The name of the last played state (host and tests read it), or null.
-        public string CurrentStateName => _names.TryGetValue(_state, out var n) ? n : null;
 
         public static int StringToHash(string name)
         {
@@ -34,9 +29,7 @@ namespace UnityEngine
             {
                 hash = (hash ^ c) * 16777619;
             }
-            int h = (int)hash;
-            _names[h] = name;
-            return h;
+            return (int)hash;
         }
 
         // Host: when the state is played (or the bool set true), call method after that many seconds
@@ -57,21 +50,9 @@ namespace UnityEngine
             _animators.Clear();
         }
 
-        // Host: the state the animator enters when enabled or rebound (its events fire like a played state's).
-        public string DefaultState { get; set; }
-
         internal override void EngineEnable()
         {
             _animators.Add(this);
-            EnterDefault();
-        }
-
-        private void EnterDefault()
-        {
-            if (!string.IsNullOrEmpty(DefaultState))
-            {
-                Enter(StringToHash(DefaultState), true);
-            }
         }
 
         internal override void EngineDisable()
@@ -89,7 +70,6 @@ namespace UnityEngine
                 return;
             }
             _pending.Clear();
-            _state = hash;
             foreach (var e in specs)
             {
                 _pending.Add((Time.time + e.Delay / Math.Max(speed, 1e-6f), e.Method));
@@ -137,11 +117,6 @@ namespace UnityEngine
         {
             _parameters.Clear();
             _pending.Clear();
-            _state = 0;
-            if (isActiveAndEnabled)
-            {
-                EnterDefault();
-            }
         }
     }
 }
