@@ -12,7 +12,7 @@ internal class SdkLater : MonoBehaviour
     {
         if (_runner == null)
         {
-            var host = new GameObject("SdkStandIns") { hideFlags = HideFlags.HideAndDontSave };
+            var host = new GameObject("SdkStandIns");
             DontDestroyOnLoad(host);
             _runner = host.AddComponent<SdkLater>();
         }

@@ -102,7 +102,6 @@ namespace UnityEngine
 
         internal static void ScheduleDestroy(Object obj, float delay)
         {
-            obj._pendingDestroy = true;
             _pendingDestroys.Add((obj, Time.time + delay));
         }
 
@@ -232,22 +231,13 @@ namespace UnityEngine
 
         public static void SendApplicationPause(bool pause) => SendToAll("OnApplicationPause", pause);
 
-        public static void SendApplicationQuit() => SendToAll("OnApplicationQuit", null);
-
         private static void SendToAll(string method, object arg)
         {
             foreach (var b in Behaviours.ToArray())
             {
                 if (b is MonoBehaviour mb && !mb._destroyed && mb._awoken)
                 {
-                    if (arg == null)
-                    {
-                        MagicMethods.Call(mb, method);
-                    }
-                    else
-                    {
-                        MagicMethods.Call(mb, method, arg);
-                    }
+                    MagicMethods.Call(mb, method, arg);
                 }
             }
         }

@@ -31,7 +31,6 @@ namespace UnityEngine
     public enum LogType
     {
         Error,
-        Assert,
         Warning,
         Log,
         Exception
@@ -61,15 +60,9 @@ namespace UnityEngine
         }
 
         public static void Log(object message) => Write(LogType.Log, message?.ToString() ?? "Null");
-        public static void Log(object message, Object context) => Log(message);
         public static void LogWarning(object message) => Write(LogType.Warning, message?.ToString() ?? "Null");
-        public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => Write(LogType.Error, message?.ToString() ?? "Null");
-        public static void LogError(object message, Object context) => LogError(message);
         public static void LogException(Exception exception) => Write(LogType.Exception, $"{exception.GetType().Name}: {exception.Message}", exception.StackTrace ?? "");
-        public static void LogException(Exception exception, Object context) => LogException(exception);
-
-        public static void LogAssertion(object message) => Write(LogType.Assert, message?.ToString());
 
         internal static void ClearMessages()
         {
@@ -83,16 +76,12 @@ namespace UnityEngine
     public enum NetworkReachability
     {
         NotReachable,
-        ReachableViaCarrierDataNetwork,
         ReachableViaLocalAreaNetwork
     }
 
     public enum SystemLanguage
     {
-        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese,
-        Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian,
-        Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish,
-        Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown, Hungarian = 18
+        English, French
     }
 
     public static class Application
@@ -106,8 +95,6 @@ namespace UnityEngine
 
         // The URLs passed to OpenURL, oldest first (the host and tests read them).
         public static readonly List<string> OpenedUrls = new List<string>();
-
-        public static bool IsQuitRequested { get; private set; }
 
         public static string persistentDataPath => _persistentDataPath ??= DefaultDataPath();
 
@@ -150,7 +137,6 @@ namespace UnityEngine
 
         public static void Quit(int exitCode)
         {
-            IsQuitRequested = true;
             quitting?.Invoke();
         }
 
@@ -159,7 +145,6 @@ namespace UnityEngine
         internal static void ResetState()
         {
             OpenedUrls.Clear();
-            IsQuitRequested = false;
             quitting = null;
             logMessageReceived = null;
             internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
