@@ -9,33 +9,19 @@ namespace TMPro
     public enum TextAlignmentOptions
     {
         TopLeft = 257,
-        Top = 258,
-        TopRight = 260,
-        Left = 513,
-        Center = 514,
-        Right = 516,
-        BottomLeft = 1025,
-        Bottom = 1026,
-        BottomRight = 1028
+        Center = 514
     }
 
     public struct TMP_LinkInfo
     {
         internal string id;
-        internal string linkText;
 
-        public int linkIdFirstCharacterIndex;
         public int linkTextfirstCharacterIndex;
         public int linkTextLength;
 
         public string GetLinkID()
         {
             return id;
-        }
-
-        public string GetLinkText()
-        {
-            return linkText;
         }
     }
 
@@ -76,7 +62,6 @@ namespace TMPro
             int position = 0;
             TMP_LinkInfo open = default;
             bool inLink = false;
-            int linkStart = 0;
             foreach (Match tag in _tags.Matches(source))
             {
                 visible += tag.Index - position;
@@ -87,14 +72,12 @@ namespace TMPro
                 }
                 if (tag.Groups[1].Value == "")
                 {
-                    open = new TMP_LinkInfo { id = tag.Groups[3].Value, linkTextfirstCharacterIndex = visible, linkIdFirstCharacterIndex = tag.Groups[3].Index };
-                    linkStart = position;
+                    open = new TMP_LinkInfo { id = tag.Groups[3].Value, linkTextfirstCharacterIndex = visible };
                     inLink = true;
                 }
                 else if (inLink)
                 {
                     open.linkTextLength = visible - open.linkTextfirstCharacterIndex;
-                    open.linkText = StripTags(source.Substring(linkStart, tag.Index - linkStart));
                     links.Add(open);
                     inLink = false;
                 }
@@ -103,11 +86,6 @@ namespace TMPro
             info.linkInfo = links.ToArray();
             info.linkCount = links.Count;
             return info;
-        }
-
-        private static string StripTags(string source)
-        {
-            return _tags.Replace(source, "");
         }
     }
 

@@ -169,10 +169,7 @@ namespace UnityEngine.Networking
     {
         internal UnityWebRequestAsyncOperation(UnityWebRequest request)
         {
-            webRequest = request;
         }
-
-        public UnityWebRequest webRequest { get; }
     }
 
     public abstract class UploadHandler
@@ -194,12 +191,10 @@ namespace UnityEngine.Networking
 
         public byte[] data => _data;
         public string text => _data == null ? "" : Encoding.UTF8.GetString(_data);
-        public bool isDone { get; private set; }
 
         internal void Receive(byte[] received)
         {
             _data = received ?? new byte[0];
-            isDone = true;
         }
     }
 

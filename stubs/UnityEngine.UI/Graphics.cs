@@ -18,10 +18,6 @@ namespace UnityEngine.UI
     {
         public enum Type
         {
-            Simple,
-            Sliced,
-            Tiled,
-            Filled
         }
 
         private float _fillAmount = 1f;

@@ -41,7 +41,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Button : Selectable, IPointerClickHandler
+    public class Button : Selectable
     {
         [Serializable]
         public class ButtonClickedEvent : UnityEvent
@@ -59,11 +59,6 @@ namespace UnityEngine.UI
             }
             onClick.Invoke();
             return true;
-        }
-
-        public void OnPointerClick(PointerEventData eventData)
-        {
-            Press();
         }
     }
 
@@ -83,15 +78,10 @@ namespace UnityEngine.UI
         public float value
         {
             get => _value;
-            set => Set(value, true);
+            set => Set(value);
         }
 
-        public void SetValueWithoutNotify(float input)
-        {
-            Set(input, false);
-        }
-
-        private void Set(float input, bool notify)
+        private void Set(float input)
         {
             float clamped = Mathf.Clamp(input, minValue, maxValue);
             if (_value == clamped)
@@ -99,23 +89,13 @@ namespace UnityEngine.UI
                 return;
             }
             _value = clamped;
-            if (notify)
-            {
-                onValueChanged.Invoke(clamped);
-            }
+            onValueChanged.Invoke(clamped);
         }
     }
 
     public class InputField : Selectable
     {
-        [Serializable]
-        public class SubmitEvent : UnityEvent<string>
-        {
-        }
-
         private string _text = "";
-
-        public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
 
         public string text
         {
@@ -135,12 +115,6 @@ namespace UnityEngine.UI
         public Vector2 velocity { get; set; }
 
         // Kept as set (by the code, or by the host for a scroll); no content is moved.
-        public Vector2 normalizedPosition
-        {
-            get => _normalizedPosition;
-            set => _normalizedPosition = value;
-        }
-
         public float horizontalNormalizedPosition
         {
             get => _normalizedPosition.x;

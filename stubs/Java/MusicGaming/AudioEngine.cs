@@ -25,7 +25,7 @@ namespace Java.MusicGaming
         {
             if (multiPlayerConfig != null) MultiPlayer = new MultiPlayerUnit(multiPlayerConfig.NbPlayers);
             if (samplerConfig != null) Sampler = new SamplerUnit(samplerConfig.MaxSimultaneousSamples);
-            if (samplingSynthConfig != null) SamplingSynth = new SamplingSynthUnit(samplingSynthConfig.NbTracks);
+            if (samplingSynthConfig != null) SamplingSynth = new SamplingSynthUnit();
             _lastTime = Time.realtimeSinceStartup;
             EngineLoop.FrameEnded += Advance;
             Engines.Add(this);
@@ -80,13 +80,8 @@ namespace Java.MusicGaming
     [JavaClass("com.brarotia.sdk.audioengine.musicgaming.AudioEngineConfig")]
     public class AudioEngineConfig
     {
-        public readonly int NbChannels;
-        public readonly int SharedMode;
-
         public AudioEngineConfig(int nbChannels, int sharedMode)
         {
-            NbChannels = nbChannels;
-            SharedMode = sharedMode;
         }
     }
 
@@ -104,12 +99,10 @@ namespace Java.MusicGaming
     [JavaClass("com.brarotia.sdk.audioengine.musicgaming.SamplerConfig")]
     public class SamplerConfig
     {
-        public readonly int NbSamples;
         public readonly int MaxSimultaneousSamples;
 
         public SamplerConfig(int nbSamples, int maxSimultaneousSamples)
         {
-            NbSamples = nbSamples;
             MaxSimultaneousSamples = maxSimultaneousSamples;
         }
     }
@@ -117,13 +110,8 @@ namespace Java.MusicGaming
     [JavaClass("com.brarotia.sdk.audioengine.musicgaming.SamplingSynthConfig")]
     public class SamplingSynthConfig
     {
-        public readonly int NbTracks;
-        public readonly int MaxPolyphony;
-
         public SamplingSynthConfig(int nbTracks, int maxPolyphony)
         {
-            NbTracks = nbTracks;
-            MaxPolyphony = maxPolyphony;
         }
     }
 }

@@ -11,8 +11,6 @@ namespace Java.MusicGaming
     [JavaClass("com.brarotia.sdk.audioengine.musicgaming.InstrumentConfig")]
     public class InstrumentConfig
     {
-        public readonly string ConfigPath;
-
         private readonly bool _isInternal;
         private readonly string[] _noteFilePaths;
 
@@ -20,7 +18,6 @@ namespace Java.MusicGaming
         public InstrumentConfig(bool isInternal, string configPath, string configFile)
         {
             if (configFile == null || !File.Exists(configFile)) throw new FileNotFoundException(configPath);
-            ConfigPath = configPath;
             _isInternal = isInternal;
             var folder = Path.GetDirectoryName(configPath)?.Replace('\\', '/');
             _noteFilePaths = JObject.Parse(File.ReadAllText(configFile))["notes"]
@@ -44,14 +41,6 @@ namespace Java.MusicGaming
         // "on T N V", "off T N", "pedal T on|off", "all off T", in order (host/test-facing).
         public static readonly List<string> Notes = new List<string>();
 
-        public InstrumentConfig Instrument;
-        public int NbTracks;
-
-        public SamplingSynthUnit(int nbTracks)
-        {
-            NbTracks = nbTracks;
-        }
-
         public InstrumentConfig createInternalInstrument(string resourcePath)
         {
             return new InstrumentConfig(true, resourcePath, AudioFiles.FindResource(resourcePath));
@@ -64,7 +53,6 @@ namespace Java.MusicGaming
 
         public void load(InstrumentConfig instrumentConfig)
         {
-            Instrument = instrumentConfig;
         }
 
         public void playNote(int trackIndex, int noteNumber, int velocity)
@@ -89,7 +77,6 @@ namespace Java.MusicGaming
 
         public void setNumberOfTracks(int nbTracks)
         {
-            NbTracks = nbTracks;
         }
     }
 }
