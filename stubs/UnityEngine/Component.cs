@@ -117,12 +117,10 @@ namespace UnityEngine
                 Debug.LogError($"Coroutine couldn't be started because the the game object '{name}' is inactive!");
                 return null;
             }
-            return Coroutine.Start(this, routine, null);
+            return Coroutine.Start(this, routine);
         }
 
         public void StopCoroutine(Coroutine routine) => routine?.Stop();
-
-        public void StopCoroutine(IEnumerator routine) => Coroutine.StopWhere(c => c.Owner == this && c.Root == routine);
 
         public void StopAllCoroutines() => Coroutine.StopWhere(c => c.Owner == this);
 
@@ -155,8 +153,6 @@ namespace UnityEngine
             return found;
         }
 
-        internal static bool Has(Object target, string name) => Find(target.GetType(), name, 0) != null;
-
         internal static void Call(Object target, string name, params object[] args)
         {
             var method = Find(target.GetType(), name, args.Length);
@@ -167,7 +163,7 @@ namespace UnityEngine
             var result = Invoke(target, method, args);
             if (result is IEnumerator routine && target is MonoBehaviour mb && !mb._destroyed && mb.gameObject.activeInHierarchy)
             {
-                Coroutine.Start(mb, routine, name);
+                Coroutine.Start(mb, routine);
             }
         }
 

@@ -19,17 +19,15 @@ namespace UnityEngine
         private float _waitUntil;
 
         internal MonoBehaviour Owner { get; private set; }
-        internal IEnumerator Root { get; private set; }
-        internal string MethodName { get; private set; }
         internal bool Done { get; private set; }
 
         private Coroutine()
         {
         }
 
-        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
-            var c = new Coroutine { Owner = owner, Root = routine, MethodName = methodName };
+            var c = new Coroutine { Owner = owner };
             c._stack.Push(routine);
             _running.Add(c);
             c.Advance();
@@ -90,8 +88,6 @@ namespace UnityEngine
             {
                 case WaitForSeconds _:
                     return Time.time >= _waitUntil;
-                case WaitForSecondsRealtime _:
-                    return Time.realtimeSinceStartup >= _waitUntil;
                 case CustomYieldInstruction custom:
                     return !custom.keepWaiting;
                 case AsyncOperation op:
@@ -140,9 +136,6 @@ namespace UnityEngine
                 {
                     case WaitForSeconds w:
                         _waitUntil = Time.time + w.Seconds;
-                        return;
-                    case WaitForSecondsRealtime w:
-                        _waitUntil = Time.realtimeSinceStartup + w.waitTime;
                         return;
                     case CustomYieldInstruction _:
                         // Checked from the next frame on, like Unity (a yield never resumes in the same call).
@@ -204,35 +197,6 @@ namespace UnityEngine
         }
     }
 
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        public float waitTime { get; set; }
-
-        private float _until = -1f;
-
-        public WaitForSecondsRealtime(float time)
-        {
-            waitTime = time;
-        }
-
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (_until < 0f)
-                {
-                    _until = Time.realtimeSinceStartup + waitTime;
-                }
-                if (Time.realtimeSinceStartup < _until)
-                {
-                    return true;
-                }
-                _until = -1f;
-                return false;
-            }
-        }
-    }
-
     public sealed class WaitUntil : CustomYieldInstruction
     {
         private readonly Func<bool> _predicate;
@@ -261,34 +225,10 @@ namespace UnityEngine
     public partial class AsyncOperation : YieldInstruction
     {
         private bool _isDone;
-        private float _progress;
-        private Action<AsyncOperation> _completed;
 
         public virtual bool isDone => _isDone;
 
-        public virtual float progress
-        {
-            get => _isDone ? 1f : _progress;
-            protected internal set => _progress = value;
-        }
-
         public bool allowSceneActivation { get; set; } = true;
-
-        public event Action<AsyncOperation> completed
-        {
-            add
-            {
-                if (_isDone)
-                {
-                    value(this);
-                }
-                else
-                {
-                    _completed += value;
-                }
-            }
-            remove => _completed -= value;
-        }
 
         protected internal void Complete()
         {
@@ -297,7 +237,6 @@ namespace UnityEngine
                 return;
             }
             _isDone = true;
-            _completed?.Invoke(this);
         }
     }
 }

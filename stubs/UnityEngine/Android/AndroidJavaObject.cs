@@ -63,24 +63,9 @@ namespace UnityEngine
             return FromJava<T>(Invoke(methodName, true, typeof(T), args));
         }
 
-        public T Get<T>(string fieldName)
-        {
-            return FromJava<T>(GetValue(fieldName, false));
-        }
-
         public T GetStatic<T>(string fieldName)
         {
             return FromJava<T>(GetValue(fieldName, true));
-        }
-
-        public void Set<T>(string fieldName, T value)
-        {
-            SetValue(fieldName, false, value);
-        }
-
-        public void SetStatic<T>(string fieldName, T value)
-        {
-            SetValue(fieldName, true, value);
         }
 
         public void Dispose()
@@ -114,15 +99,6 @@ namespace UnityEngine
             var member = Field(fieldName, isStatic);
             var target = isStatic ? null : _instance;
             return member is FieldInfo field ? field.GetValue(target) : ((PropertyInfo) member).GetValue(target);
-        }
-
-        private void SetValue(string fieldName, bool isStatic, object value)
-        {
-            var member = Field(fieldName, isStatic);
-            var target = isStatic ? null : _instance;
-            value = ToJava(new[] { value })[0];
-            if (member is FieldInfo field) field.SetValue(target, value);
-            else ((PropertyInfo) member).SetValue(target, value);
         }
 
         // Void asks a void method; a primitive or string asks that very type; AndroidJavaObject any object.

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Events: UnityAction delegates and UnityEvent with runtime and persistent (copied with prefabs) listeners.
+// Stand-in for Unity's UnityEngine.Events: UnityAction delegates and UnityEvent with persistent (copied with prefabs) listeners.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -6,10 +6,7 @@ using System.Reflection;
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
     // A listener wired like in the editor: a target object and a method name (remapped when a prefab is copied).
     [Serializable]
@@ -23,25 +20,9 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         [SerializeField] private List<PersistentCall> _persistentCalls = new List<PersistentCall>();
-        [NonSerialized] private List<Delegate> _runtimeCalls = new List<Delegate>();
-
-        private List<Delegate> Runtime => _runtimeCalls ??= new List<Delegate>();
 
         // Host: wire a listener the way a scene would (target's method by name, public or not).
         public void AddPersistentListener(Object target, string methodName) => _persistentCalls.Add(new PersistentCall { target = target, methodName = methodName });
-
-        public void RemoveAllListeners() => Runtime.Clear();
-
-        protected void AddCall(Delegate call) => Runtime.Add(call);
-
-        protected void RemoveCall(Delegate call)
-        {
-            int i = Runtime.LastIndexOf(call);
-            if (i >= 0)
-            {
-                Runtime.RemoveAt(i);
-            }
-        }
 
         protected void InvokeAll(params object[] args)
         {
@@ -62,10 +43,6 @@ namespace UnityEngine.Events
                 }
                 Call(() => method.Invoke(p.target, method.GetParameters().Length == 0 ? null : args));
             }
-            foreach (var d in Runtime.ToArray())
-            {
-                Call(() => d.DynamicInvoke(args));
-            }
         }
 
         private static void Call(Action action)
@@ -84,32 +61,12 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
-        public void AddListener(UnityAction call) => AddCall(call);
-        public void RemoveListener(UnityAction call) => RemoveCall(call);
         public void Invoke() => InvokeAll();
     }
 
     [Serializable]
     public class UnityEvent<T0> : UnityEventBase
     {
-        public void AddListener(UnityAction<T0> call) => AddCall(call);
-        public void RemoveListener(UnityAction<T0> call) => RemoveCall(call);
         public void Invoke(T0 arg0) => InvokeAll(arg0);
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call) => AddCall(call);
-        public void RemoveListener(UnityAction<T0, T1> call) => RemoveCall(call);
-        public void Invoke(T0 arg0, T1 arg1) => InvokeAll(arg0, arg1);
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1, T2> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1, T2> call) => AddCall(call);
-        public void RemoveListener(UnityAction<T0, T1, T2> call) => RemoveCall(call);
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2) => InvokeAll(arg0, arg1, arg2);
     }
 }

@@ -7,23 +7,17 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode
     {
-        Single,
-        Additive
+        Single
     }
 
     public struct Scene
     {
         internal int Index;
-        internal bool Loaded;
 
         public int buildIndex => Index;
-        public string name => SceneManager.NameOf(Index);
-        public bool isLoaded => Loaded;
 
         public GameObject[] GetRootGameObjects() => EngineLoop.GameObjects.Where(g => !g._destroyed && g.transform.parent == null && !g._dontDestroyOnLoad && !g._isPrefab).ToArray();
 
-        public static bool operator ==(Scene a, Scene b) => a.Index == b.Index;
-        public static bool operator !=(Scene a, Scene b) => a.Index != b.Index;
         public override bool Equals(object obj) => obj is Scene s && s.Index == Index;
         public override int GetHashCode() => Index;
     }
@@ -39,39 +33,15 @@ namespace UnityEngine.SceneManagement
         // Host: the code that builds the scene of that build index (it runs with Awake held back until it returns).
         public static void RegisterScene(int buildIndex, string name, Action build) => _scenes[buildIndex] = (name, build);
 
-        internal static string NameOf(int index) => _scenes.TryGetValue(index, out var s) ? s.name : "";
+        public static Scene GetActiveScene() => new Scene { Index = _active };
 
-        public static Scene GetActiveScene() => new Scene { Index = _active, Loaded = _active >= 0 };
-
-        public static Scene GetSceneByBuildIndex(int buildIndex) => new Scene { Index = buildIndex, Loaded = buildIndex == _active };
-
-        private static int IndexOf(string name)
-        {
-            foreach (var pair in _scenes)
-            {
-                if (pair.Value.name == name || pair.Value.name.EndsWith("/" + name))
-                {
-                    return pair.Key;
-                }
-            }
-            return -1;
-        }
+        public static Scene GetSceneByBuildIndex(int buildIndex) => new Scene { Index = buildIndex };
 
         public static void LoadScene(int sceneBuildIndex) => LoadScene(sceneBuildIndex, LoadSceneMode.Single);
-
-        public static void LoadScene(string sceneName) => LoadScene(IndexOf(sceneName), LoadSceneMode.Single);
-
-        public static void LoadScene(string sceneName, LoadSceneMode mode) => LoadScene(IndexOf(sceneName), mode);
 
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) => Queue(sceneBuildIndex, mode);
 
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => Queue(sceneBuildIndex, LoadSceneMode.Single);
-
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) => Queue(sceneBuildIndex, mode);
-
-        public static AsyncOperation LoadSceneAsync(string sceneName) => Queue(IndexOf(sceneName), LoadSceneMode.Single);
-
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => Queue(IndexOf(sceneName), mode);
 
         private static AsyncOperation Queue(int index, LoadSceneMode mode)
         {
@@ -81,7 +51,6 @@ namespace UnityEngine.SceneManagement
                 return null;
             }
             var op = new AsyncOperation();
-            op.progress = 0.9f;
             _pending.Add((index, mode, op));
             return op;
         }
