@@ -71,8 +71,6 @@ namespace UnityEngine
 
         private bool ActiveSelfChain => _activeSelf && (_transform.parent == null || _transform.parent.gameObject.ActiveSelfChain);
 
-        public SceneManagement.Scene scene => SceneManagement.SceneManager.GetActiveScene();
-
         public void SetActive(bool value)
         {
             if (_activeSelf == value || _destroyed)
@@ -182,22 +180,11 @@ namespace UnityEngine
             return null;
         }
 
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
-            bool received = false;
             foreach (var mb in GetComponents<MonoBehaviour>())
             {
-                received |= MagicMethods.Send(mb, methodName, value);
-            }
-            if (!received && options == SendMessageOptions.RequireReceiver)
-            {
-                Debug.LogError($"SendMessage {methodName} has no receiver!");
+                MagicMethods.Send(mb, methodName, value);
             }
         }
 
@@ -205,7 +192,6 @@ namespace UnityEngine
 
     public enum SendMessageOptions
     {
-        RequireReceiver,
         DontRequireReceiver
     }
 }

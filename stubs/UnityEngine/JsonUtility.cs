@@ -88,16 +88,6 @@ namespace UnityEngine
             return obj;
         }
 
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            if (string.IsNullOrEmpty(json))
-            {
-                return;
-            }
-            JsonConvert.PopulateObject(json, objectToOverwrite, _settings);
-            Normalize(objectToOverwrite, 0);
-        }
-
         private class UnityFieldResolver : DefaultContractResolver
         {
             internal static bool IsSerializableType(Type t, int depth = 0)

@@ -116,12 +116,6 @@ namespace UnityEngine
 
         internal virtual void SetLocalPosition(Vector3 value) => _localPosition = value;
 
-        public Quaternion localRotation
-        {
-            get => _localRotation;
-            set => _localRotation = value;
-        }
-
         public Vector3 localScale
         {
             get => _localScale;

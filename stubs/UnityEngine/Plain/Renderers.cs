@@ -3,7 +3,6 @@ namespace UnityEngine
 {
     public class Renderer : Component
     {
-        public bool enabled { get; set; } = true;
         public int sortingOrder { get; set; }
         public Material sharedMaterial { get; set; }
 
@@ -39,15 +38,7 @@ namespace UnityEngine
 
     public enum TextAnchor
     {
-        UpperLeft,
-        UpperCenter,
-        UpperRight,
-        MiddleLeft,
-        MiddleCenter,
-        MiddleRight,
-        LowerLeft,
-        LowerCenter,
-        LowerRight
+        MiddleCenter
     }
 
     [RequireComponent(typeof(MeshRenderer))]
@@ -62,48 +53,20 @@ namespace UnityEngine
 
     public sealed class ParticleSystem : Component
     {
-        private bool _playing;
-        private bool _hasParticles;
         private Color _startColor = Color.white;
 
-        public bool isPlaying => _playing;
         public MainModule main => new MainModule(this);
 
-        // Stopped systems keep their particles until Clear.
-        public bool IsAlive()
-        {
-            return _playing || _hasParticles;
-        }
-
-        // Play/Stop/Clear act on the child systems too, as Unity's withChildren default does.
         public void Play(bool withChildren = true)
         {
-            foreach (ParticleSystem system in Systems(withChildren))
-            {
-                system._playing = true;
-                system._hasParticles = true;
-            }
         }
 
         public void Stop(bool withChildren = true)
         {
-            foreach (ParticleSystem system in Systems(withChildren))
-            {
-                system._playing = false;
-            }
         }
 
         public void Clear(bool withChildren = true)
         {
-            foreach (ParticleSystem system in Systems(withChildren))
-            {
-                system._hasParticles = false;
-            }
-        }
-
-        private ParticleSystem[] Systems(bool withChildren)
-        {
-            return withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
         }
 
         public struct MinMaxGradient

@@ -21,7 +21,6 @@ namespace UnityEngine
     public class RenderTexture : Texture
     {
         private static readonly List<RenderTexture> _free = new List<RenderTexture>();
-        private bool _created;
 
         public RenderTexture(int width, int height, int depth)
         {
@@ -29,20 +28,13 @@ namespace UnityEngine
             this.height = height;
         }
 
-        public bool IsCreated()
-        {
-            return _created;
-        }
-
         public bool Create()
         {
-            _created = true;
             return true;
         }
 
         public void Release()
         {
-            _created = false;
         }
 
         // A temporary texture of the same size is taken back from the free list, like Unity's pool.
@@ -72,7 +64,6 @@ namespace UnityEngine
 
     public sealed class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
         public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; }
@@ -93,7 +84,6 @@ namespace UnityEngine
             // Unity's pivot argument is normalized; the sprite keeps it in pixels.
             return new Sprite
             {
-                texture = texture,
                 rect = rect,
                 pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height),
                 pixelsPerUnit = pixelsPerUnit
@@ -118,23 +108,12 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        private readonly Dictionary<int, Texture> _textures = new Dictionary<int, Texture>();
-
-        public Shader shader { get; set; }
-
         public Material(Shader shader)
         {
-            this.shader = shader;
         }
 
         public void SetTexture(int nameID, Texture value)
         {
-            _textures[nameID] = value;
-        }
-
-        public Texture GetTexture(int nameID)
-        {
-            return _textures.TryGetValue(nameID, out Texture texture) ? texture : null;
         }
     }
 
@@ -144,12 +123,6 @@ namespace UnityEngine
 
         public Font()
         {
-        }
-
-        public Font(string name)
-        {
-            this.name = name;
-            material = new Material((Shader)null);
         }
     }
 
