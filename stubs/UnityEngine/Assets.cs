@@ -25,11 +25,6 @@ namespace UnityEngine
     {
         private readonly byte[] _bytes;
 
-        public TextAsset(string text)
-        {
-            _bytes = Encoding.UTF8.GetBytes(text ?? "");
-        }
-
         public TextAsset(byte[] bytes, string name)
         {
             _bytes = bytes;

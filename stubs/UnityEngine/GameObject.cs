@@ -87,7 +87,7 @@ namespace UnityEngine
         {
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (var needed in new[] { req.m_Type0, req.m_Type1 })
+                foreach (var needed in new[] { req.m_Type0 })
                 {
                     if (needed != null && needed != type && GetComponent(needed) == null)
                     {

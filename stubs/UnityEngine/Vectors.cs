@@ -114,16 +114,6 @@ namespace UnityEngine
 
         public static Quaternion identity => new Quaternion(0f, 0f, 0f, 1f);
 
-        // Unity's convention: rotation about Z, then X, then Y (degrees).
-        public static Quaternion Euler(float ex, float ey, float ez)
-        {
-            const double half = Math.PI / 360.0;
-            var qx = new Quaternion((float)Math.Sin(ex * half), 0f, 0f, (float)Math.Cos(ex * half));
-            var qy = new Quaternion(0f, (float)Math.Sin(ey * half), 0f, (float)Math.Cos(ey * half));
-            var qz = new Quaternion(0f, 0f, (float)Math.Sin(ez * half), (float)Math.Cos(ez * half));
-            return qy * qx * qz;
-        }
-
         public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
 
         public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(
