@@ -12,12 +12,6 @@ namespace DrumsScripts.Event
         public string product_identifier;
         public string receipt;
 
-        public ReceiptEvent(string productIdentifier, string receipt)
-        {
-            product_identifier = productIdentifier;
-            this.receipt = receipt;
-        }
-
         public string ToJSONString()
         {
             return JsonUtility.ToJson(this);
