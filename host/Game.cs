@@ -44,10 +44,7 @@ namespace DrumsHost
                 Application.logMessageReceived += (message, trace, type) => Console.Error.WriteLine(trace);
             }
             Resources.DataFolder = Options.ResourcesPath;
-            if (Options.Server != null)
-            {
-                UnityEngine.Networking.UnityWebRequest.ServerOverride = Options.Server;
-            }
+            UnityEngine.Networking.UnityWebRequest.ServerOverride = Options.Server;
             Scenes.Register(Options);
             SceneManager.LoadNow(0);
             EngineLoop.Step(FrameTime);
@@ -58,8 +55,21 @@ namespace DrumsHost
             EngineLoop.Run(seconds, FrameTime);
         }
 
-        // Plays one command line and returns what it prints.
+        // Plays one command line and returns what it prints: a command that fails prints one line and the game goes on.
         public string Execute(string line)
+        {
+            try
+            {
+                return Play(line);
+            }
+            catch (Exception e)
+            {
+                var cause = e is TargetInvocationException { InnerException: not null } ? e.InnerException : e;
+                return "failed: " + line.Trim() + ": " + cause.GetType().Name + ": " + cause.Message + "\n";
+            }
+        }
+
+        private string Play(string line)
         {
             var words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0 || words[0].StartsWith("#"))
@@ -82,6 +92,8 @@ namespace DrumsHost
                 case "release":
                     EventSystem.SendPointerUp(Find(argument));
                     break;
+                case "swipe":
+                    return Swipe(argument);
                 case "back":
                     Input.PressKey(KeyCode.Escape);
                     break;
@@ -130,12 +142,32 @@ namespace DrumsHost
             {
                 return "not shown: " + typeName + "\n";
             }
-            var method = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                .First(m => m.Name == methodName);
+            var method = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public).FirstOrDefault(m => m.Name == methodName);
+            if (method == null)
+            {
+                return "no public handler: " + parts[0] + "\n";
+            }
             var arguments = method.GetParameters()
                 .Select(p => Convert(parts.Length > 1 ? parts[1] : null, p.ParameterType))
                 .ToArray();
             method.Invoke(target, arguments);
+            return "";
+        }
+
+        // A finger swiped across the screen: down, moved, up, one frame each, read by the game through Input.touches.
+        private string Swipe(string direction)
+        {
+            if (direction != "left" && direction != "right")
+            {
+                return "swipe left or swipe right\n";
+            }
+            var from = new Vector2(540, 960);
+            var to = from + new Vector2(direction == "left" ? -200 : 200, 0);
+            foreach (var (phase, position) in new[] { (TouchPhase.Began, from), (TouchPhase.Moved, to), (TouchPhase.Ended, to) })
+            {
+                Input.QueueTouches(new Touch { fingerId = 0, phase = phase, position = position });
+                EngineLoop.Step(FrameTime);
+            }
             return "";
         }
 
@@ -154,9 +186,26 @@ namespace DrumsHost
                    ?? throw new ArgumentException("no shown object named " + name);
         }
 
+        // What a player can see and touch: active, enabled, and under no switched-off canvas (a hidden screen's).
         private static IEnumerable<T> Live<T>() where T : Object
         {
-            return Object.FindObjectsOfType<T>().Where(c => c is Component component && component.gameObject.activeInHierarchy);
+            return Object.FindObjectsOfType<T>().Where(c => c is Component component && IsSeen(component));
+        }
+
+        private static bool IsSeen(Component component)
+        {
+            if (!component.gameObject.activeInHierarchy || component is Behaviour { enabled: false })
+            {
+                return false;
+            }
+            for (var node = component.transform; node != null; node = node.parent)
+            {
+                if (node.GetComponent<Canvas>() is { enabled: false })
+                {
+                    return false;
+                }
+            }
+            return true;
         }
 
         // The visible screens with their texts, and an open popup.

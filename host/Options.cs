@@ -4,14 +4,14 @@ using System.IO;
 namespace DrumsHost
 {
     /// <summary>
-    /// The host's command line: --data FOLDER (persistentDataPath), --server URL (the servers' stand-in),
+    /// The host's command line: --data FOLDER (persistentDataPath), --server URL (the servers' stand-in, else DRUMS_SERVER),
     /// --demo audio|gameevent|listview|benchmark03 (a demo screen instead of the game), --godmode, --fps.
     /// </summary>
     public class Options
     {
         public string DataPath = Path.Combine(AppContext.BaseDirectory, "data");
         public string ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
-        public string Server;
+        public string Server = Environment.GetEnvironmentVariable("DRUMS_SERVER");
         public string Demo;
         public bool GodMode;
         public bool Fps;

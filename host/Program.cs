@@ -5,7 +5,7 @@ namespace DrumsHost
     /// <summary>
     /// The start: builds scene 0 like Unity loading the first scene, then plays the commands read from standard input,
     /// one a line (wait N, click Type.Method [arg] or click ButtonName, press NAME, release NAME, back, focus on|off,
-    /// pause on|off, network on|off, popup ACTION, screen, quit).
+    /// swipe left|right, pause on|off, network on|off, popup ACTION, screen, quit).
     /// </summary>
     public static class Program
     {

@@ -124,8 +124,8 @@ namespace DrumsTests.Jobs
                     "wait 2", "back", "wait 1", "click PauseScreen.OnCatalogueClicked", "wait 1");
                 foreach (var wait in new[] { "wait 2", "wait 20" })
                 {
-                    session.Run("click CatalogueRowSheetViewBehaviour.OnPlayClicked @Basic Beat", "wait 1", "click DifficultySelectionScreenBehaviour.OnEasyClicked",
-                        wait, "back", "wait 1", "click PauseScreen.OnCatalogueClicked", "wait 1");
+                    session.Run(wait, "click CatalogueRowSheetViewBehaviour.OnPlayClicked @Basic Beat", "wait 1", "click DifficultySelectionScreenBehaviour.OnEasyClicked",
+                        "wait 2", "back", "wait 1", "click PauseScreen.OnCatalogueClicked", "wait 1");
                 }
                 // The first show waits for the screen's Start, which shows it again through the store offer's Show().
                 Assert.Equal(new[] { "subscription_splash_display", "subscription_splash_display", "user_click_buy", "ad_displayed" },
