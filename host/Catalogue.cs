@@ -27,6 +27,11 @@ namespace DrumsHost
             var sheetRow = (CatalogueRowSheetViewBehaviour)Blank.Get(cell, "_catalogueRowSheetViewBehaviourPrefab");
             Blank.Set(sheetRow, "_stars", Enumerable.Range(1, 3).Select(i => Blank.Make<Image>("Star" + i, sheetRow)).ToList());
             Blank.Wire((Button)Blank.Get(sheetRow, "_rowButton"), sheetRow, nameof(CatalogueRowSheetViewBehaviour.OnPlayClicked));
+            var badge = (GameObject)Blank.Get(sheetRow, "_badgeNewVisibility");
+            badge.name = "NewBadge";
+            badge.AddComponent<Image>();
+            var storeRow = (CatalogueRowStoreViewBehaviour)Blank.Get(cell, "_catalogueRowStoreViewBehaviourPrefab");
+            ((Image)Blank.Get(storeRow, "_rowImage")).name = "StoreRow";
             table.CellPrefab = cell.gameObject;
         }
     }

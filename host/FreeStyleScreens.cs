@@ -90,7 +90,9 @@ namespace DrumsHost
             var cell = Blank.Prefab<TableViewCell>("FreeStyleCatalogueCell");
             var wrapper = cell.gameObject.AddComponent<FreeStyleCatalogueRowWrapperViewBehaviour>();
             Blank.Set(wrapper, "_freeStyleCatalogueRowViewBehaviourPrefab", row);
-            Blank.Set(wrapper, "_catalogueRowStoreViewBehaviourPrefab", Blank.Prefab<CatalogueRowStoreViewBehaviour>("FreeStyleCatalogueStoreRow"));
+            var storeRow = Blank.Prefab<CatalogueRowStoreViewBehaviour>("FreeStyleCatalogueStoreRow");
+            ((Image)Blank.Get(storeRow, "_rowImage")).name = "StoreRow";
+            Blank.Set(wrapper, "_catalogueRowStoreViewBehaviourPrefab", storeRow);
             table.CellPrefab = cell.gameObject;
             Blank.Button(screen, "FreeStyleCatalogueBackButton", screen, "OnBackClicked");
             Blank.Make<AudioMonitor>("Audio", screen);

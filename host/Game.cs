@@ -5,6 +5,9 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using DrumsScripts.Common.TableView;
+using DrumsScripts.InGame;
+using DrumsScripts.InGameNote;
 using DrumsScripts.Screen;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -137,7 +140,7 @@ namespace DrumsHost
             var typeName = parts[0].Substring(0, dot);
             var methodName = parts[0].Substring(dot + 1);
             var target = Live<MonoBehaviour>().LastOrDefault(b => b.GetType().Name == typeName &&
-                (text == null || Texts(b.gameObject).Any(t => t.EndsWith("=" + text))));
+                (text == null || Seen(b.gameObject).Any(t => t.EndsWith("=" + text))));
             if (target == null)
             {
                 return "not shown: " + typeName + "\n";
@@ -200,7 +203,7 @@ namespace DrumsHost
             }
             for (var node = component.transform; node != null; node = node.parent)
             {
-                if (node.GetComponent<Canvas>() is { enabled: false })
+                if (node.GetComponent<Canvas>() is { enabled: false } || IsSpareCell(node))
                 {
                     return false;
                 }
@@ -208,14 +211,25 @@ namespace DrumsHost
             return true;
         }
 
+        // A table view taller than its rows keeps cells that it never lays out: they show no row.
+        private static bool IsSpareCell(Transform node)
+        {
+            var table = node.GetComponent<TableViewCell>() != null ? node.parent?.parent?.parent?.GetComponent<TableView>() : null;
+            return table != null && ((List<GameObject>)Blank.Get(table, "_reusableCells")).IndexOf(node.gameObject) >= table.TableViewDelegate.NumberOfRows();
+        }
+
         // The visible screens with their texts, and an open popup.
         public string Describe()
         {
             var text = new StringBuilder();
-            foreach (var screen in Live<MonoBehaviour>().Where(IsShownScreen))
+            // A demo scene is shown whole: each of its root objects.
+            var screens = Options.Demo != null
+                ? Live<Transform>().Where(t => t.parent == null).Select(t => (name: t.name, root: t.gameObject))
+                : Live<MonoBehaviour>().Where(IsShownScreen).Select(s => (name: s.GetType().Name, root: s.gameObject));
+            foreach (var (name, root) in screens)
             {
-                text.Append("[").Append(screen.GetType().Name).Append("]");
-                foreach (var label in Texts(screen.gameObject))
+                text.Append("[").Append(name).Append("]");
+                foreach (var label in Seen(root))
                 {
                     text.Append(" | ").Append(label);
                 }
@@ -240,21 +254,50 @@ namespace DrumsHost
             return name.EndsWith("Screen") || name.EndsWith("ScreenBehavior") || name.EndsWith("ScreenBehaviour") || name.EndsWith("ConsentDialog");
         }
 
-        private static IEnumerable<string> Texts(GameObject root)
+        // What a player sees of a screen: its texts, then pictures (with a partial fill), sliders, the notes coming down
+        // and the lit drum.
+        private static IEnumerable<string> Seen(GameObject root)
         {
-            foreach (var component in root.GetComponentsInChildren<Component>())
+            return root.GetComponentsInChildren<Component>().Where(IsSeen)
+                .OrderBy(c => c is Text || c is TMPro.TMP_Text ? 0 : 1).Select(Seen).Where(seen => seen != null);
+        }
+
+        private static string Seen(Component component)
+        {
+            return component switch
             {
-                string value = component switch
-                {
-                    Text text when text.enabled => text.text,
-                    TMPro.TMP_Text tmp when tmp.enabled => tmp.text,
-                    _ => null
-                };
-                if (!string.IsNullOrEmpty(value))
-                {
-                    yield return component.name + "=" + value.Replace("\n", " ");
-                }
-            }
+                Text text when text.text != "" => text.name + "=" + text.text.Replace("\n", " "),
+                TMPro.TMP_Text tmp when !string.IsNullOrEmpty(tmp.text) => tmp.name + "=" + tmp.text.Replace("\n", " "),
+                Image image => image.name + Details(image.sprite?.name, image.fillAmount < 1 ? "fill " + Number(image.fillAmount) : null, IsLit(image) ? "lit" : null),
+                Slider slider => slider.name + Details(slider.value < slider.maxValue ? "value " + Number(slider.value) + " of " + Number(slider.maxValue) : null),
+                NoteView note => "note on Drum" + note.DrumViewModel.Id + " in " + Number(TimeToLine(note)) + " s",
+                _ => null
+            };
+        }
+
+        // A drum that the tutorial lights up (its animator's highlight).
+        private static bool IsLit(Image image)
+        {
+            return image.GetComponent<DrumView>() != null && image.GetComponent<Animator>().GetBool(Animator.StringToHash("tutoHighlight"));
+        }
+
+        private static string Details(params string[] details)
+        {
+            var shown = details.Where(d => !string.IsNullOrEmpty(d)).ToArray();
+            return shown.Length == 0 ? "" : " (" + string.Join(", ", shown) + ")";
+        }
+
+        private static string Number(float value)
+        {
+            return value.ToString("0.##", CultureInfo.InvariantCulture);
+        }
+
+        // A note moves down its column with the notes' parent and reaches the line at the bottom of the display zone.
+        private static float TimeToLine(NoteView note)
+        {
+            var height = (float)Blank.Get(Object.FindObjectOfType<InGameScreenBehaviour>(), "_displayHeight");
+            var above = note.transform.localPosition.y + note.transform.parent.localPosition.y + height / 2;
+            return Math.Max(0, above / height * PlayScreens.AnticipationTime);
         }
     }
 }

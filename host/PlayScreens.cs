@@ -58,6 +58,11 @@ namespace DrumsHost
             Blank.Set(screen, "_drums", Drums.Select(id => Part<DrumView>("Drum" + id, drums, drum =>
             {
                 drum.gameObject.AddComponent<Animator>();
+                // The drum's picture on its own object; the next-note mark that the game never shows.
+                Blank.Set(drum, "_image", drum.gameObject.AddComponent<Image>());
+                var nextNote = Blank.Make<Image>("Drum" + id + "NextNote", drum);
+                nextNote.gameObject.SetActive(false);
+                Blank.Set(drum, "_nextNoteImage", nextNote);
                 Blank.Set(drum, "_inGameScreenBehaviour", screen);
                 Blank.Set(drum, "_drumId", id);
             })).ToList());
