@@ -98,7 +98,7 @@ namespace DrumsHost
             Blank.Set(graph, "_inAppEventSenderIos", Inactive(Blank.Make<InAppEventSenderIOS>("InAppEventSenderIOS")));
             Blank.Set(graph, "_drumColorManager", Inactive(DrumColors()));
             graph.InternalMoPubWrapper = MoPub();
-            graph.InternalConsentDialog = Inactive(Blank.Make<BRAROTIAConsentDialog>("ConsentDialog"));
+            graph.InternalConsentDialog = DialogScreens.ConsentDialog();
             ScreenManagers.BuildScreens(graph.InternalScreenManagerBehaviour);
         }
 
