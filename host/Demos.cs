@@ -18,9 +18,6 @@ namespace DrumsHost
     /// </summary>
     public static class Demos
     {
-        // The game events end point of the demo's GameEventSettings asset (the servers' stand-in answers it).
-        private const string EventsEndPoint = "https://events.drums.invalid/v1/events";
-
         private static readonly Dictionary<string, Action> Builders = new Dictionary<string, Action>
         {
             ["audio"] = BuildAudio,
@@ -40,18 +37,22 @@ namespace DrumsHost
             return true;
         }
 
-        // The screen with its audio engine factory; the samples and music are the shipped resources it names.
+        // The screen with its audio engine factory; the samples and music are the shipped resources it names. The loading
+        // message sits in the loading container, shown while something loads.
         private static void BuildAudio()
         {
-            Blank.Make<AudioDemoScreen>("AudioDemoScreen");
+            var screen = Blank.Make<AudioDemoScreen>("AudioDemoScreen");
+            var container = (GameObject)Blank.Get(screen, "_loadingContainer");
+            ((Text)Blank.Get(screen, "_loadingMessage")).transform.SetParent(container.transform, false);
+            container.SetActive(false);
         }
 
         // The sender with its settings asset, and the screen with its input fields as the scene fills them in.
         private static void BuildGameEvent()
         {
             var sender = Blank.Make<GameEventSender>("GameEventSender");
-            sender.InternalGameEventSettings.EndPointUrlForProduction = EventsEndPoint;
-            sender.InternalGameEventSettings.EndPointUrlForDevelopment = EventsEndPoint;
+            sender.InternalGameEventSettings.EndPointUrlForProduction = Scenes.EventsEndPoint;
+            sender.InternalGameEventSettings.EndPointUrlForDevelopment = Scenes.EventsEndPoint;
             var screen = Blank.Make<GameEventDemoScreen>("GameEventDemoScreen");
             ((InputField)Blank.Get(screen, "_inputEventType")).text = "demo_custom_event";
             ((InputField)Blank.Get(screen, "_inputValue")).text = "demo custom value";

@@ -29,8 +29,8 @@ namespace DrumsHost
     /// </summary>
     public static class Scenes
     {
-        // The game events end point of the GameEventSettings asset (the servers' stand-in answers it).
-        private const string EventsEndPoint = "https://events.drums.invalid/v1/events";
+        // The game events end point of the GameEventSettings asset (a route of the servers' stand-in).
+        public const string EventsEndPoint = "https://events.example/v1/events";
 
         private static readonly string[] SheetIds = { "basic_beat", "steady_groove", "bonus_groove", "premium_fill" };
 
@@ -113,7 +113,6 @@ namespace DrumsHost
         {
             var wrapper = Blank.Make<BRAROTIAMoPubWrapper>("MoPubWrapper");
             wrapper.Configuration.Interstitials = true;
-            wrapper.Configuration.Banners = true;
             wrapper.Configuration.RewardedVideos = true;
             wrapper.PlacementsContainer.ApplicationPlacements = new List<Placement>
             {

@@ -188,15 +188,8 @@ namespace DrumsServer
 
         private ServerResponse Route(ServerRequest request)
         {
-            var route = _routes.FirstOrDefault(r => r.Host == request.Host && r.Path == request.Path);
-            if (route.Handler == null)
-            {
-                route = _routes.FirstOrDefault(r => r.Path == request.Path);
-            }
-            if (route.Handler == null && request.Method == "POST" && request.Path.EndsWith("/events", StringComparison.Ordinal))
-            {
-                route.Handler = ReceiveEvents;
-            }
+            // The server's own pages (no host) answer on any host.
+            var route = _routes.FirstOrDefault(r => (r.Host == request.Host || r.Host == "") && r.Path == request.Path);
             if (route.Handler != ListEvents && Unreadable(request.Host + request.Path + "?" + request.Query))
             {
                 return new ServerResponse { ContentType = "text/html", Body = Encoding.UTF8.GetBytes("<html>Sign in to the network</html>") };
