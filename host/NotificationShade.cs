@@ -7,7 +7,7 @@ namespace DrumsHost
 {
     /// <summary>
     /// The device's notification shade (not a part of the game): `click NotificationShade.List` prints the local
-    /// notifications scheduled on the device stand-in, `click NotificationShade.Tap ID` taps one, so the app's next
+    /// notifications scheduled on the device stand-in, `click NotificationShade.Tap ID` taps a scheduled one, so the app's next
     /// focus comes with its id in the launch intent.
     /// </summary>
     public class NotificationShade : MonoBehaviour
@@ -19,7 +19,10 @@ namespace DrumsHost
 
         public void Tap(string id)
         {
-            LocalNotificationManager.Click(id);
+            if (!LocalNotificationManager.Click(id))
+            {
+                Console.WriteLine("no notification " + id + " scheduled");
+            }
         }
     }
 }

@@ -59,7 +59,6 @@ namespace DrumsHost
             Blank.Set(manager, "_inHouseAdsScreenPrefab", Prefab<InHouseAdsScreen>("InHouseAdsScreen"));
             PlayScreens.Configure(manager);
             FreeStyleScreens.Configure(manager);
-            StoreScreens.Configure(manager);
             DialogScreens.Configure(manager);
         }
 

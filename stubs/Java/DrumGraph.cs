@@ -50,10 +50,15 @@ namespace Java.Drum
             Scheduled.Clear();
         }
 
-        // The user taps a shown notification: the app comes back with its id in the launch intent.
-        public static void Click(string id)
+        // The user taps a notification that was scheduled: the app comes back with its id in the launch intent.
+        public static bool Click(string id)
         {
+            if (!Scheduled.Exists(n => n.Id == id))
+            {
+                return false;
+            }
             UnityPlayer.currentActivity.getIntent().putExtra("event-notification-id", id);
+            return true;
         }
     }
 }
