@@ -162,7 +162,7 @@ namespace DrumsHost
         {
             if (direction != "left" && direction != "right")
             {
-                return "swipe left or swipe right\n";
+                return "swipe left|right, not " + direction + "\n";
             }
             var from = new Vector2(540, 960);
             var to = from + new Vector2(direction == "left" ? -200 : 200, 0);
@@ -218,7 +218,7 @@ namespace DrumsHost
             return table != null && ((List<GameObject>)Blank.Get(table, "_reusableCells")).IndexOf(node.gameObject) >= table.TableViewDelegate.NumberOfRows();
         }
 
-        // The visible screens with their texts, and an open popup.
+        // The visible screens with what they show, and an open popup.
         public string Describe()
         {
             var text = new StringBuilder();
@@ -266,9 +266,10 @@ namespace DrumsHost
         {
             return component switch
             {
-                Text text when text.text != "" => text.name + "=" + text.text.Replace("\n", " "),
+                Text text when !string.IsNullOrEmpty(text.text) => text.name + "=" + text.text.Replace("\n", " "),
                 TMPro.TMP_Text tmp when !string.IsNullOrEmpty(tmp.text) => tmp.name + "=" + tmp.text.Replace("\n", " "),
-                Image image => image.name + Details(image.sprite?.name, image.fillAmount < 1 ? "fill " + Number(image.fillAmount) : null, IsLit(image) ? "lit" : null),
+                Image image => image.name + Details(image.sprite?.name, image.fillAmount < 1 ? "fill " + Number(image.fillAmount) : null,
+                    IsLit(image) ? "lit" : null),
                 Slider slider => slider.name + Details(slider.value < slider.maxValue ? "value " + Number(slider.value) + " of " + Number(slider.maxValue) : null),
                 NoteView note => "note on Drum" + note.DrumViewModel.Id + " in " + Number(TimeToLine(note)) + " s",
                 _ => null
