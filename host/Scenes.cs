@@ -29,8 +29,8 @@ namespace DrumsHost
     /// </summary>
     public static class Scenes
     {
-        // The game events end point of the GameEventSettings asset (the servers' stand-in answers it).
-        private const string EventsEndPoint = "https://events.drums.invalid/v1/events";
+        // The game events end point of the GameEventSettings asset (a route of the servers' stand-in).
+        public const string EventsEndPoint = "https://events.example/v1/events";
 
         private static readonly string[] SheetIds = { "basic_beat", "steady_groove", "bonus_groove", "premium_fill" };
 
@@ -98,7 +98,7 @@ namespace DrumsHost
             Blank.Set(graph, "_inAppEventSenderIos", Inactive(Blank.Make<InAppEventSenderIOS>("InAppEventSenderIOS")));
             Blank.Set(graph, "_drumColorManager", Inactive(DrumColors()));
             graph.InternalMoPubWrapper = MoPub();
-            graph.InternalConsentDialog = Inactive(Blank.Make<BRAROTIAConsentDialog>("ConsentDialog"));
+            graph.InternalConsentDialog = DialogScreens.ConsentDialog();
             ScreenManagers.BuildScreens(graph.InternalScreenManagerBehaviour);
         }
 

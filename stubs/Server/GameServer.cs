@@ -185,15 +185,8 @@ namespace DrumsServer
 
         private ServerResponse Route(ServerRequest request)
         {
-            var route = _routes.FirstOrDefault(r => r.Host == request.Host && r.Path == request.Path);
-            if (route.Handler == null)
-            {
-                route = _routes.FirstOrDefault(r => r.Path == request.Path);
-            }
-            if (route.Handler == null && request.Method == "POST" && request.Path.EndsWith("/events", StringComparison.Ordinal))
-            {
-                route.Handler = ReceiveEvents;
-            }
+            // The server's own pages (no host) answer on any host.
+            var route = _routes.FirstOrDefault(r => (r.Host == request.Host || r.Host == "") && r.Path == request.Path);
             if (route.Handler == null)
             {
                 return new ServerResponse { Status = 404, ContentType = "text/plain", Body = Encoding.UTF8.GetBytes("Not found") };

@@ -93,14 +93,14 @@ namespace DrumsTests.Jobs
             using var session = Session.AtCatalogue();
             Assert.Contains("[BRAROTIAConsentDialog]", session.Screen());
             var consent = DrumsSceneGraph.GetExternalAdsConsentWrapper();
-            session.Run("click BRAROTIAConsentDialog.OnDeclineClicked", "wait 1");
+            session.Run("click ConsentDeclineButton", "wait 1");
             Assert.DoesNotContain("[BRAROTIAConsentDialog]", session.Screen());
             Assert.Equal(MoPubBase.Consent.Status.Denied, MoPubAndroid.CurrentConsentStatus);
             Assert.Equal("Denied", File.ReadAllText(Path.Combine(session.DataPath, "mopub-consent.txt")));
             Assert.False(consent.ShouldShowConsentDialog());
 
             using var accepting = Session.AtCatalogue();
-            accepting.Run("click BRAROTIAConsentDialog.OnAcceptClicked", "wait 1");
+            accepting.Run("click ConsentAcceptButton", "wait 1");
             Assert.DoesNotContain("[BRAROTIAConsentDialog]", accepting.Screen());
             Assert.Equal("Consented", File.ReadAllText(Path.Combine(accepting.DataPath, "mopub-consent.txt")));
         }
@@ -129,8 +129,8 @@ namespace DrumsTests.Jobs
                     "wait 2", "back", "wait 1", "click PauseScreen.OnCatalogueClicked", "wait 1");
                 foreach (var wait in new[] { "wait 2", "wait 20" })
                 {
-                    session.Run("click CatalogueRowSheetViewBehaviour.OnPlayClicked @Basic Beat", "wait 1", "click DifficultySelectionScreenBehaviour.OnEasyClicked",
-                        wait, "back", "wait 1", "click PauseScreen.OnCatalogueClicked", "wait 1");
+                    session.Run(wait, "click CatalogueRowSheetViewBehaviour.OnPlayClicked @Basic Beat", "wait 1", "click DifficultySelectionScreenBehaviour.OnEasyClicked",
+                        "wait 2", "back", "wait 1", "click PauseScreen.OnCatalogueClicked", "wait 1");
                 }
                 // The first show waits for the screen's Start, which shows it again through the store offer's Show().
                 Assert.Equal(new[] { "subscription_splash_display", "subscription_splash_display", "user_click_buy", "ad_displayed" },
