@@ -1,7 +1,7 @@
 // Stand-in for Unity's UnityEngine.Networking (UnityWebRequest, upload/download handlers): real HTTP through one
 // shared HttpClient. A request sent in a frame completes at the end of that frame (the frame waits for the answer),
 // so the game sees it in the next frame whatever the pace of the host's fixed-step clock.
-// DRUMS_SERVER (or UnityWebRequest.ServerOverride) sends every request to that server instead, with the original
+// UnityWebRequest.ServerOverride (the host sets it from --server or DRUMS_SERVER) sends every request to that server instead, with the original
 // host in the X-Original-Host header and the original path and query kept. While the device has no network
 // (Application.internetReachability NotReachable), every request fails as a network error.
 using System;
@@ -47,7 +47,7 @@ namespace UnityEngine.Networking
         }
 
         // Base URL of the local game server that takes every request; null sends requests as written.
-        public static string ServerOverride { get; set; } = Environment.GetEnvironmentVariable("DRUMS_SERVER");
+        public static string ServerOverride { get; set; }
 
         public string url { get; set; }
         public string method { get; set; } = kHttpVerbGET;
@@ -76,7 +76,7 @@ namespace UnityEngine.Networking
             {
                 return _operation;
             }
-            _operation = new UnityWebRequestAsyncOperation(this);
+            _operation = new UnityWebRequestAsyncOperation();
             int seconds = timeout > 0 ? timeout : DefaultTimeoutSeconds;
             _cancel.CancelAfter(TimeSpan.FromSeconds(seconds));
             // A device without network (Application.internetReachability NotReachable) reaches no server.
@@ -167,7 +167,7 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequestAsyncOperation : AsyncOperation
     {
-        internal UnityWebRequestAsyncOperation(UnityWebRequest request)
+        internal UnityWebRequestAsyncOperation()
         {
         }
     }
