@@ -111,5 +111,16 @@ namespace DrumsTests.Jobs
             Assert.Contains("carousel_0005", display);
             Assert.Contains("subscription.weekly.07.04.99", display);
         }
+
+        [Fact]
+        public void AnAbVariationTheGameDoesNotKnowLeadsToTheOnboardingOnTheFallbackAndIsNotKept()
+        {
+            _server.OnboardingVariations = new[] { "carousel_image_9" };
+            using var session = new Session(configure: o => o.Server = _server.Url);
+            session.Run("wait 12");
+
+            Assert.Contains("[OnBoardingScreenBehavior]", session.Screen());
+            Assert.Null(new AbTestStoragePersistent().GetAbTestValueForKey(AbTestConst.OnBoardingAbTestKey));
+        }
     }
 }

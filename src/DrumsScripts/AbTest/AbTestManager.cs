@@ -3,6 +3,7 @@ using System.Collections;
 using System.Text;
 using DrumsScripts.Common;
 using BRAROTIA.GameEvent;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -77,9 +78,21 @@ namespace DrumsScripts.AbTest
                 {
                     string response = request.downloadHandler.text;
 
-                    JObject jsonResponse = JObject.Parse(response);
-                    string variationName = jsonResponse["key"].ToObject<string>();
-                    VariationsValue variationenum = VariationUtils.GetVariationValueForString(variationName);
+                    string variationName;
+                    VariationsValue variationenum;
+                    try
+                    {
+                        JObject jsonResponse = JObject.Parse(response);
+                        variationName = jsonResponse["key"]?.ToObject<string>();
+                        variationenum = VariationUtils.GetVariationValueForString(variationName);
+                    }
+                    catch (Exception e) when (e is JsonReaderException || e is ArgumentException)
+                    {
+                        // An answer it cannot read is handled like a failure.
+                        Debug.LogWarning("[AbTestManager] Server response reading fail: " + e.Message);
+                        callback(onFailureVariationName);
+                        yield break;
+                    }
 
                     _abTestStorage.SaveAbTestData(parameters.abtest_key, variationName);
 

@@ -23,20 +23,6 @@ namespace DrumsScripts.AbTest
                 _abTestValue = new Dictionary<string, string>();
             }
 
-            if (File.Exists(VariationStorageDataPath))
-            {
-                using (FileStream stream = File.OpenRead(VariationStorageDataPath))
-                {
-                    System.Runtime.Serialization.Formatters.Binary.BinaryFormatter formatter = 
-                        new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
-            
-                    VariationStorageContainer variationStorageContainer = (VariationStorageContainer)formatter.Deserialize(stream);
-                    _abTestValue[variationStorageContainer.AbTestKey] = variationStorageContainer.SelectedVariation;
-                    File.Delete(VariationStorageDataPath);
-                    SaveData();
-                }
-            }
-
             // If file exist, read & load
             if (File.Exists(AbTestStorageDataPath))
             {
@@ -47,6 +33,20 @@ namespace DrumsScripts.AbTest
             
                     _abTestValue = (Dictionary<string, string>)formatter.Deserialize(stream);
                 }
+            }
+
+            if (File.Exists(VariationStorageDataPath))
+            {
+                using (FileStream stream = File.OpenRead(VariationStorageDataPath))
+                {
+                    System.Runtime.Serialization.Formatters.Binary.BinaryFormatter formatter = 
+                        new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            
+                    VariationStorageContainer variationStorageContainer = (VariationStorageContainer)formatter.Deserialize(stream);
+                    _abTestValue[variationStorageContainer.AbTestKey] = variationStorageContainer.SelectedVariation;
+                }
+                File.Delete(VariationStorageDataPath);
+                SaveData();
             }
             
         }

@@ -51,7 +51,7 @@ namespace DrumsScripts.AdditionalContent
                 _sheetIdsOrder.AddRange(sheetIdOrder);
             }
             
-            _additionalContentProviderStorage.WriteSheetIdsOrder(sheetIdOrder);
+            _additionalContentProviderStorage.WriteSheetIdsOrder(_sheetIdsOrder);
         }
         
         public void SetNewSheetIds(List<string> newSheetIds)
@@ -62,7 +62,7 @@ namespace DrumsScripts.AdditionalContent
                 _newSheetIds.AddRange(newSheetIds);
             }
 
-            _additionalContentProviderStorage.WriteNewSheetIds(newSheetIds);
+            _additionalContentProviderStorage.WriteNewSheetIds(_newSheetIds);
         }
 
         public void SetAdditionalPatchData(PatchDataList patchDataList, Action<bool> callback)

@@ -216,10 +216,12 @@ namespace DrumsScripts.AdditionalContent
             if (rawConfigWebRequest.isNetworkError || rawConfigWebRequest.isHttpError)
             {
                 LogError($"Config file downloading has failed. Url: {rawConfigWebRequest.url}. Error: {rawConfigWebRequest.error}");
+                rawConfigWebRequest.Dispose();
                 return null;
             }
             
             string rawConfigJsonContent = rawConfigWebRequest.downloadHandler.text;
+            rawConfigWebRequest.Dispose();
             if (!IsValidJson(rawConfigJsonContent))
             {
                 LogError($"Config file downloading has failed: not a JSON. Config: {rawConfigJsonContent}");
@@ -240,7 +242,7 @@ namespace DrumsScripts.AdditionalContent
 
             UTF8Encoding ue = new UTF8Encoding();
             System.Security.Cryptography.SHA256 sha256 = new System.Security.Cryptography.SHA256Managed();
-            string hash = Convert.ToBase64String(sha256.ComputeHash(ue.GetBytes(configVersion)));
+            string hash = BitConverter.ToString(sha256.ComputeHash(ue.GetBytes(configVersion))).Replace("-", "");
 
             Hash128 hash128 = Hash128.Parse(hash);
             CachedAssetBundle asset = new CachedAssetBundle("additional-asset-bundle", hash128);

@@ -95,11 +95,13 @@ namespace DrumsScripts.AdditionalContent
                         {
                                 LogError("Error while downloading sheet " + sheet.GetId() + " error: " + request.error);
                                 downloadSucceed = false;
+                                request.Dispose();
                                 continue;
                         }
 
                         var sheetPath = _sheetDirectoryPath + sheet.GetId();
                         var extractionSucceed = ExtractAndSaveSheetArchive(request.downloadHandler.data, sheetPath);
+                        request.Dispose();
                         if (extractionSucceed)
                         {
                                 sheetPackAlreadyOnDisk.Add(GenerateExternalSheet(sheetPath, sheet));

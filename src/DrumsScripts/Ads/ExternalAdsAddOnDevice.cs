@@ -17,6 +17,7 @@ namespace DrumsScripts.Ads
                 if (!_moPubWrapper.MoPubIsInitialized())
                 {
                         loadingResult(PlacementLoadingState.SDKNotInitialized);
+                        return;
                 }
 
                 _moPubWrapper.LoadContent(type, placementName, loadingResult, displayWhenReady);

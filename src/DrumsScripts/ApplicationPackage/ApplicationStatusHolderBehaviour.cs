@@ -106,7 +106,7 @@ namespace DrumsScripts.ApplicationPackage
                     yield break;
                 }
 
-                var appStatusString = responseDictionary[ResponseStatusKey].ToObject<string>();
+                var appStatusString = responseDictionary[ResponseStatusKey]?.ToObject<string>();
                 switch (appStatusString)
                 {
                     case DevAppStatusValue:
