@@ -167,14 +167,12 @@ public class OnBoardingScrollSnap : MonoBehaviour, IBeginDragHandler, IEndDragHa
     }
 
     /// <summary>
-    /// Only one transition coroutine runs at a time; a request made while one exists is dropped.
+    /// Only one transition coroutine runs at a time; a request made while one exists replaces it,
+    /// so the content heads for the latest page.
     /// </summary>
     private void StartTransitionCoroutine(float destinationPositionX)
     {
-        if (_transitionCoroutine != null)
-        {
-            return;
-        }
+        StopTransitionCoroutine();
         
         _transitionCoroutine = StartCoroutine(TransitionRoutine(destinationPositionX));
     }
@@ -339,7 +337,7 @@ public class OnBoardingScrollSnap : MonoBehaviour, IBeginDragHandler, IEndDragHa
 
     /// <summary>
     /// Re-reads and lays out the children on every enable; it jumps to the current page only when
-    /// JumpOnEnable is set.
+    /// JumpOnEnable is set. A page move that a disable stopped starts again towards its page.
     /// </summary>
     void OnEnable ()
     {
@@ -351,6 +349,9 @@ public class OnBoardingScrollSnap : MonoBehaviour, IBeginDragHandler, IEndDragHa
         }
         if (JumpOnEnable) {
             SetScrollContainerPosition (); // JUMP
+        }
+        if (_transitionCoroutine != null) {
+            StartTransitionCoroutine (GetXPositionforPage (_currentPageIndex));
         }
     }
 
@@ -476,7 +477,7 @@ public class OnBoardingScrollSnap : MonoBehaviour, IBeginDragHandler, IEndDragHa
     /// <summary>
     /// Editor-time clamping. StartingScreen is kept in 0..children-1, counting ChildObjects if
     /// filled or else the content's children. A non-positive MaskBuffer becomes 1. A negative
-    /// PageStep becomes 0, and values above 8 become 9.
+    /// PageStep becomes 0, and values above 8 become 8.
     /// </summary>
     void OnValidate () {
         if (_scroll_rect == null) { _scroll_rect = GetComponent<ScrollRect>(); }
@@ -503,7 +504,7 @@ public class OnBoardingScrollSnap : MonoBehaviour, IBeginDragHandler, IEndDragHa
         }
         if (PageStep > 8f)
         {
-            PageStep = 9f;
+            PageStep = 8f;
         }
     }
     #region Events
@@ -528,11 +529,11 @@ public class OnBoardingScrollSnap : MonoBehaviour, IBeginDragHandler, IEndDragHa
 
     private void EndScreenChange()
     {
-        // Listeners receive the final page index. The coroutine handle is cleared so that the next
-        // move can start.
-        OnCarouselTransitionEndEvent.Invoke(_currentPageIndex);
+        // Listeners receive the final page index. The coroutine handle and the animating flag are
+        // cleared first, so that a listener can start the next move.
         StopTransitionCoroutine();
         _animatingPageChange = false;
+        OnCarouselTransitionEndEvent.Invoke(_currentPageIndex);
     }
 
     #endregion

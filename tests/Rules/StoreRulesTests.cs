@@ -112,6 +112,31 @@ namespace DrumsTests.Rules
         }
 
         [Fact]
+        public void InHouseInterstitialListensForBackClosesWhenItsAdFailsToLoadAndAFailedPreloadClosesNothing()
+        {
+            var loads = new List<Action<PlacementLoadingState>>();
+            var ads = Fake<ExternalAdsWrapper>.Make((m, a) =>
+            {
+                if (m == "LoadContent") loads.Add((Action<PlacementLoadingState>)a[2]);
+                return null;
+            });
+            var view = Fake<InHouseAdsView>.Make();
+            var input = Fake<DrumsScripts.GlobalInput.GlobalInputManager>.Make();
+            var presenter = new InHouseAdsPresenter(view.It, Fake<DrumsScripts.Event.EventManager>.Make().It, Fake<InAppManager>.Make().It,
+                Fake<SubscriptionAbTestManager>.Make().It, Fake<DrumsScripts.i18n.LocalizationManager>.Make().It, ads.It,
+                Fake<DrumsScripts.Devices.DeviceManager>.Make().It, input.It);
+
+            loads[0](PlacementLoadingState.Failure); // the preload, the screen not shown
+            presenter.Show(InHouseAdsPlacement.ExternalInterstitialAd);
+            presenter.OnScreenShown();
+            loads[1](PlacementLoadingState.Loading);
+            Assert.DoesNotContain(view.Calls, c => c.Method == "HideScreen");
+            loads[1](PlacementLoadingState.SDKNotInitialized);
+            Assert.Single(view.Calls, c => c.Method == "HideScreen");
+            Assert.Contains(input.Calls, c => c.Method == "AddOnBackPressedListeners" && c.Args[0] == presenter);
+        }
+
+        [Fact]
         public void RewardIsGrantedOnlyWhenTheLoadedVideoRewardsAndTheNextOneIsPreloaded()
         {
             var loaded = new List<Action<PlacementLoadingState>>();
@@ -141,6 +166,20 @@ namespace DrumsTests.Rules
             loaded[5](PlacementLoadingState.SDKNotInitialized);
 
             Assert.Equal(new[] { "bonus_groove:True", "SamplePackIdJazz:False", "bonus_groove:False" }, results);
+        }
+
+        [Fact]
+        public void AnAdAskedBeforeTheSdkIsInitializedIsOnlyAnsweredNotInitialized()
+        {
+            using var session = new Session();
+            while (!BRAROTIAMoPubWrapper.IsInstanciated())
+            {
+                UnityEngine.EngineLoop.Step(DrumsHost.Game.FrameTime);
+            }
+            var states = new List<PlacementLoadingState>();
+            new ExternalAdsAddOnDevice(BRAROTIAMoPubWrapper.Instance()).LoadContent(PlacementType.RewardVideo, "DrumsBrarotiaRewardVideoPlacement", states.Add);
+            session.Run("wait 2");
+            Assert.Equal(new[] { PlacementLoadingState.SDKNotInitialized }, states);
         }
 
         [Fact]

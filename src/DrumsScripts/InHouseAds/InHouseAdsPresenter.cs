@@ -87,6 +87,7 @@ namespace DrumsScripts.InHouseAds
         public void OnDestroy()
         {
             _globalInputManager.RemoveOnBackPressedListeners(this);
+            _inAppManager.OnInAppInitializedDelegate -= OnInAppManagerInitialized;
         }
 
         public void Show()
@@ -99,6 +100,8 @@ namespace DrumsScripts.InHouseAds
 
         public void Show([NotNull] InHouseAdsPlacement placement)
         {
+            _globalInputManager.AddOnBackPressedListeners(this, GlobalInputManagerImpl.Priority.NavigationBack);
+
             _placement = placement;
 
             if (_placement == InHouseAdsPlacement.InternalStoreAd)
@@ -125,6 +128,7 @@ namespace DrumsScripts.InHouseAds
                     {
                         _view.SetStorePrice("----");
                         _view.SetStoreTrialTime("----");
+                        _inAppManager.OnInAppInitializedDelegate -= OnInAppManagerInitialized;
                         _inAppManager.OnInAppInitializedDelegate += OnInAppManagerInitialized;
                     }
 
@@ -222,13 +226,14 @@ namespace DrumsScripts.InHouseAds
                         case PlacementLoadingState.NotLoaded:
                         case PlacementLoadingState.Failure:
                         case PlacementLoadingState.Expired:
-                        case PlacementLoadingState.Loading:
                         case PlacementLoadingState.SDKNotInitialized:
-                            if (!launchOnceLoaded)
+                            if (launchOnceLoaded)
                             {
                                 OnAdsFailed();
                             }
 
+                            break;
+                        case PlacementLoadingState.Loading:
                             break;
                         case PlacementLoadingState.Loaded:
                             if (launchOnceLoaded)

@@ -1,6 +1,6 @@
 /*
  * Holds one onboarding slide's media: an image and an optional video. The video plays when the
- * slide appears and pauses when it leaves; the Images display mode removes it and shows a sprite.
+ * slide appears and pauses when it leaves; the DefaultImage display mode removes it and shows a sprite.
  */
 using System;
 using System.Collections.Generic;
@@ -31,7 +31,7 @@ namespace DrumsScripts.OnBoarding
         private bool _visible;
         
         /// <summary>
-        /// Only the Images type is handled: the video object is destroyed and the first sprite
+        /// Only the DefaultImage type is handled: the video object is destroyed and the first sprite
         /// variation is shown. Any other value throws.
         /// </summary>
         public virtual void DisplayContent(OnBoardingSlideContentType contentType)

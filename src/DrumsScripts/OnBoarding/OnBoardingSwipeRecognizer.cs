@@ -108,13 +108,21 @@ namespace DrumsScripts.OnBoarding
                             break;
 
                         case TouchPhase.Ended:
-                            ResetDetection();
+                            if (touch.fingerId == _currentTouchId)
+                            {
+                                ResetDetection();
+                            }
+
                             break;
 
                         case TouchPhase.Canceled:
                             // Touch Canceled by the user :
                             // On Android devices, the current activity may be paused if the user presses the hardware back button or host button or puts the app in the background. All of these actions cancel the current touch.
-                            ResetDetection();
+                            if (touch.fingerId == _currentTouchId)
+                            {
+                                ResetDetection();
+                            }
+
                             break;
                     }
                 }

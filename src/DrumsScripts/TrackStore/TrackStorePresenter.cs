@@ -110,6 +110,7 @@ namespace DrumsScripts.TrackStore
         {
             _globalInputManager.RemoveOnBackPressedListeners(this);
             _inAppManager.OnInAppInitializedDelegate -= OnInAppManagerInitialized;
+            UnMarkWaitingRestore();
         }
 
         public void OnScreenShow(string trackId)
@@ -252,6 +253,7 @@ namespace DrumsScripts.TrackStore
         private void MarkWaitingRestore()
         {
             _restoring = true;
+            _inAppManager.OnInAppsUnlockedDelegate -= OnInAppUnlocked;
             _inAppManager.OnInAppsUnlockedDelegate += OnInAppUnlocked;
         }
 
@@ -276,7 +278,7 @@ namespace DrumsScripts.TrackStore
                 return;
             }
 
-            _eventManager.SendStoreScreenDismiss(SendStoreScreenDismissEnum.RestoreSuccess);
+            _eventManager.SendTrackStoreScreenDismiss(SendStoreScreenDismissEnum.RestoreSuccess);
             _view.HideScreen();
         }
 
