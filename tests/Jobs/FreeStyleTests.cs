@@ -61,6 +61,8 @@ namespace DrumsTests.Jobs
             session.Run("click FreeStyleImportButton", "wait 1", "back", "wait 1");
             Assert.DoesNotContain("FreeStyleCatalogueScreenBehavior", session.Screen());
             Assert.EndsWith("basic_beat_acc.wav", Music.File);
+            var handlers = (System.Delegate)DrumsHost.Blank.Get(DrumsScripts.DrumsScene.DrumsSceneGraph.GetPlayerManager(), "MusicPlayingStateChanged");
+            Assert.Single(handlers.GetInvocationList(), h => h.Target is DrumsScripts.FreeStylePlayer.FreeStylePlayerPresenter);
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using DrumsScripts.Drums;
 using DrumsScripts.DrumsScene;
 using DrumsScripts.FeatureDiscovery;
 using DrumsScripts.InGame;
@@ -136,9 +137,32 @@ namespace DrumsTests.Jobs
             Assert.Equal(new[] { 1f, 1f, 0f }, Stars());
             Assert.Equal("{\"basic_beat\":200}", File.ReadAllText(Path.Combine(session.DataPath, "best-score")));
 
-            session.Run("click ResultNextButton", "wait 1", "click MediumButton", "wait 1");
+            session.Run("click ResultNextButton", "wait 1");
+            Assert.DoesNotContain("[ResultScreen]", session.Screen());
+            session.Run("click MediumButton", "wait 1");
             Assert.Contains("score=<b>0</b> PTS | textMessage=Get ready | subTextMessage=Steady Groove", session.Screen());
             Assert.Equal(new byte[] { 1, 0, 0, 0 }, File.ReadAllBytes(Path.Combine(session.DataPath, "difficulty-selected")));
+        }
+
+        // 31 kicks 0.05 s apart: the pool's 30 notes are used up and the 31st takes the first one's note within its 2 s.
+        [Fact]
+        public void ADenseSongReusesAPooledNoteWhileItsLastRemovalIsStillShown()
+        {
+            using var session = Session.AtCatalogue();
+            PlayBasicBeat(session);
+            session.Run("wait 4");
+            var screen = Object.FindObjectOfType<InGameScreenBehaviour>();
+            var notes = Enumerable.Range(0, 31).Select(i => new DrumViewModel(20 + i * 0.05f, DrumId.Kick)).ToList();
+            screen.CreateNote(notes[0], PerformanceCombo.ComboX1);
+            var reused = Object.FindObjectsOfType<NoteView>().Single(n => n.DrumViewModel == notes[0]);
+            screen.RemoveNote(notes[0], NoteDisapearanceType.Good, 10);
+            notes.Skip(1).ToList().ForEach(note => screen.CreateNote(note, PerformanceCombo.ComboX1));
+            Assert.Same(notes[30], reused.DrumViewModel);
+
+            var y = reused.transform.position.y;
+            session.Run("wait 0.5");
+            Assert.True(reused.transform.position.y < y);
+            screen.RemoveNote(notes[30], NoteDisapearanceType.Bad, 0);
         }
 
         [Fact]

@@ -7,13 +7,21 @@ namespace DrumsScripts.Blur
 		public Material imageMaterial;
 		public CameraBlur cameraBlur;
 
+		private CameraBlur.CameraBlurRenderImageDelegate _onCameraBlurRenderImage;
+
 		private void Start()
 		{
 			int screentTextureId = Shader.PropertyToID("_ScreenTexture");
-			this.cameraBlur.OnCameraBlurRenderImage += (originalTex, blurTex, blurActive) =>
+			this._onCameraBlurRenderImage = (originalTex, blurTex, blurActive) =>
 			{
 				imageMaterial.SetTexture(screentTextureId, blurActive ? blurTex : originalTex);
 			};
+			this.cameraBlur.OnCameraBlurRenderImage += this._onCameraBlurRenderImage;
+		}
+
+		private void OnDestroy()
+		{
+			this.cameraBlur.OnCameraBlurRenderImage -= this._onCameraBlurRenderImage;
 		}
 	}
 }

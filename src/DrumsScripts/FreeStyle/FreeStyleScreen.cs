@@ -51,6 +51,7 @@ namespace DrumsScripts.FreeStyle
             foreach (var drumView in _drums)
             {
                 drumView.OnDrumPointerDown -= OnDrumPointerDown;
+                drumView.OnDrumPointerUp -= OnDrumPointerUp;
             }
         }
 

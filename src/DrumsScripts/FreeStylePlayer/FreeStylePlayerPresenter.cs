@@ -233,6 +233,7 @@ namespace DrumsScripts.FreeStylePlayer
 
         private void RegisterPlayerManagerCallbacks()
         {
+            UnregisterPlayerManagerCallbacks();
             _playerManager.MusicPlayingStateChanged += PlayerManagerOnMusicPlayingStateChanged;
             _playerManager.MusicEndOfFileReached += PlayerManagerOnMusicEndOfFileReached;
         }

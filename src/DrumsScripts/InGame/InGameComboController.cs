@@ -95,14 +95,26 @@ namespace DrumsScripts.InGame
                     break;
                 case PerformanceCombo.ComboX2:
                     PopComboTitle("x2");
+                    if (allowsDisplayParticles)
+                    {
+                        _comboParticleBGX2.Play();
+                    }
                     break;
                 case PerformanceCombo.ComboX3:
                     PopComboTitle("x3");
+                    if (allowsDisplayParticles)
+                    {
+                        _comboParticleBGX3.Play();
+                    }
                     _comboBgImage.gameObject.SetActive(true);
                     _comboBgImage.color = _combo3BgImageColor;
                     break;
                 case PerformanceCombo.ComboX4:
                     PopComboTitle("x4");
+                    if (allowsDisplayParticles)
+                    {
+                        _comboParticleBGX4.Play();
+                    }
                     _comboFlameX4Left.Play();
                     _comboFlameX4Right.Play();
                     
@@ -115,6 +127,7 @@ namespace DrumsScripts.InGame
                     _comboBgImage.color = _combo5BgImageColor;
                     if (allowsDisplayParticles)
                     { 
+                        _comboParticleBGX5.Play();
                         _comboFlameX5Left2.Play();
                         _comboFlameX5Right2.Play();
                     }

@@ -270,16 +270,16 @@ namespace DrumsScripts.InGame
 
             // Init note view and add it to the display list
             NoteView noteView = noteObject.GetComponent<NoteView>();
+            _noteViewPositionToMaintain.Remove(noteView);
 
             noteView.DrumViewModel = drumViewModel;
 
             DrumColor drumColorForDrumId = _drumColorManager.GetColorForDrumId(drumViewModel.Id);
             noteView.SetNoteColor(drumColorForDrumId);
+            noteObject.SetActive(true);
             noteView.SetWidthContainer(ComputeOneNoteWidthContainer());
             noteView.SetSortingOrder(_notesPool.GetIndexOfNextObjectNonCircular());
 
-
-            noteObject.SetActive(true);
 
             noteView.SetComboState(_performanceCombo);
 

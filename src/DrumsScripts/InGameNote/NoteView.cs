@@ -89,7 +89,7 @@ namespace DrumsScripts.InGameNote
             }
 
             _noteWidth = width;
-            var newScaleX = width / currentWidth;
+            var newScaleX = transform.localScale.x * width / currentWidth;
             transform.localScale = new Vector3(newScaleX, newScaleX, transform.localScale.z);
         }
 

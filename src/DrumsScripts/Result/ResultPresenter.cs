@@ -158,6 +158,7 @@ namespace DrumsScripts.Result
                     InHouseDisplayFrom.ResultScreen,
                     ScreenTransitionOrientation.None,
                     InHouseAdsPlacement.ExternalInterstitialAd);
+                _view.Hide();
                 _screenManager.ShowDifficultySelectionScreen(nextSheet, gameMode, ScreenTransitionOrientation.Bottom);
             }
             else
@@ -168,6 +169,7 @@ namespace DrumsScripts.Result
                     _screenManager.HideLoaderScreen(ScreenTransitionOrientation.None);
                     if (success)
                     {
+                        _view.Hide();
                         _screenManager.ShowDifficultySelectionScreen(nextSheet, gameMode, ScreenTransitionOrientation.Bottom);
                     }
                 });

@@ -130,7 +130,7 @@ namespace DrumsScripts.Screen {
         }
 
         public void ShowDrumSelectionScreen(ScreenTransitionOrientation orientation = ScreenTransitionOrientation.Bottom) {
-            _drumSelectionScreen.Show(ScreenTransitionOrientation.Bottom);
+            _drumSelectionScreen.Show(orientation);
         }
 
         public void HideDrumSelectionScreen(ScreenTransitionOrientation orientation = ScreenTransitionOrientation.Bottom) {
