@@ -65,6 +65,26 @@ namespace DrumsTests.Jobs
         }
 
         [Fact]
+        public void GameEventDemoSendsATypedValueAndInterceptorKeyAsTyped()
+        {
+            using (var server = new GameServer())
+            {
+                var url = server.Start();
+                using (var session = new Session(configure: o => { o.Demo = "gameevent"; o.Server = url; }))
+                {
+                    session.Run("wait 0.5");
+                    var screen = Object.FindObjectOfType<BRAROTIA.GameEvent.Demo.GameEventDemoScreen>();
+                    ((InputField)DrumsHost.Blank.Get(screen, "_inputValue")).text = "line 1\nC:\\demo\\";
+                    ((InputField)DrumsHost.Blank.Get(screen, "_inputInterceptorKey")).text = "say \"hi\"";
+                    session.Run("click GameEventDemoScreen.OnAddInterceptorClicked", "click GameEventDemoScreen.OnSendCustomEventClicked", "wait 3");
+                }
+                var sent = System.Text.Json.Nodes.JsonNode.Parse(server.Events.Single(e => e.EventType == "demo_custom_event").Json);
+                Assert.Equal("line 1\nC:\\demo\\", (string)sent["value"]);
+                Assert.Equal("demo_interceptor_value", (string)sent["say \"hi\""]);
+            }
+        }
+
+        [Fact]
         public void ListViewDemoFillsItsListWithAFooter()
         {
             using (var session = new Session(configure: o => o.Demo = "listview"))

@@ -98,6 +98,35 @@ namespace DrumsTests.Jobs
         }
 
         [Fact]
+        public void EventsKeptOfflineOutliveARunWhoseSendingFails()
+        {
+            var data = Session.NewDataPath();
+            using var down = new GameServer();
+            down.Start();
+            down.Stop();
+            try
+            {
+                using (var offline = new Session(data, o => o.Server = _server.Url))
+                {
+                    offline.Run("network off", "wait 12");
+                }
+                using (var failing = new Session(data, o => o.Server = down.Url))
+                {
+                    failing.Run("wait 12");
+                }
+                using (var online = new Session(data, o => o.Server = _server.Url))
+                {
+                    online.Run("wait 12");
+                }
+                Assert.Contains(_server.Events, e => e.EventType == "application_start" && e.Json.Contains("\"online\":false"));
+            }
+            finally
+            {
+                Directory.Delete(data, true);
+            }
+        }
+
+        [Fact]
         public void AbVariationsAreFetchedKeptAndSentWithTheEvents()
         {
             _server.OnboardingVariations = new[] { "control" };

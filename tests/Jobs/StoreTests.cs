@@ -88,6 +88,18 @@ namespace DrumsTests.Jobs
         }
 
         [Fact]
+        public void ARewardVideoThatFailsToPlayHidesTheLoaderAndOpensNothing()
+        {
+            using var session = Session.AtCatalogue();
+            session.Run("click ConsentDeclineButton", "wait 1"); // the reward video is preloaded
+            var placement = BRAROTIA.Ads.BRAROTIAMoPubWrapper.Instance().PlacementsContainer.GetPlacementWithName("DrumsBrarotiaRewardVideoPlacement");
+            MoPubAndroid.ShowRewardedVideo(placement.GetPlacementId()); // the ad network no longer holds it
+            session.Run("wait 1", "click CatalogueRowSheetViewBehaviour.OnPlayClicked @Bonus Groove", "wait 1");
+            Assert.DoesNotContain("[ScreenBehaviour]", session.Screen());
+            Assert.DoesNotContain("[DifficultySelectionScreenBehaviour]", session.Screen());
+        }
+
+        [Fact]
         public void ConsentDialogAsksANonSubscriberOnceAndTheAnswerIsKept()
         {
             using var session = Session.AtCatalogue();

@@ -34,7 +34,7 @@ namespace BRAROTIA.Ads {
 
         public float rewardVideoLoadingTimeout {
             set {
-                RewardVideoWrapper rewardWrapper = _enabledPlacementsTypeWrappers[PlacementType.RewardVideo] as RewardVideoWrapper;
+                RewardVideoWrapper rewardWrapper = _enabledPlacementsTypeWrappers.GetValueOrDefault(PlacementType.RewardVideo) as RewardVideoWrapper;
                 if (rewardWrapper != null) {
                     rewardWrapper.loadingTimeout = value;
                 }
@@ -199,7 +199,12 @@ namespace BRAROTIA.Ads {
         public void LoadContent(PlacementType type, string placementName, Action<PlacementLoadingState> loadingResult, bool displayWhenReady = false) {
             CheckPlacementTypeAvailability(type);
 
-            _enabledPlacementsTypeWrappers[type].LoadContent(placementName, loadingResult);
+            _enabledPlacementsTypeWrappers[type].LoadContent(placementName, displayWhenReady ? state => {
+                loadingResult(state);
+                if (state == PlacementLoadingState.Loaded) {
+                    DisplayContent(type, placementName, result => { });
+                }
+            } : loadingResult);
         }
 
         public void DisplayContent(PlacementType type, string placementName, Action<PlacementShowHideResult> displayCompletion, Action<PlacementInteractionState> closingCompletion = null) {

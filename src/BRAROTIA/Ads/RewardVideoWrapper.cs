@@ -70,6 +70,9 @@ namespace BRAROTIA.Ads {
                     if (placement == null) {
                         throw new Exception("[MoPubWrapper][RewardVideo] placement not found");
                     }
+                    placement.DisplayState = PlacementDisplayState.NotDisplayed;
+                    placement.NotifyDisplayStateDidChange();
+                    placement.PrepareForNewDisplay();
                 };
             MoPubManager.OnRewardedVideoReceivedRewardEvent +=
                 delegate(string adUnitId, string label, float amount) {

@@ -46,7 +46,7 @@ namespace BRAROTIA.GameEvent
 
         public static string EscapeQuote(string input)
         {
-            return GetEscapeQuoteRegex().Replace(input, "\\\"");
+            return GetEscapeQuoteRegex().Replace(input, match => match.Value == "\"" || match.Value == "\\" ? "\\" + match.Value : "\\u" + ((int) match.Value[0]).ToString("x4"));
         }
 
         private static string ToJson(Event @event)
@@ -61,7 +61,7 @@ namespace BRAROTIA.GameEvent
                     serializedEvent.Append(",");
                 }
                 string stringFieldValue = EscapeQuote(@event._stringFields[key]);
-                serializedEvent.Append("\"").Append(key).Append("\":\"")
+                serializedEvent.Append("\"").Append(EscapeQuote(key)).Append("\":\"")
                     .Append(stringFieldValue).Append("\"");
                 first = false;
             }
@@ -100,7 +100,7 @@ namespace BRAROTIA.GameEvent
         {
             if (_escapeQuoteRegex == null)
             {
-                _escapeQuoteRegex = new Regex("(?<!\\\\)\"");
+                _escapeQuoteRegex = new Regex("[\"\\\\\\u0000-\\u001f]");
             }
             
             return _escapeQuoteRegex;

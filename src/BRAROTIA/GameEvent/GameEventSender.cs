@@ -175,7 +175,6 @@ namespace BRAROTIA.GameEvent
             {
                 events.AddRange(_persistedEvents);
                 _persistedEvents.Clear();
-                _eventStorage.SaveEvents(_persistedEvents);
             }
 
             if (events.Count > 0)
@@ -188,7 +187,17 @@ namespace BRAROTIA.GameEvent
                     Debug.Log("[GameEventSender] send batch of: " + events.Count + " events.");
                 }
 
-                StartCoroutine(Query.POST(InternalGameEventSettings.EndPoint, payload));
+                StartCoroutine(Query.POST(InternalGameEventSettings.EndPoint, payload, result =>
+                {
+                    if (result.IsSuccess)
+                    {
+                        _eventStorage.SaveEvents(_persistedEvents);
+                    }
+                    else
+                    {
+                        events.ForEach(PersistEvent);
+                    }
+                }));
                 _sendJobCoroutine = null;
             }
         }

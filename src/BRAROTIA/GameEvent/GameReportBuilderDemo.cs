@@ -24,7 +24,6 @@ namespace BRAROTIA.GameEvent
                 is_tuto = false,
                 demoValue = string.Empty
             };
-            _gameReport.is_tuto = true;
         }
     }
 }

@@ -13,6 +13,7 @@ namespace BRAROTIA.GameEvent
             UnityWebRequest request = UnityWebRequest.Get(uri);
 
             AddCustomHeaders(request);
+            customHeadersCallback?.Invoke(request);
             
             using (request)
             {

@@ -90,8 +90,6 @@ namespace BRAROTIA.Audio.Internal.Android
         private IEnumerator LoadJob
             (SamplerConfiguration samplerConfiguration, Action<LoadingResult> completion)
         {
-            _loadedSampleIds.Clear();
-
             var resourcePaths = new List<string>();
             var diskPaths = new List<string>();
 
@@ -127,10 +125,14 @@ namespace BRAROTIA.Audio.Internal.Android
             yield return new WaitUntil(() => extractorJob.GetStatus() != ExtractorStatus.InProgress);
 
             if (extractorJob.GetStatus() == ExtractorStatus.Error)
-                throw new ApplicationException("Extraction failed");
+            {
+                completion(new LoadingResult(LoadingStatus.Failed));
+                yield break;
+            }
 
             _samplerUnit.Load(samplePathHolder);
             
+            _loadedSampleIds.Clear();
             _loadedSampleIds.AddRange(newSampleIds);
 
             completion(LoadingResult.Ok());

@@ -85,7 +85,10 @@ namespace BRAROTIA.Audio.Internal.Android
 
             var extractorStatus = extractorJob.GetStatus();
             if (extractorStatus != ExtractorStatus.Success)
-                throw new ApplicationException("Extraction failed");
+            {
+                completion(new LoadingResult(LoadingStatus.Failed));
+                yield break;
+            }
 
             _samplingSynthUnit.Load(instrumentConfig);
 
