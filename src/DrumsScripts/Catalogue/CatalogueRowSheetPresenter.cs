@@ -242,6 +242,7 @@ namespace DrumsScripts.Catalogue
 									});
 								break;
 							case PlacementLoadingState.SDKNotInitialized:
+								_screenManager.HideLoaderScreen(ScreenTransitionOrientation.None);
 								_view.ShowErrorMessage("An Error occured", "Please try again later");
 								break;
 							default:

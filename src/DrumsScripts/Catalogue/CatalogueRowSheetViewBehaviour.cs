@@ -294,8 +294,8 @@ namespace DrumsScripts.Catalogue
 
 		private static void ApplyPadding(RectTransform rectTransform, float left, float right, float height = 176f, float posY = 0f)
 		{
-			rectTransform.anchorMin = new Vector2(0f, 0f);
-			rectTransform.anchorMax = new Vector2(1f, 1f);
+			rectTransform.anchorMin = new Vector2(0f, 0.5f);
+			rectTransform.anchorMax = new Vector2(1f, 0.5f);
 			var bottomLeftCorner = new Vector2(left, posY - height / 2f);
 			rectTransform.offsetMin = bottomLeftCorner;
 			var topRightCorner = new Vector2(-right, bottomLeftCorner.y + height);

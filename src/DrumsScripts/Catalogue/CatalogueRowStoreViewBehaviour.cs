@@ -116,9 +116,9 @@ namespace DrumsScripts.Catalogue
         }
 
         private const float DefaultOffsetMinX = 0f;
-        private const float DefaultOffsetMinY = 0f;
+        private const float DefaultOffsetMinY = 0.5f;
         private const float DefaultOffsetMaxX = 1f;
-        private const float DefaultOffsetMaxY = 1f;
+        private const float DefaultOffsetMaxY = 0.5f;
 
         private const float DefaultHeight = 176f;
         private const float DefaultPosY = 0f;

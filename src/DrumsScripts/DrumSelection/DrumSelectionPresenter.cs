@@ -119,6 +119,8 @@ namespace DrumsScripts.DrumSelection
 		public void OnDestroy()
 		{
 			_sampleManager.FreeStyleSamplePackChangedEvent -= FreeStyleSampleManagerOnFreeStyleSamplePackChangedEvent;
+			_unlockSamplePackManager.OnSamplePackIdStateChanged -= SamplePackUnlockStateChanged;
+			_inAppManager.OnInAppsUnlockedDelegate -= OnInAppUnlocked;
 			_qualityManager.QualityChangedEvent -= QualityManagerOnQualityChangedEvent;
 			_globalInputManager.RemoveOnBackPressedListeners(this);
 		}
@@ -278,7 +280,7 @@ namespace DrumsScripts.DrumSelection
 				SamplePackId currentSamplePackId = currentSamplePack.GetSamplePackId();
 
 				var samplePacks = _sampleManager.GetSamplePacks();
-				int currentSamplePackIndex = SamplePack.GetIndex(samplePacks, samplePack.GetSamplePackId());
+				int currentSamplePackIndex = SamplePack.GetIndex(samplePacks, currentSamplePackId);
 				_view.SetCurrentSamplePackId(currentSamplePackId, currentSamplePackIndex);
 			}
 		}

@@ -104,6 +104,7 @@ namespace DrumsScripts.DrumSelection
 		{
 			ClearContainer(_itemContainer);
 			_drumSelectionItemViewBehaviours.Clear();
+			_drumSelectionItemRectTransform.Clear();
 			foreach (SamplePack samplePack in samplePacks)
 			{
 				var drumSelectionItemViewBehaviour = Instantiate(_itemPrefab);

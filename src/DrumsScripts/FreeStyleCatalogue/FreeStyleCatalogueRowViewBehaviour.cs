@@ -181,8 +181,8 @@ namespace DrumsScripts.FreeStyleCatalogue
 
         private static void ApplyPadding(RectTransform rectTransform, float left, float right, float height = 176f, float posY = 0)
         {
-            rectTransform.anchorMin = new Vector2(0f, 0f);
-            rectTransform.anchorMax = new Vector2(1f, 1f);
+            rectTransform.anchorMin = new Vector2(0f, 0.5f);
+            rectTransform.anchorMax = new Vector2(1f, 0.5f);
             var offsetMin = new Vector2(left, posY - height / 2);
             rectTransform.offsetMin = offsetMin;
             Vector2 offsetMax = new Vector3(-right, offsetMin.y + height);

@@ -138,12 +138,13 @@ namespace DrumsScripts.Common.TableView
             float halfCellPercentHeight = (1 - newNormalPos) * (_tableViewHeight / _contentHeight);
             _scrollRect.verticalNormalizedPosition = newNormalPos - halfCellPercentHeight;
             
+            int numberOfRows = TableViewDelegate.NumberOfRows();
             // maximum starting row index
             int startIndex = rowIndex - 1;
             int endIndex = startIndex + _nbReusableCell;
-            if (endIndex > _numberOfRows)
+            if (endIndex > numberOfRows)
             {
-                startIndex -= endIndex - _numberOfRows;
+                startIndex -= endIndex - numberOfRows;
             }
 
             if (startIndex <= 0)
@@ -152,7 +153,7 @@ namespace DrumsScripts.Common.TableView
             }
 
             for (int i = 0;
-                i < Mathf.Min(_numberOfRows, _nbReusableCell);
+                i < Mathf.Min(numberOfRows, _nbReusableCell);
                 i++)
             {
                 int cellIndex = startIndex + i;
