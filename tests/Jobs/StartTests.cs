@@ -33,6 +33,22 @@ namespace DrumsTests.Jobs
         }
 
         [Fact]
+        public void ASecondDrumsSceneGraphIsDroppedWithoutAnException()
+        {
+            using var session = Session.AtCatalogue();
+            var exceptions = new System.Collections.Generic.List<string>();
+            Application.logMessageReceived += (message, trace, type) =>
+            {
+                if (type == LogType.Exception) exceptions.Add(message);
+            };
+            var copy = new GameObject("DrumsSceneGraph").AddComponent<DrumsScripts.DrumsScene.DrumsSceneGraph>();
+            Object.DestroyImmediate(copy.gameObject);
+            session.Run("wait 1");
+            Assert.Empty(exceptions);
+            Assert.Contains("[CatalogueScreen]", session.Screen());
+        }
+
+        [Fact]
         public void OnboardingShowsThePurchasePageOfTheAbSkuBuyStaysUnpaidAndContinueLeavesToTheCatalogue()
         {
             using var server = new GameServer();
@@ -94,6 +110,12 @@ namespace DrumsTests.Jobs
                 .Count(storeRow => storeRow.activeSelf && storeRow.transform.parent.GetComponent<DrumsScripts.Common.TableView.TableViewCell>().cellIndex == 3);
             Assert.Equal(1, rows);
             Assert.Contains("playButtonText=Premium", screen);
+            Assert.All(Object.FindObjectsOfType<CatalogueRowSheetViewBehaviour>().Cast<MonoBehaviour>().Concat(Object.FindObjectsOfType<CatalogueRowStoreViewBehaviour>())
+                .Where(row => row.gameObject.activeInHierarchy),
+                row => Assert.Equal(176f, ((RectTransform)DrumsHost.Blank.Get(row, "_contentContainerRectTransform")).rect.height));
+
+            Object.FindObjectsOfType<CatalogueScreen>().Single().TableView.JumpToRow(4);
+            Assert.Contains("title=Premium Fill", session.Screen());
         }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using BRAROTIA.Audio;
 using DrumsScripts.Audio;
 using DrumsScripts.DrumsScene;
 using DrumsScripts.Sample;
@@ -70,6 +71,51 @@ namespace DrumsTests.Rules
             subscribed = true;
             Assert.True(unlocks.IsSamplePackUnlocked(SamplePackId.SamplePackIdJazz));
             Assert.Equal(new[] { SamplePackId.SamplePackIdMetal }, changed);
+        }
+
+        [Fact]
+        public void ALockedVipPackClickedOpensTheStoreAndTheListStaysOnTheCurrentPack()
+        {
+            var packs = new List<SamplePack> { new SamplePack(SamplePackId.SamplePackIdRock, SamplePackType.Free, "Rock"),
+                new SamplePack(SamplePackId.SamplePackIdElectro, SamplePackType.Rewarded, "Electro"), new SamplePack(SamplePackId.SamplePackIdJazz, SamplePackType.Vip, "Jazz") };
+            var view = Fake<DrumsScripts.DrumSelection.DrumSelectionView>.Make();
+            var screens = Fake<DrumsScripts.Screen.ScreenManager>.Make();
+            var presenter = new DrumsScripts.DrumSelection.DrumSelectionPresenter(view.It, screens.It,
+                Fake<SampleManager>.Make((m, a) => m == "GetSamplePacks" ? packs : m == "GetFreeStyleSamplePack" ? packs[0] : null).It,
+                Fake<InAppManager>.Make().It, Fake<DrumsScripts.Blur.BlurManager>.Make().It, Fake<DrumsScripts.Quality.QualityManager>.Make().It,
+                Fake<DrumsScripts.Devices.DeviceManager>.Make().It, Fake<DrumsScripts.GlobalInput.GlobalInputManager>.Make().It,
+                Fake<UnlockSamplePackManager>.Make().It, Fake<DrumsScripts.Reward.RewardManager>.Make().It, Fake<DrumsScripts.Event.EventManager>.Make().It);
+            presenter.Start();
+
+            ((DrumsScripts.DrumSelection.DrumSelectionItemViewBehaviour.PackClickedListener)view.Calls.Find(c => c.Method == "DisplayDrumPacks").Args[3]).OnPackClicked(packs[2]);
+            Assert.Equal("ShowStoreScreen", screens.Calls[0].Method);
+            Assert.Equal(new object[] { SamplePackId.SamplePackIdRock, 0 }, view.Calls.FindLast(c => c.Method == "SetCurrentSamplePackId").Args);
+        }
+
+        [Fact]
+        public void ASampleEqualToALoadedOnePlaysAndAFailedLoadLeavesNoSampleToPlay()
+        {
+            var status = LoadingStatus.Ok;
+            var sampler = Fake<SamplerUnit>.Make((m, a) =>
+            {
+                if (m == "Load") ((Action<LoadingResult>)a[1])(new LoadingResult(status));
+                return null;
+            });
+            var players = Fake<MultiPlayerUnit>.Make((m, a) => Fake<Player>.Make().It);
+            var engine = Fake<MusicGamingAudioEngine>.Make((m, a) => m == "GetSamplerUnit" ? sampler.It : m == "GetMultiPlayerUnit" ? players.It : null);
+            var audio = new AudioManagerImpl(engine.It);
+            var samples = new SampleProviderImpl().CreateGameSamples();
+            var sameSample = new SampleProviderImpl().CreateGameSamples()[0];
+
+            audio.LoadSamples(samples);
+            Assert.Equal(samples[0], sameSample);
+            Assert.Equal(samples[0].GetHashCode(), sameSample.GetHashCode());
+            audio.PlaySample(sameSample);
+            Assert.Contains(sampler.Calls, c => c.Method == "Start" && (string)c.Args[0] == samples[0].Id);
+
+            status = LoadingStatus.Failed;
+            audio.LoadSamples(samples);
+            Assert.Throws<ArgumentException>(() => audio.PlaySample(samples[0]));
         }
 
         [Fact]

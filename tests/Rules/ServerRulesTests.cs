@@ -7,6 +7,10 @@ using DrumsScripts.AdditionalContent;
 using DrumsScripts.Async;
 using DrumsScripts.Event;
 using DrumsScripts.OnBoarding;
+using DrumsScripts.Patch;
+using DrumsScripts.Sheet;
+using DrumsScripts.Sheet.Parser;
+using UnityEngine;
 using Xunit;
 
 namespace DrumsTests.Rules
@@ -43,6 +47,26 @@ namespace DrumsTests.Rules
             var restarted = module.ProvideAdditionalContentProvider(Fake<AsyncJobExecutor>.Make().It, Fake<EventManager>.Make().It);
             Assert.Empty(restarted.GetSheetIdsOrder());
             Assert.Empty(restarted.GetNewSheetIds());
+        }
+
+        [Fact]
+        public void APatchWhoseSheetAndConfigCountsDifferGivesNoSheetAndTheOtherPatchesStillGiveTheirs()
+        {
+            using var world = new World();
+            var music = ScriptableObject.CreateInstance<RawSheetMusicData>();
+            music.SheetMusicId = "basic_beat";
+            music.EasySheetMusicFile = music.MediumSheetMusicFile = music.HardSheetMusicFile = Resources.Load<TextAsset>("Sheets/basic_beat/easy");
+            var config = new RawSheetConfig("Basic Beat", "basic_beat", "basic_beat_acc", "basic_beat_prev", "Free", "SamplePackIdRock", "Rock");
+            var wrong = ScriptableObject.CreateInstance<PatchData>();
+            wrong.RawSheetMusicDatas = new List<RawSheetMusicData> { music };
+            wrong.RawSheetConfigs = new List<RawSheetConfig>();
+            var right = ScriptableObject.CreateInstance<PatchData>();
+            right.RawSheetMusicDatas = new List<RawSheetMusicData> { music };
+            right.RawSheetConfigs = new List<RawSheetConfig> { config };
+            var list = ScriptableObject.CreateInstance<PatchDataList>();
+            list.Patches = new List<PatchData> { wrong, right };
+
+            Assert.Equal(new[] { "basic_beat" }, PatchDataList.ExtractSheet(list).ConvertAll(s => s.GetId()));
         }
 
         [Fact]

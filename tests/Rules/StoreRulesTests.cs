@@ -164,8 +164,39 @@ namespace DrumsTests.Rules
             closed[1](PlacementInteractionState.None);
             rewards.RequestReward(sheet, (s, ok) => results.Add(s.GetId() + ":" + ok));
             loaded[5](PlacementLoadingState.SDKNotInitialized);
+            rewards.RequestReward(sheet, (s, ok) => results.Add(s.GetId() + ":" + ok));
+            loaded[6](PlacementLoadingState.Loading); // left loading: the pack asked next gets the reward
+            rewards.RequestReward(SamplePackId.SamplePackIdMetal, (p, ok) => results.Add(p + ":" + ok));
+            loaded[7](PlacementLoadingState.Loaded);
+            closed[2](PlacementInteractionState.Rewarded);
 
-            Assert.Equal(new[] { "bonus_groove:True", "SamplePackIdJazz:False", "bonus_groove:False" }, results);
+            Assert.Equal(new[] { "bonus_groove:True", "SamplePackIdJazz:False", "bonus_groove:False", "SamplePackIdMetal:True" }, results);
+        }
+
+        [Fact]
+        public void ARewardedSheetWhoseAdsAreNotInitializedHidesTheLoaderAgainAndSaysSo()
+        {
+            Action<PlacementLoadingState> loaded = null;
+            var ads = Fake<ExternalAdsWrapper>.Make((m, a) =>
+            {
+                if (m == "LoadContent") loaded = (Action<PlacementLoadingState>)a[2];
+                return null;
+            });
+            var screens = Fake<ScreenManager>.Make();
+            var view = Fake<DrumsScripts.Catalogue.CatalogueRowSheetView>.Make();
+            var star = UnityEngine.Sprite.Create(new UnityEngine.Texture2D(1, 1), new UnityEngine.Rect(0, 0, 1, 1), UnityEngine.Vector2.zero);
+            var row = new DrumsScripts.Catalogue.CatalogueRowSheetPresenter(view.It, screens.It,
+                Fake<SheetManager>.Make().It, Fake<DrumsScripts.Score.ScoreManager>.Make().It, Fake<DrumsScripts.Preview.PreviewManager>.Make().It,
+                Fake<DrumsScripts.FeatureDiscovery.FeatureDiscoveryManager>.Make().It, ads.It, Fake<InAppManager>.Make().It,
+                Fake<DrumsScripts.NewSheets.SeenSheetManager>.Make().It, Fake<DrumsScripts.i18n.LocalizationManager>.Make().It, false,
+                star, star, star, UnityEngine.Color.green, UnityEngine.Color.yellow, UnityEngine.Color.red);
+            row.SetModel(new Sheet("bonus_groove", new List<SheetStep>(), new List<SheetStep>(), new List<SheetStep>(), 1f,
+                "Bonus Groove", "Electro", SheetType.Rewarded, SamplePackId.SamplePackIdElectro, "acc", "prev"));
+
+            row.OnPlayClicked();
+            loaded(PlacementLoadingState.SDKNotInitialized);
+            Assert.Equal(new[] { "ShowLoaderScreen", "HideLoaderScreen" }, screens.Calls.ConvertAll(c => c.Method));
+            Assert.Contains(view.Calls, c => c.Method == "ShowErrorMessage");
         }
 
         [Fact]

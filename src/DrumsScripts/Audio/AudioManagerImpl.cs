@@ -67,7 +67,10 @@ namespace DrumsScripts.Audio
 
             _samplerUnit.Load(configuration, result =>
             {
-                _loadedSamples.AddRange(samples);
+                if (result.IsSuccess())
+                {
+                    _loadedSamples.AddRange(samples);
+                }
             });
         }
 

@@ -35,8 +35,8 @@ namespace DrumsScripts.Devices
     }
     private static string GetLocaleCode()
     {
-      AndroidJavaClass localeClass = new AndroidJavaClass("java.util.Locale");
-      AndroidJavaObject defaultLocale = localeClass.CallStatic<AndroidJavaObject> ("getDefault");
+      using AndroidJavaClass localeClass = new AndroidJavaClass("java.util.Locale");
+      using AndroidJavaObject defaultLocale = localeClass.CallStatic<AndroidJavaObject> ("getDefault");
 
       return defaultLocale == null ? string.Empty : defaultLocale.Call<string> ("getCountry").ToUpper ();
     }

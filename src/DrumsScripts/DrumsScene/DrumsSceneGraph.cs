@@ -366,6 +366,10 @@ namespace DrumsScripts.DrumsScene
 		
 		private void OnDestroy ()
 		{
+			if (_instance != this)
+			{
+				return;
+			}
 			_quitDialogManager.destroy ();
 			_audioManager.Destroy();
 		}

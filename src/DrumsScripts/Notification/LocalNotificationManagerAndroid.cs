@@ -26,7 +26,7 @@ namespace DrumsScripts.Notification
         {
             Precondition.CheckNotNull(eventManager);
 
-            var javaClass = new AndroidJavaClass(JavaPackageNameExtension + ".DrumGraph");
+            using var javaClass = new AndroidJavaClass(JavaPackageNameExtension + ".DrumGraph");
             var thisDrumGraph =
                 javaClass.CallStatic<AndroidJavaObject>("getLocalNotificationManager");
             return new LocalNotificationManagerAndroid(thisDrumGraph, eventManager);
@@ -50,10 +50,10 @@ namespace DrumsScripts.Notification
 
         public void CheckReceivedLocalNotification()
         {
-            var unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-            var activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+            using var unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+            using var activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
 
-            var intent = activity.Call<AndroidJavaObject>("getIntent");
+            using var intent = activity.Call<AndroidJavaObject>("getIntent");
             var notificationId = intent.Call<String>("getStringExtra", "event-notification-id");
             
             if (notificationId != null)

@@ -38,6 +38,7 @@ namespace DrumsScripts.Patch
                 var errorString = "Error, wrong patch. RawSheetMusicDatas.Count(" + RawSheetMusicDatas.Count + ") != RawSheetConfigs.Count(" + RawSheetConfigs.Count + ")";
                 Debug.LogError(errorString);
 
+                _sheets = new List<Sheet.Sheet>();
                 return;
             }
 

@@ -33,6 +33,7 @@ namespace DrumsScripts.Reward
 
         public void RequestReward(SamplePackId samplePackId, Action<SamplePackId, bool> result)
         {
+            _sheetToUnlock = null;
             _samplePackToUnlock = samplePackId;
             _requestAdResultActionForSamplePack = result;
             _externalAdsWrapper.LoadContent(BRAROTIA.Ads.PlacementType.RewardVideo, RewardVideo, OnLoaded, false);

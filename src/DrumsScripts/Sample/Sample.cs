@@ -47,8 +47,7 @@ namespace DrumsScripts.Sample
         {
             unchecked
             {
-                int hashCode = base.GetHashCode();
-                hashCode = (hashCode * 397) ^ (Id != null ? Id.GetHashCode() : 0);
+                int hashCode = Id != null ? Id.GetHashCode() : 0;
                 hashCode = (hashCode * 397) ^ DrumId.GetHashCode();
                 hashCode = (hashCode * 397) ^ (FilePath != null ? FilePath.GetHashCode() : 0);
                 return hashCode;
@@ -62,7 +61,7 @@ namespace DrumsScripts.Sample
 
         private bool Equals(Sample other)
         {
-            return base.Equals(other) && string.Equals(Id, other.Id) && DrumId == other.DrumId &&
+            return string.Equals(Id, other.Id) && DrumId == other.DrumId &&
                    string.Equals(FilePath, other.FilePath);
         }
 
