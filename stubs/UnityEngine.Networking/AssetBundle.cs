@@ -69,6 +69,12 @@ namespace UnityEngine
             return LoadAsset(name, typeof(T)) as T;
         }
 
+        // The bundle's entries are dropped; the assets already loaded stay (the game unloads with false only).
+        public void Unload(bool unloadAllLoadedObjects)
+        {
+            _entries.Clear();
+        }
+
         private Object LoadAsset(string name, Type type)
         {
             name = Path.GetFileNameWithoutExtension(name ?? "");

@@ -56,6 +56,11 @@ namespace UnityEngine
             }
         }
 
+        public void Dispose()
+        {
+            _request?.Dispose();
+        }
+
         public static string EscapeURL(string s)
         {
             return WebUtility.UrlEncode(s);

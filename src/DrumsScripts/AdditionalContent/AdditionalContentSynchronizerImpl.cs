@@ -89,6 +89,7 @@ namespace DrumsScripts.AdditionalContent
             }
 
             PatchDataList patchDataList = ExtractPatchDataList(additionalAssetBundleWww);
+            additionalAssetBundleWww.Dispose();
             bool patchDataListSuccess = patchDataList != null;
             bool additionalPatchDataSuccess = false;
             if (patchDataListSuccess)
@@ -272,6 +273,7 @@ namespace DrumsScripts.AdditionalContent
             }
                 
             PatchDataList patchDataList = additionalAssetBundleWww.assetBundle.LoadAsset<PatchDataList>("patch-data-list");
+            additionalAssetBundleWww.assetBundle.Unload(false);
             return patchDataList;
         }
         
