@@ -58,6 +58,8 @@ namespace DrumsServer
             "subscription.annually.07.79.99"
         };
         public string[] OnboardingVariations = { "control", "variation_splashstore", "carousel_image_4" };
+        // The app status answered; null answers an object without one.
+        public string AppStatusValue = "deployed";
 
         private readonly List<(string Host, string Path, Func<ServerRequest, ServerResponse> Handler)> _routes;
         private readonly List<ReceivedEvent> _events = new List<ReceivedEvent>();
@@ -194,9 +196,9 @@ namespace DrumsServer
             return route.Handler(request);
         }
 
-        private static ServerResponse AppStatus(ServerRequest request)
+        private ServerResponse AppStatus(ServerRequest request)
         {
-            return ServerResponse.Json(new JsonObject { ["status"] = "deployed" });
+            return ServerResponse.Json(AppStatusValue == null ? new JsonObject() : new JsonObject { ["status"] = AppStatusValue });
         }
 
         // muted is what the game saves as its free_user config: never granted here.

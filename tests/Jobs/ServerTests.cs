@@ -142,6 +142,15 @@ namespace DrumsTests.Jobs
         }
 
         [Fact]
+        public void AnAppStatusAnswerWithoutAStatusStillLeadsToTheOnboarding()
+        {
+            _server.AppStatusValue = null;
+            using var session = new Session(configure: o => o.Server = _server.Url);
+            session.Run("wait 8");
+            Assert.Contains("[OnBoardingScreenBehavior]", session.Screen());
+        }
+
+        [Fact]
         public void AnAbVariationTheGameDoesNotKnowLeadsToTheOnboardingOnTheFallbackAndIsNotKept()
         {
             _server.OnboardingVariations = new[] { "carousel_image_9" };

@@ -1,7 +1,4 @@
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading.Tasks;
 using DrumsScripts.Catalogue;
 using DrumsScripts.i18n;
 using DrumsServer;
@@ -69,31 +66,6 @@ namespace DrumsTests.Jobs
             session.Run("click ContinueButton", "wait 3");
             Assert.Contains("[CatalogueScreen]", session.Screen());
             Assert.True(DrumsScripts.ApplicationPackage.ApplicationGraph.GetOnBoardingManager().HasCompletedOnBoarding());
-        }
-
-        [Fact]
-        public void AnAppStatusAnswerWithoutAStatusStillLeadsToTheOnboarding()
-        {
-            // A server whose app status answer is an empty object; it finds nothing else.
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
-            probe.Stop();
-            using var listener = new HttpListener();
-            listener.Prefixes.Add(url);
-            listener.Start();
-            Task.Run(async () =>
-            {
-                while (listener.IsListening)
-                {
-                    var context = await listener.GetContextAsync();
-                    context.Response.StatusCode = context.Request.Headers[GameServer.OriginalHostHeader] == "app-status.example" ? 200 : 404;
-                    context.Response.Close(System.Text.Encoding.UTF8.GetBytes("{}"), false);
-                }
-            });
-            using var session = new Session(null, options => options.Server = url);
-            session.Run("wait 8");
-            Assert.Contains("[OnBoardingScreenBehavior]", session.Screen());
         }
 
         [Fact]
