@@ -11,10 +11,10 @@ namespace DrumsScripts.Audio
 		{
 			Precondition.CheckNotNull(audioManager);
 
-			this._audioManager = audioManager;
+			_audioManager = audioManager;
 
-			this._audioManager.MusicPlayingStateChanged += this.AudioManagerOnMusicPlayingStateChanged;
-			this._audioManager.MusicEndOfFileReached += this.AudioManagerOnMusicEndOfFileReached;
+			_audioManager.MusicPlayingStateChanged += AudioManagerOnMusicPlayingStateChanged;
+			_audioManager.MusicEndOfFileReached += AudioManagerOnMusicEndOfFileReached;
 		}
 
 		public event Action<bool> MusicPlayingStateChanged;
@@ -22,79 +22,79 @@ namespace DrumsScripts.Audio
 
 		public void LoadInternalMusic(string musicName, Action onLoadedCallback = null)
 		{
-			this._audioManager.LoadInternalMusic(musicName, onLoadedCallback);
+			_audioManager.LoadInternalMusic(musicName, onLoadedCallback);
 		}
 
 		public void LoadExternalMusic(string musicName, Action onLoadedCallback = null)
 		{
-			this._audioManager.LoadExternalMusic(musicName, onLoadedCallback);
+			_audioManager.LoadExternalMusic(musicName, onLoadedCallback);
 		}
 
 		public bool IsPlayingMusic()
 		{
-			return this._audioManager.IsPlayingMusic();
+			return _audioManager.IsPlayingMusic();
 		}
 
 		public string GetLoadedMusicName()
 		{
-			return this._audioManager.GetLoadedMusicName();
+			return _audioManager.GetLoadedMusicName();
 		}
 
 		public void PlayMusic()
 		{
-			this._audioManager.SetAudioRendering(true);
-			this._audioManager.PlayMusic();
+			_audioManager.SetAudioRendering(true);
+			_audioManager.PlayMusic();
 		}
 
 		public double GetPlayerTimePosition()
 		{
-			return this._audioManager.GetPlayerTimePosition();
+			return _audioManager.GetPlayerTimePosition();
 		}
 
 		public double GetPlayerTotalTime()
 		{
-			return this._audioManager.GetPlayerTotalTime();
+			return _audioManager.GetPlayerTotalTime();
 		}
 
 		public void SeekMusic(float time)
 		{
-			this._audioManager.SeekMusic(time);
+			_audioManager.SeekMusic(time);
 		}
 
 		public void PauseMusic()
 		{
-			this._audioManager.PauseMusic();
+			_audioManager.PauseMusic();
 		}
 
 		public void StopMusic()
 		{
-			this._audioManager.StopMusic();
+			_audioManager.StopMusic();
 		}
 
 		public void SetMusicVolume(float volume)
 		{
-			this._audioManager.SetMusicVolume(volume);
+			_audioManager.SetMusicVolume(volume);
 		}
 
 		public void SetAudioRendering(bool isAudioRendering)
 		{
-			this._audioManager.SetAudioRendering(isAudioRendering);
+			_audioManager.SetAudioRendering(isAudioRendering);
 		}
 
 
 		private void AudioManagerOnMusicPlayingStateChanged(bool state)
 		{
-			if (this.MusicPlayingStateChanged != null)
+			if (MusicPlayingStateChanged != null)
 			{
-				this.MusicPlayingStateChanged(state);
+				MusicPlayingStateChanged(state);
 			}
 		}
 
 		private void AudioManagerOnMusicEndOfFileReached()
 		{
-			if (this.MusicEndOfFileReached != null)
+			if (MusicEndOfFileReached != null)
 			{
-				this.MusicEndOfFileReached();
+				MusicEndOfFileReached();
 			}
 		}
 	}
