@@ -252,12 +252,12 @@ namespace DrumsScripts.Sample
         {
             var samplesMustBeLoaded = new List<Sample>(_gameSamples);
 
-            if (_inGameSamplePackId != default(SamplePackId))
+            if (_inGameSamplePackId != SamplePackId.Undefined)
             {
                 samplesMustBeLoaded.AddRange(_drumsSamples[_inGameSamplePackId]);
             }
 
-            if (_freeStyleSamplePackId != default(SamplePackId) && _freeStyleSamplePackId != _inGameSamplePackId)
+            if (_freeStyleSamplePackId != SamplePackId.Undefined && _freeStyleSamplePackId != _inGameSamplePackId)
             {
                 samplesMustBeLoaded.AddRange(_drumsSamples[_freeStyleSamplePackId]);
             }
