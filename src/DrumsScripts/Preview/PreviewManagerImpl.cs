@@ -15,14 +15,14 @@ namespace DrumsScripts.Preview
 
         // State.
         [CanBeNull]
-        private Sheet.Sheet _currentDrumPackInPreview = null;
+        private Sheet.Sheet _sheetInPreview = null;
 
         // Dependencies.
         private PlayerManager _playerManager;
 
         public void StartPreview(Sheet.Sheet sheet)
         {
-            if (sheet == _currentDrumPackInPreview)
+            if (sheet == _sheetInPreview)
             {
                 // Avoid stopping/restarting when touching the same, reducing ux flawsness.
                 return;
@@ -32,9 +32,9 @@ namespace DrumsScripts.Preview
             LaunchPreview(sheet);
         }
 
-        public void StopPreview(Sheet.Sheet drumPack)
+        public void StopPreview(Sheet.Sheet sheet)
         {
-            if (drumPack != _currentDrumPackInPreview)
+            if (sheet != _sheetInPreview)
             {
                 return;
             }
@@ -44,15 +44,15 @@ namespace DrumsScripts.Preview
 
         public void StopPreview()
         {
-            _currentDrumPackInPreview = null;
+            _sheetInPreview = null;
 
             _playerManager.StopMusic();
-            SendSamplePackInPreviewChangedEvents();
+            SendSheetInPreviewChangedEvent();
         }
 
         public bool IsPlaying()
         {
-            return _playerManager.IsPlayingMusic() && _currentDrumPackInPreview != null;
+            return _playerManager.IsPlayingMusic() && _sheetInPreview != null;
         }
 
         public double GetPreviewTotalTime()
@@ -62,19 +62,19 @@ namespace DrumsScripts.Preview
 
         public double GetPreviewCurrentTime()
         {
-            return _currentDrumPackInPreview != null ? _playerManager.GetPlayerTimePosition() : 0;
+            return _sheetInPreview != null ? _playerManager.GetPlayerTimePosition() : 0;
         }
 
         public Sheet.Sheet GetSheetInPreview()
         {
-            return _currentDrumPackInPreview;
+            return _sheetInPreview;
         }
 
         private void LaunchPreview(Sheet.Sheet sheet)
         {
-            _currentDrumPackInPreview = sheet;
+            _sheetInPreview = sheet;
 
-            SendSamplePackInPreviewChangedEvents();
+            SendSheetInPreviewChangedEvent();
             _playerManager.SetMusicVolume(1);
 
             string fileNameWithExtension = sheet.GetPrevFileName();
@@ -109,16 +109,16 @@ namespace DrumsScripts.Preview
 
         private void PlayerManagerOnMusicEndOfFileReached()
         {
-            _currentDrumPackInPreview = null;
+            _sheetInPreview = null;
 
-            SendSamplePackInPreviewChangedEvents();
+            SendSheetInPreviewChangedEvent();
         }
 
-        private void SendSamplePackInPreviewChangedEvents()
+        private void SendSheetInPreviewChangedEvent()
         {
             if (SheetInPreviewChanged != null)
             {
-                SheetInPreviewChanged.Invoke(_currentDrumPackInPreview);
+                SheetInPreviewChanged.Invoke(_sheetInPreview);
             }
         }
 
