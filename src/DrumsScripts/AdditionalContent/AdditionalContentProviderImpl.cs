@@ -75,10 +75,10 @@ namespace DrumsScripts.AdditionalContent
                 externalSheets.AddRange(sheetsFromPatch);
             }
             
-            _sheetDownloader.GetExternalSheet(externalSheets, (success, externalSheets1) =>
+            _sheetDownloader.GetExternalSheet(externalSheets, (success, downloadedSheets) =>
             {
                 _sheets.Clear();
-                _sheets.AddRange(externalSheets1);
+                _sheets.AddRange(downloadedSheets);
                 callback?.Invoke(success);
             } );
         }

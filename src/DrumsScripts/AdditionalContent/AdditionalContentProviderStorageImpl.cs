@@ -32,7 +32,7 @@ namespace DrumsScripts.AdditionalContent
 
         public void WriteNewSheetIds(List<string> newSheetIds)
         {
-            WriteNewSamplePackIds(newSheetIds);
+            WriteNewSheetIdsInternal(newSheetIds);
         }
 
         public void CleanStorage()
@@ -61,12 +61,12 @@ namespace DrumsScripts.AdditionalContent
             }
         }
 
-        private static void WriteSheetIdsOrderInternal(List<string> samplePacksId)
+        private static void WriteSheetIdsOrderInternal(List<string> sheetIds)
         {
             using (FileStream stream = File.Create(SheetIdsOrderDataPath))
             {
                 BinaryFormatter formatter = new BinaryFormatter();
-                formatter.Serialize(stream, samplePacksId);
+                formatter.Serialize(stream, sheetIds);
             }
         }
 
@@ -84,12 +84,12 @@ namespace DrumsScripts.AdditionalContent
             }
         }
 
-        private static void WriteNewSamplePackIds(List<string> samplePacksId)
+        private static void WriteNewSheetIdsInternal(List<string> sheetIds)
         {
             using (FileStream stream = File.Create(NewSheetIdsDataPath))
             {
                 BinaryFormatter formatter = new BinaryFormatter();
-                formatter.Serialize(stream, samplePacksId);
+                formatter.Serialize(stream, sheetIds);
             }
         }
     }

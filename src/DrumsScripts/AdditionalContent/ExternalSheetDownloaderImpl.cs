@@ -133,8 +133,8 @@ namespace DrumsScripts.AdditionalContent
 
                 foreach(var sheetPath in sheetPaths)
                 {
-                        var matchIndex = sheetPathToKeep.Contains(sheetPath);
-                        if(!matchIndex && System.IO.Directory.Exists(sheetPath))
+                        var toKeep = sheetPathToKeep.Contains(sheetPath);
+                        if(!toKeep && System.IO.Directory.Exists(sheetPath))
                         {
                                 System.IO.Directory.Delete(sheetPath, true);
                         }
