@@ -71,7 +71,7 @@ namespace DrumsScripts.AdditionalContent
                 bool downloadSucceed = true;
                 foreach (Sheet.Sheet sheet in sheetsToDownload)
                 {
-                        var url = AdditionalContentEndPoint.GenerateUrl(AdditionalContentEndPoint.ContentGroup.Sheets, "1", sheet.GetId() + ".zip");
+                        var url = AdditionalContentEndPoint.GenerateUrl(AdditionalContentEndPoint.ContentGroup.Sheets, AdditionalContentEndPoint.AdditionalSheetVersion, sheet.GetId() + ".zip");
                         UnityWebRequest request = UnityWebRequest.Get(url);
                         request.SendWebRequest();
 
