@@ -49,9 +49,9 @@ namespace DrumsScripts.Patch
             for (var index = 0; index < numberOfSheets; index++)
             {
                 RawSheetMusicData rawSheetMusicData = RawSheetMusicDatas[index];
-                RawSheetConfig rawSheetConfigs = RawSheetConfigs[index];
+                RawSheetConfig rawSheetConfig = RawSheetConfigs[index];
 
-                Sheet.Sheet sheet = Sheet.Sheet.GetSheetMusicForRawSheetMusicData(rawSheetMusicData, rawSheetConfigs);
+                Sheet.Sheet sheet = Sheet.Sheet.GetSheetMusicForRawSheetMusicData(rawSheetMusicData, rawSheetConfig);
                 _sheets.Add(sheet);
             }
 

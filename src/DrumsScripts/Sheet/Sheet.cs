@@ -16,7 +16,7 @@ namespace DrumsScripts.Sheet
         private readonly string _title;
         private readonly string _subtitle;
         private readonly SheetType _type;
-        private readonly SamplePackId _drumPackPackId;
+        private readonly SamplePackId _drumPackId;
         private readonly string _accFileName;
         private readonly string _previewFileName;
 
@@ -43,7 +43,7 @@ namespace DrumsScripts.Sheet
             _type = type;
             _accFileName = accFileName;
             _previewFileName = prevFileName;
-            _drumPackPackId = drumPackId;
+            _drumPackId = drumPackId;
         }
 
         public string GetId()
@@ -98,22 +98,22 @@ namespace DrumsScripts.Sheet
 
         public SamplePackId GetDrumPackId()
         {
-            return _drumPackPackId;
+            return _drumPackId;
         }
 
         public static Sheet GetSheetMusicForRawSheetMusicData(RawSheetMusicData rawSheetMusicData, RawSheetConfig rawSheetConfig)
         {
-            RawSheetMusic rawEmptyMousicEasy = RawJsonToSheetMusicStepParser.MapRawSheetMusicDataToRawSheetMusic(rawSheetMusicData.EasySheetMusicFile);
-            RawSheetMusic rawEmptyMousicMedium = RawJsonToSheetMusicStepParser.MapRawSheetMusicDataToRawSheetMusic(rawSheetMusicData.MediumSheetMusicFile);
-            RawSheetMusic rawEmptyMousicHard = RawJsonToSheetMusicStepParser.MapRawSheetMusicDataToRawSheetMusic(rawSheetMusicData.HardSheetMusicFile);
+            RawSheetMusic rawSheetMusicEasy = RawJsonToSheetMusicStepParser.MapRawSheetMusicDataToRawSheetMusic(rawSheetMusicData.EasySheetMusicFile);
+            RawSheetMusic rawSheetMusicMedium = RawJsonToSheetMusicStepParser.MapRawSheetMusicDataToRawSheetMusic(rawSheetMusicData.MediumSheetMusicFile);
+            RawSheetMusic rawSheetMusicHard = RawJsonToSheetMusicStepParser.MapRawSheetMusicDataToRawSheetMusic(rawSheetMusicData.HardSheetMusicFile);
 
-            List<RawEvent> rawEasyNotes = rawEmptyMousicEasy.GetTracks()[0].GetNotes();
+            List<RawEvent> rawEasyNotes = rawSheetMusicEasy.GetTracks()[0].GetNotes();
             List<SheetStep> sheetMusicStepsEasy = SheetStep.GenerateSheetStepsFromRawSheetMusicNoteList(rawEasyNotes);
 
-            List<RawEvent> rawMediumNotes = rawEmptyMousicMedium.GetTracks()[0].GetNotes();
+            List<RawEvent> rawMediumNotes = rawSheetMusicMedium.GetTracks()[0].GetNotes();
             List<SheetStep> sheetMusicStepsMedium = SheetStep.GenerateSheetStepsFromRawSheetMusicNoteList(rawMediumNotes);
 
-            List<RawEvent> rawHardNotes = rawEmptyMousicHard.GetTracks()[0].GetNotes();
+            List<RawEvent> rawHardNotes = rawSheetMusicHard.GetTracks()[0].GetNotes();
             List<SheetStep> sheetMusicStepsHard = SheetStep.GenerateSheetStepsFromRawSheetMusicNoteList(rawHardNotes);
 
             float duration = rawEasyNotes[rawEasyNotes.Count - 1].GetTime() + 0.5f;

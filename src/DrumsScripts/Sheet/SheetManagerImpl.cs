@@ -61,7 +61,7 @@ namespace DrumsScripts.Sheet
                 return false;
             }
 
-            List<DrumsScripts.Sheet.Sheet> sheets = GetAllSheets();
+            List<Sheet> sheets = GetAllSheets();
             return _sheetDifficultyUnlockStrategy.IsSheetDifficultyLocked(sheetDifficulty, sheets);
         }
 

@@ -39,7 +39,7 @@ namespace DrumsScripts.Sheet
             _sheets = new List<Sheet>();
             EnsureDataAreValid();
             RawSheetConfigList rawSheetConfigList = GenerateConfig();
-            List<Sheet> extractSheets = (PatchDataList.ExtractSheet(_patchDataList));
+            List<Sheet> extractSheets = PatchDataList.ExtractSheet(_patchDataList);
             GenerateSheetList(rawSheetConfigList, extractSheets);
         }
 
