@@ -136,19 +136,19 @@ namespace DrumsScripts.Score
         public float ComputeStarsForSheetAndScore(Sheet.Sheet sheet, SheetDifficulty sheetDifficulty, int score)
         {
             int maxScore = ComputeMaxScoreForSheet(sheet, sheetDifficulty);
-            float succesRate = (float) Math.Round((float) score / (float) maxScore, 2);
+            float successRate = (float) Math.Round((float) score / maxScore, 2);
 
-            if (succesRate <= 0.3f)
+            if (successRate <= ScoreConst.FirstStarMilestone)
             {
-                return succesRate / 0.3f;
+                return successRate / ScoreConst.FirstStarMilestone;
             }
 
-            if (succesRate <= 0.6f)
+            if (successRate <= ScoreConst.SecondStarMilestone)
             {
-                return 1.0f + (succesRate - 0.3f) / 0.3f;
+                return 1.0f + (successRate - ScoreConst.FirstStarMilestone) / ScoreConst.FirstStarMilestone;
             }
 
-            return 2.0f + Math.Min(1.0f, (succesRate - 0.6f) / (0.9f - 0.6f));
+            return 2.0f + Math.Min(1.0f, (successRate - ScoreConst.SecondStarMilestone) / (ScoreConst.ThirdStarMilestone - ScoreConst.SecondStarMilestone));
         }
 
         private int GetBestScore(string sheetId, SheetDifficulty sheetDifficulty)
@@ -199,9 +199,9 @@ namespace DrumsScripts.Score
             switch (scoreIncrement)
             {
                 case ScoreIncrement.ScoreIncrementBad:
-                    return 0;
+                    return ScoreConst.ScoreForBadNote;
                 case ScoreIncrement.ScoreIncrementGood:
-                    return 10;
+                    return ScoreConst.ScoreForGoodNote;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(scoreIncrement), scoreIncrement, null);
             }
@@ -235,15 +235,15 @@ namespace DrumsScripts.Score
             switch (currentComboState)
             {
                 case ComboState.ScoreComboX1:
-                    return 0;
+                    return ScoreConst.BonusScoreForComboX1;
                 case ComboState.ScoreComboX2:
-                    return 10;
+                    return ScoreConst.BonusScoreForComboX2;
                 case ComboState.ScoreComboX3:
-                    return 20;
+                    return ScoreConst.BonusScoreForComboX3;
                 case ComboState.ScoreComboX4:
-                    return 30;
+                    return ScoreConst.BonusScoreForComboX4;
                 case ComboState.ScoreComboX5:
-                    return 40;
+                    return ScoreConst.BonusScoreForComboX5;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(currentComboState), currentComboState, null);
             }
