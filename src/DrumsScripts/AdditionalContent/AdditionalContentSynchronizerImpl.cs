@@ -200,8 +200,7 @@ namespace DrumsScripts.AdditionalContent
                 PatchDataConfigContentName
             );
 
-            UnityWebRequest rawConfigWebRequest = UnityWebRequest.Get(configUrl);
-            return rawConfigWebRequest;
+            return UnityWebRequest.Get(configUrl);
         }
         
         [CanBeNull]
@@ -229,8 +228,7 @@ namespace DrumsScripts.AdditionalContent
                 return null;
             }
             
-            RawConfig rawConfig = RawConfig.MapDataToRawConfig(rawConfigJsonContent);
-            return rawConfig;
+            return RawConfig.MapDataToRawConfig(rawConfigJsonContent);
         } 
         
         private static WWW GenerateAdditionalAssetBundleWww(string configVersion)

@@ -72,8 +72,7 @@ namespace DrumsScripts.ApplicationPackage
 
         public static bool Initialized()
         {
-            var applicationGraph = Get();
-            return applicationGraph._initialized;
+            return Get()._initialized;
         }
 
         public static ScoreManager GetScoreManager()
@@ -143,8 +142,7 @@ namespace DrumsScripts.ApplicationPackage
 
         public static LocalNotificationManager GetLocalNotificationManager()
         {
-            var notificationModule = Get()._notificationModule;
-            return notificationModule.GetLocalNotificationManager();
+            return Get()._notificationModule.GetLocalNotificationManager();
         }
 
         public static LocalNotificationAppFocusTrigger GetLocalNotificationAppFocusTrigger()

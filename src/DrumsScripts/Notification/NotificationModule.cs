@@ -141,14 +141,12 @@ namespace DrumsScripts.Notification
             LocalizationManager localizationManager = ApplicationGraph.GetLocalizationManager();
             OnBoardingManager onBoardingManager = ApplicationGraph.GetOnBoardingManager();
             
-            var localNotificationScheduler = new LocalNotificationSchedulerImpl(
+            return new LocalNotificationSchedulerImpl(
                 localNotificationManager, 
                 localizationManager,
                 onBoardingManager,
                 notificationAppFocusLostStorage
             );
-
-            return localNotificationScheduler;
         }
 
         /// <summary>

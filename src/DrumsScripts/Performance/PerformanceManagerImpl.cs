@@ -286,11 +286,9 @@ namespace DrumsScripts.Performance
                 return;
             }
 
-            double roundedCurrentTime = currentTime;
-
             if (OnPerformanceAdvance != null)
             {
-                OnPerformanceAdvance.Invoke(roundedCurrentTime, roundedCurrentTime / _durationTime);
+                OnPerformanceAdvance.Invoke(currentTime, currentTime / _durationTime);
             }
         }
 

@@ -118,9 +118,7 @@ namespace DrumsScripts.Sheet
 
         private RawSheetConfigList GenerateConfig()
         {
-            RawSheetConfigList rawSheetConfigList =
-                RawSheetConfigParser.MapRawSheetConfigDataToRawSheetConfig(_rawSheetConfigListData.text);
-            return rawSheetConfigList;
+            return RawSheetConfigParser.MapRawSheetConfigDataToRawSheetConfig(_rawSheetConfigListData.text);
         }
 
         private static void OrderSheets(List<string> sheetOrder, List<Sheet> notOrderedSheets)
