@@ -27,9 +27,9 @@ namespace DrumsScripts.Notification
             Precondition.CheckNotNull(eventManager);
 
             using var javaClass = new AndroidJavaClass(JavaPackageNameExtension + ".DrumGraph");
-            var thisDrumGraph =
+            var thisLocalNotificationManager =
                 javaClass.CallStatic<AndroidJavaObject>("getLocalNotificationManager");
-            return new LocalNotificationManagerAndroid(thisDrumGraph, eventManager);
+            return new LocalNotificationManagerAndroid(thisLocalNotificationManager, eventManager);
         }
 
         public void RegisterForNotifications()

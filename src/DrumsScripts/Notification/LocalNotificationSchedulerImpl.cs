@@ -55,18 +55,18 @@ namespace DrumsScripts.Notification
             var currentDate = DateTime.Now;
             var todayAt00H = currentDate.AddHours(-currentDate.Hour).AddMinutes(-currentDate.Minute)
                 .AddSeconds(-currentDate.Second);
-            var todayPlusTenSec = currentDate.AddSeconds(3);
+            var todayPlusThreeSec = currentDate.AddSeconds(3);
 
             var dayPlusOneAt17H = todayAt00H.AddDays(1).AddHours(17);
-            var dayPlusTreeAt17H = todayAt00H.AddDays(3).AddHours(17);
+            var dayPlusThreeAt17H = todayAt00H.AddDays(3).AddHours(17);
             var dayPlusSevenAt17H = todayAt00H.AddDays(7).AddHours(17);
 
-            var todayPlusTenSecFromNow = (todayPlusTenSec - currentDate);
-            var todayPlusTenSecFromNowMilli = (long) todayPlusTenSecFromNow.TotalMilliseconds;
+            var todayPlusThreeSecFromNow = (todayPlusThreeSec - currentDate);
+            var todayPlusThreeSecFromNowMilli = (long) todayPlusThreeSecFromNow.TotalMilliseconds;
             var dayPlusOneFromNow = (dayPlusOneAt17H - currentDate);
             var dayPlusOneFromNowMilli = (long) dayPlusOneFromNow.TotalMilliseconds;
-            var dayPlusTreeFromNow = (dayPlusTreeAt17H - currentDate);
-            var dayPlusTreeFromNowMilli = (long) dayPlusTreeFromNow.TotalMilliseconds;
+            var dayPlusThreeFromNow = (dayPlusThreeAt17H - currentDate);
+            var dayPlusThreeFromNowMilli = (long) dayPlusThreeFromNow.TotalMilliseconds;
             var daysPlusSevenFromNow = (dayPlusSevenAt17H - currentDate);
             var daysPlusSevenFromNowMilli = (long) daysPlusSevenFromNow.TotalMilliseconds;
 
@@ -80,9 +80,9 @@ namespace DrumsScripts.Notification
             {
                 _localNotificationManager.ScheduleNotification(
                     RetentionD0OnBoardingId,
-                    _localizationManager.GetLocalizedValue("Drums"),
+                    _localizationManager.GetLocalizedValue(RetentionD0OnBoardingTitleKey),
                     _localizationManager.GetLocalizedValue(RetentionD0OnBoardingContentKey),
-                    todayPlusTenSecFromNowMilli,
+                    todayPlusThreeSecFromNowMilli,
                     SongNotificationPath);
                 _notificationAppFocusLostStorage.MarkAppFocusLostBeforeOnBoardingEnd();
             }
@@ -90,9 +90,9 @@ namespace DrumsScripts.Notification
             {
                 _localNotificationManager.ScheduleNotification(
                     RetentionD0FirstClosingId,
-                    _localizationManager.GetLocalizedValue("Drums"),
+                    _localizationManager.GetLocalizedValue(RetentionD0FirstClosingTitleKey),
                     _localizationManager.GetLocalizedValue(RetentionD0FirstClosingContentKey),
-                    todayPlusTenSecFromNowMilli,
+                    todayPlusThreeSecFromNowMilli,
                     SongNotificationPath);
                 _notificationAppFocusLostStorage.MarkAppFocusLostAfterOnBoardingEnd();
             }
@@ -108,7 +108,7 @@ namespace DrumsScripts.Notification
                 RetentionD3Id,
                 _localizationManager.GetLocalizedValue(RetentionD3TitleKey),
                 _localizationManager.GetLocalizedValue(RetentionD3ContentKey),
-                dayPlusTreeFromNowMilli,
+                dayPlusThreeFromNowMilli,
                 SongNotificationPath);
 
             _localNotificationManager.ScheduleNotification(

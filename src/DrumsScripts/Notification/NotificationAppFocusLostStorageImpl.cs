@@ -93,9 +93,9 @@ namespace DrumsScripts.Notification
             using (FileStream fileStream = File.OpenRead(dataPath))
             using (var binaryReader = new BinaryReader(fileStream))
             {
-                var hasOnBoardingEnded = fileStream.Length > 0 && binaryReader.ReadBoolean();
-                _appLostFocusOnceBeforeOnBoardingEnd = hasOnBoardingEnded;
-                return hasOnBoardingEnded;
+                var hasAppLostFocus = fileStream.Length > 0 && binaryReader.ReadBoolean();
+                _appLostFocusOnceBeforeOnBoardingEnd = hasAppLostFocus;
+                return hasAppLostFocus;
             }
         }
 
@@ -139,9 +139,9 @@ namespace DrumsScripts.Notification
             using (FileStream fileStream = File.OpenRead(dataPath))
             using (var binaryReader = new BinaryReader(fileStream))
             {
-                var hasOnBoardingEnded = fileStream.Length > 0 && binaryReader.ReadBoolean();
-                _appLostFocusOnceAfterOnBoardingEnd = hasOnBoardingEnded;
-                return hasOnBoardingEnded;
+                var hasAppLostFocus = fileStream.Length > 0 && binaryReader.ReadBoolean();
+                _appLostFocusOnceAfterOnBoardingEnd = hasAppLostFocus;
+                return hasAppLostFocus;
             }
         }
 
