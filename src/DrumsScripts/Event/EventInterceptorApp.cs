@@ -9,7 +9,7 @@ namespace DrumsScripts.Event
     public class EventInterceptorApp : EventInterceptor
     {
         private const string AbTestKey = "test_key";
-        private const string VarationKey = "variation";
+        private const string VariationKey = "variation";
         private const string UserGroupKey = "user_group_key";
         private const string TestIdKey = "test_id";
         private const string VersionKey = "version";
@@ -53,19 +53,19 @@ namespace DrumsScripts.Event
 
         private string GetConfig()
         {
-            var userConfigJson = _configStorage.GetUserConfig();
-            var slideConfigJson = _configStorage.GetSlideConfig();
+            var userConfig = _configStorage.GetUserConfig();
+            var slideConfig = _configStorage.GetSlideConfig();
 
             string resultJson = null;
 
-            if (userConfigJson != null)
+            if (userConfig != null)
             {
-                resultJson = "[" + userConfigJson.GetConfigAsJsonString();
+                resultJson = "[" + userConfig.GetConfigAsJsonString();
             }
 
-            if (slideConfigJson != null && resultJson != null)
+            if (slideConfig != null && resultJson != null)
             {
-                resultJson += ", " + slideConfigJson.GetConfigAsJsonString();
+                resultJson += ", " + slideConfig.GetConfigAsJsonString();
             }
 
             if (resultJson != null)
@@ -91,7 +91,7 @@ namespace DrumsScripts.Event
                 subscriptionAbTestResult.GetTestId(),
                 UserGroupKey,
                 subscriptionAbTestResult.GetUserGroupKey(),
-                VarationKey,
+                VariationKey,
                 subscriptionAbTestResult.GetVariation(),
                 VersionKey,
                 subscriptionAbTestResult.GetEndPointVersion());
