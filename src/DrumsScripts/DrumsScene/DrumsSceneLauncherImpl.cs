@@ -163,7 +163,7 @@ namespace DrumsScripts.DrumsScene
 			else
 			{
 				_abTestManager.RequestVariation(
-					"carousel_0005", 
+					AbTestConst.OnBoardingAbTestKey, 
 					VariationsValue.Control, 
 					popupVariation =>
 					{
@@ -240,7 +240,7 @@ namespace DrumsScripts.DrumsScene
 			var deviceRuntimeType = _deviceManager.GetRuntimeType();
 			if (deviceRuntimeType == RuntimeType.Android)
 			{
-				string abTestValue = _abTestStorage.GetAbTestValueForKey("carousel_0005");
+				string abTestValue = _abTestStorage.GetAbTestValueForKey(AbTestConst.OnBoardingAbTestKey);
 				if (abTestValue != null && VariationUtils.GetVariationValueForString(abTestValue) != VariationsValue.Control)
 				{
 					onBoardingPath = "IntroCarouselVariation";	
@@ -248,8 +248,8 @@ namespace DrumsScripts.DrumsScene
 			}
 
 			var onboardingGo = (GameObject)Object.Instantiate(Resources.Load(onBoardingPath));
-			Canvas scan = onboardingGo.GetComponentInChildren<Canvas>();
-			scan.worldCamera = _worldCamera;
+			Canvas canvas = onboardingGo.GetComponentInChildren<Canvas>();
+			canvas.worldCamera = _worldCamera;
 			string sku = _subscriptionAbTestManager.GetSku();
 			onboardingGo.GetComponent<OnBoardingScreenBehavior>().StartOnBoardingWithSlideInfos(sku);
 		}
