@@ -17,7 +17,7 @@ namespace DrumsScripts.Monitoring
             base.OnVisibilityChanged();
 
             var visibility = GetVisibility();
-            if ((int) visibility == (int) Visibility.Showing)
+            if (visibility == Visibility.Showing)
             {
                 if (_fpsCoroutine != null)
                 {
