@@ -523,7 +523,7 @@ namespace DrumsScripts.InGame
             foreach (InternalMovingObject internalMovingObject in _displayedElements.ToList())
             {
                 if (internalMovingObject.IsLinker() ||
-                    !(currentTime > internalMovingObject.DrumViewModel.Time - EpsilonoCompareNoteTime))
+                    currentTime <= internalMovingObject.DrumViewModel.Time - EpsilonoCompareNoteTime)
                 {
                     continue;
                 }
@@ -559,7 +559,7 @@ namespace DrumsScripts.InGame
                 }
 
                 DrumViewModel drumViewModel = item.DrumViewModel;
-                if (!(currentTime > drumViewModel.Time - EpsilonoCompareNoteTime))
+                if (currentTime <= drumViewModel.Time - EpsilonoCompareNoteTime)
                 {
                     continue;
                 }
