@@ -228,10 +228,9 @@ namespace DrumsScripts.InGame
                 }
                 else
                 {
-                    NoteView note = noteView;
-                    Vector3 nextPosition = note.transform.localPosition;
+                    Vector3 nextPosition = noteView.transform.localPosition;
                     nextPosition.y = oldY - position.y + nextPosition.y;
-                    note.transform.localPosition = nextPosition;
+                    noteView.transform.localPosition = nextPosition;
                 }
             }
         }
