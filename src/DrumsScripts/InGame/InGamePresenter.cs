@@ -207,8 +207,8 @@ namespace DrumsScripts.InGame
             else
             {
                 string ready = _localizationManager.GetLocalizedValue("ingame_start_message_ready");
-                string profilName = sheet.GetTitle();
-                _view.ShowStartMessage(ready, profilName);
+                string sheetTitle = sheet.GetTitle();
+                _view.ShowStartMessage(ready, sheetTitle);
             }
         }
 
