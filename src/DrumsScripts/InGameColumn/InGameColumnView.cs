@@ -86,12 +86,12 @@ namespace DrumsScripts.InGameColumn
             main.startColor = new Color(color.r, color.g, color.b, main.startColor.color.a);
         }
 
-        public void ApplyWidth(float computeOneNoteWidthContainer)
+        public void ApplyWidth(float oneNoteContainerWidth)
         {
-            var scaleX = ComputeNewScaleX(computeOneNoteWidthContainer);
-            Vector3 v = gameObject.transform.localScale;
-            v.x = scaleX;
-            gameObject.transform.localScale = v;
+            var scaleX = ComputeNewScaleX(oneNoteContainerWidth);
+            Vector3 localScale = gameObject.transform.localScale;
+            localScale.x = scaleX;
+            gameObject.transform.localScale = localScale;
         }
 
         public void DisplayWrong()
@@ -246,14 +246,14 @@ namespace DrumsScripts.InGameColumn
             return new InGameColumnPresenter(this, performanceManager, qualityManager);
         }
 
-        private static float ComputeNewScaleX(float computeOneNoteWidthContainer)
+        private static float ComputeNewScaleX(float oneNoteContainerWidth)
         {
-            if (computeOneNoteWidthContainer > 2.5f)
+            if (oneNoteContainerWidth > 2.5f)
             {
                 return 1.18f;
             }
 
-            if (computeOneNoteWidthContainer < 2f)
+            if (oneNoteContainerWidth < 2f)
             {
                 return 0.7f;
             }

@@ -218,10 +218,10 @@ namespace DrumsScripts.InGameNote
 
         private void ApplyScaleX()
         {
-            var v = Vector3.one;
-            v.x = _scaleX;
-            v.y = ScaleY;
-            NoteTransform.gameObject.transform.localScale = v;
+            var scale = Vector3.one;
+            scale.x = _scaleX;
+            scale.y = ScaleY;
+            NoteTransform.gameObject.transform.localScale = scale;
         }
 
         private void SetAlpha(float alpha)
