@@ -397,8 +397,8 @@ namespace DrumsScripts.Catalogue
 
 		public void OnPreviewClicked()
 		{
-			var currentSampleSheetInPreview = _previewManager.GetSheetInPreview();
-			if (currentSampleSheetInPreview != _model)
+			var currentSheetInPreview = _previewManager.GetSheetInPreview();
+			if (currentSheetInPreview != _model)
 			{
 				_previewManager.StartPreview(_model);
 			}
@@ -410,13 +410,13 @@ namespace DrumsScripts.Catalogue
 
 		private void SyncPreviewState()
 		{
-			var currentSampleSheetInPreview = _previewManager.GetSheetInPreview();
-			SyncPreviewState(currentSampleSheetInPreview);
+			var currentSheetInPreview = _previewManager.GetSheetInPreview();
+			SyncPreviewState(currentSheetInPreview);
 		}
 
-		private void SyncPreviewState(Sheet.Sheet currentSamplePackInPreview)
+		private void SyncPreviewState(Sheet.Sheet currentSheetInPreview)
 		{
-			_isPlayingPreview = currentSamplePackInPreview != null && currentSamplePackInPreview == _model &&
+			_isPlayingPreview = currentSheetInPreview != null && currentSheetInPreview == _model &&
 			                    _previewManager.IsPlaying();
 			_view.SetPreviewIndicator(_isPlayingPreview);
 		}

@@ -67,8 +67,7 @@ namespace DrumsScripts.Catalogue
         {
             _listIndex = listIndex;
 
-            var odd = listIndex % 2 == 0;
-            if (odd)
+            if (listIndex % 2 == 0)
             {
                 _view.SetRowBackgroundDarker();
             }

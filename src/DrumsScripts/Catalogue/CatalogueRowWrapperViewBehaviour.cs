@@ -25,26 +25,26 @@ namespace DrumsScripts.Catalogue
             _catalogueRowSheetViewBehaviourGameObject =
                 Instantiate(_catalogueRowSheetViewBehaviourPrefab, transform);
 
-            var rectTransform =
+            var sheetRowRectTransform =
                 (RectTransform) _catalogueRowSheetViewBehaviourGameObject.transform;
-            rectTransform.localScale = Vector3.one;
-            rectTransform.anchorMin = new Vector2(0.0f, 0.0f);
-            rectTransform.anchorMax = new Vector2(1f, 1f);
-            rectTransform.pivot = new Vector2(0.5f, 0.5f);
-            rectTransform.offsetMin = new Vector2(0,0);
-            rectTransform.offsetMax = new Vector2(0,0);
+            sheetRowRectTransform.localScale = Vector3.one;
+            sheetRowRectTransform.anchorMin = new Vector2(0.0f, 0.0f);
+            sheetRowRectTransform.anchorMax = new Vector2(1f, 1f);
+            sheetRowRectTransform.pivot = new Vector2(0.5f, 0.5f);
+            sheetRowRectTransform.offsetMin = new Vector2(0,0);
+            sheetRowRectTransform.offsetMax = new Vector2(0,0);
 
             _catalogueRowStoreViewBehaviourGameObject =
                 Instantiate(_catalogueRowStoreViewBehaviourPrefab, transform);
 
-            var rectTransform2 =
+            var storeRowRectTransform =
                 (RectTransform) _catalogueRowStoreViewBehaviourGameObject.transform;
-            rectTransform2.localScale = Vector3.one;
-            rectTransform2.anchorMin = new Vector2(0.0f, 0.0f);
-            rectTransform2.anchorMax = new Vector2(1f, 1f);
-            rectTransform2.pivot = new Vector2(0.5f, 0.5f);
-            rectTransform2.offsetMin = new Vector2(0,0);
-            rectTransform2.offsetMax = new Vector2(0,0);
+            storeRowRectTransform.localScale = Vector3.one;
+            storeRowRectTransform.anchorMin = new Vector2(0.0f, 0.0f);
+            storeRowRectTransform.anchorMax = new Vector2(1f, 1f);
+            storeRowRectTransform.pivot = new Vector2(0.5f, 0.5f);
+            storeRowRectTransform.offsetMin = new Vector2(0,0);
+            storeRowRectTransform.offsetMax = new Vector2(0,0);
         }
 
         public int GetCellIndex()
