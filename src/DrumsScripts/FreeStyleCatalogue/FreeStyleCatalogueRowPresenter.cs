@@ -71,14 +71,14 @@ namespace DrumsScripts.FreeStyleCatalogue
                 return;
             }
 
-            float tt = (float) _previewManager.GetPreviewTotalTime();
-            if (FloatComparer.AreEqual(tt, 0, 0.001f))
+            float previewTotalTime = (float) _previewManager.GetPreviewTotalTime();
+            if (FloatComparer.AreEqual(previewTotalTime, 0, 0.001f))
             {
                 throw new Exception("Total time should not be null");
             }
 
-            long ct = (long) _previewManager.GetPreviewCurrentTime();
-            _view.SetProgress((float)ct / tt);
+            long previewCurrentTime = (long) _previewManager.GetPreviewCurrentTime();
+            _view.SetProgress((float)previewCurrentTime / previewTotalTime);
         }
 
         public void SetModel(Sheet.Sheet sheet, Action<string> callback)
@@ -128,8 +128,8 @@ namespace DrumsScripts.FreeStyleCatalogue
 
         public void OnPreviewClicked()
         {
-            Sheet.Sheet currentSamplePackInPreview = _previewManager.GetSheetInPreview();
-            if (currentSamplePackInPreview != _sheet)
+            Sheet.Sheet currentSheetInPreview = _previewManager.GetSheetInPreview();
+            if (currentSheetInPreview != _sheet)
             {
                 _previewManager.StartPreview(_sheet);
             }
@@ -141,13 +141,13 @@ namespace DrumsScripts.FreeStyleCatalogue
 
         private void SyncPreviewState()
         {
-            Sheet.Sheet currentSamplePackInPreview = _previewManager.GetSheetInPreview();
-            SyncPreviewState(currentSamplePackInPreview);
+            Sheet.Sheet currentSheetInPreview = _previewManager.GetSheetInPreview();
+            SyncPreviewState(currentSheetInPreview);
         }
 
-        private void SyncPreviewState([CanBeNull] Sheet.Sheet currentSamplePackInPreview)
+        private void SyncPreviewState([CanBeNull] Sheet.Sheet currentSheetInPreview)
         {
-            _isPlayingPreview = currentSamplePackInPreview != null && currentSamplePackInPreview == _sheet && _previewManager.IsPlaying();
+            _isPlayingPreview = currentSheetInPreview != null && currentSheetInPreview == _sheet && _previewManager.IsPlaying();
 
              _view.SetPreviewIndicator(_isPlayingPreview);
         }

@@ -27,22 +27,22 @@ namespace DrumsScripts.FreeStyleCatalogue
         {
             _freeStyleCatalogueRowViewBehaviourGameObject =
                 Instantiate(_freeStyleCatalogueRowViewBehaviourPrefab, transform);
-            var rt = (RectTransform) _freeStyleCatalogueRowViewBehaviourGameObject.transform;
-            rt.localScale = Vector3.one;
-            rt.anchorMin = new Vector2(0, 0);
-            rt.anchorMax = new Vector2(1, 1);
-            rt.pivot = new Vector2(0.5f, 0.5f);
-            rt.offsetMin = new Vector2(0, 0);
-            rt.offsetMax = new Vector2(0, 0);
+            var sheetRowRectTransform = (RectTransform) _freeStyleCatalogueRowViewBehaviourGameObject.transform;
+            sheetRowRectTransform.localScale = Vector3.one;
+            sheetRowRectTransform.anchorMin = new Vector2(0, 0);
+            sheetRowRectTransform.anchorMax = new Vector2(1, 1);
+            sheetRowRectTransform.pivot = new Vector2(0.5f, 0.5f);
+            sheetRowRectTransform.offsetMin = new Vector2(0, 0);
+            sheetRowRectTransform.offsetMax = new Vector2(0, 0);
             _catalogueRowStoreViewBehaviourGameObject =
                 Instantiate(_catalogueRowStoreViewBehaviourPrefab, transform);
-            var storeRow = (RectTransform) _catalogueRowStoreViewBehaviourGameObject.transform;
-            storeRow.localScale = Vector3.one;
-            storeRow.anchorMin = new Vector2(0, 0);
-            storeRow.anchorMax = new Vector2(1, 1);
-            storeRow.pivot = new Vector2(0.5f, 0.5f);
-            storeRow.offsetMin = new Vector2(0, 0);
-            storeRow.offsetMax = new Vector2(0, 0);
+            var storeRowRectTransform = (RectTransform) _catalogueRowStoreViewBehaviourGameObject.transform;
+            storeRowRectTransform.localScale = Vector3.one;
+            storeRowRectTransform.anchorMin = new Vector2(0, 0);
+            storeRowRectTransform.anchorMax = new Vector2(1, 1);
+            storeRowRectTransform.pivot = new Vector2(0.5f, 0.5f);
+            storeRowRectTransform.offsetMin = new Vector2(0, 0);
+            storeRowRectTransform.offsetMax = new Vector2(0, 0);
         }
 
         public int GetCellIndex()
