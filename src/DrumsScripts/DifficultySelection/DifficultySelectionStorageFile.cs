@@ -96,12 +96,12 @@ namespace DrumsScripts.DifficultySelection
             }
         }
 
-        private static void WriteIndexDifficultySelected(string dataPath, int indexShown)
+        private static void WriteIndexDifficultySelected(string dataPath, int indexDifficultySelected)
         {
             using (FileStream fileStream = File.Create(dataPath))
             using (BinaryWriter writer = new BinaryWriter(fileStream))
             {
-                writer.Write(indexShown);
+                writer.Write(indexDifficultySelected);
             }
         }
     }
