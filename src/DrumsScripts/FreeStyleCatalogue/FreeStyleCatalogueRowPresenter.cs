@@ -78,7 +78,7 @@ namespace DrumsScripts.FreeStyleCatalogue
             }
 
             long previewCurrentTime = (long) _previewManager.GetPreviewCurrentTime();
-            _view.SetProgress((float)previewCurrentTime / previewTotalTime);
+            _view.SetProgress(previewCurrentTime / previewTotalTime);
         }
 
         public void SetModel(Sheet.Sheet sheet, Action<string> callback)

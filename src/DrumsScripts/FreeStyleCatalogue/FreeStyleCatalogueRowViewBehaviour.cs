@@ -185,7 +185,7 @@ namespace DrumsScripts.FreeStyleCatalogue
             rectTransform.anchorMax = new Vector2(1f, 0.5f);
             var offsetMin = new Vector2(left, posY - height / 2);
             rectTransform.offsetMin = offsetMin;
-            Vector2 offsetMax = new Vector3(-right, offsetMin.y + height);
+            Vector2 offsetMax = new Vector2(-right, offsetMin.y + height);
             rectTransform.offsetMax = offsetMax;
         }
 
