@@ -144,9 +144,8 @@ namespace DrumsScripts.Catalogue
             var deviceManager = ApplicationPackage.ApplicationGraph.GetDeviceManager();
             var deviceWithNotch = deviceManager.IsIphoneWithNotch();
 
-            var presenter = new CatalogueRowStorePresenter(this, screenManager, featureDiscoveryManager,
+            return new CatalogueRowStorePresenter(this, screenManager, featureDiscoveryManager,
                 deviceWithNotch);
-            return presenter;
         }
     }
 }

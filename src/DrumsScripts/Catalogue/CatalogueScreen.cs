@@ -154,14 +154,12 @@ namespace DrumsScripts.Catalogue
             var inAppManager = ApplicationPackage.ApplicationGraph.GetInAppManager();
             var globalInputManager = DrumsSceneGraph.GetGlobalInputManager();
 
-            var presenter = new CataloguePresenter(this, screenManager,
+            return new CataloguePresenter(this, screenManager,
                 sheetManager, previewManager,
                 unlockDialogManager,
                 featureDiscoveryManager,
                 inAppManager,
                 globalInputManager);
-
-            return presenter;
         }
     }
 }
