@@ -275,16 +275,14 @@ namespace DrumsScripts.DrumSelection
 					: _pagerIndicatorDefaultColor;
 			}
 
-			var result = minButtonNum*-_distanceBetweenTwoButtons;
-			return result;
+			return minButtonNum*-_distanceBetweenTwoButtons;
 		}
 
 		private void LerpToButton(float position)
 		{
 			var newPosition = _panel.position;
 
-			var x = Mathf.Lerp(newPosition.x, position, Time.deltaTime*SnapForce);
-			newPosition.x = x;
+			newPosition.x = Mathf.Lerp(newPosition.x, position, Time.deltaTime*SnapForce);
 
 			_panel.position = newPosition;
 		}
