@@ -260,7 +260,7 @@ namespace DrumsScripts.Result
                 star.fillAmount = 0;
             }
 
-            _lastScore.text = "" + 0;
+            _lastScore.text = "0";
             _bestScoreAnimator.Play(AnimationBestScoreIdleHash);
             _bestScoreAnimator.gameObject.SetActive(false);
         }
