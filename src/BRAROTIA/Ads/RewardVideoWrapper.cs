@@ -76,8 +76,7 @@ namespace BRAROTIA.Ads {
                 };
             MoPubManager.OnRewardedVideoReceivedRewardEvent +=
                 delegate(string adUnitId, string label, float amount) {
-                    string placementId = adUnitId;
-                    Placement placement = _placementsContainer.GetPlacementWithId(placementId);
+                    Placement placement = _placementsContainer.GetPlacementWithId(adUnitId);
                     if (placement == null) {
                         throw new Exception("[MoPubWrapper][RewardVideo] placement not found");
                     }
@@ -119,10 +118,10 @@ namespace BRAROTIA.Ads {
                     placement.SetLoadingCompletionAction(loadingResult);
                     _lastRequestedPlacementName = placementName;
 
-                    this._parentWrapper.OnAdRequestNativeEventTriggered(PlacementType.RewardVideo, "mopub", placement.GetPlacementId());
+                    _parentWrapper.OnAdRequestNativeEventTriggered(PlacementType.RewardVideo, "mopub", placement.GetPlacementId());
 
                     MoPubAndroid.RequestRewardedVideo(placement.GetPlacementId());
-                    this.coroutineLauncher.StartCoroutine(this.loadingTimeoutRoutine(placement));
+                    coroutineLauncher.StartCoroutine(loadingTimeoutRoutine(placement));
                 }
             }
         }
@@ -136,7 +135,7 @@ namespace BRAROTIA.Ads {
 
                 timer += tick;
 
-                if (placement.LoadingState == PlacementLoadingState.Loading && timer > this.loadingTimeout) {
+                if (placement.LoadingState == PlacementLoadingState.Loading && timer > loadingTimeout) {
                     placement.LoadingState = PlacementLoadingState.Failure;
                     placement.NotifyLoadingCompleted();
                     placement.PrepareForNewLoading();
@@ -159,7 +158,7 @@ namespace BRAROTIA.Ads {
                     placement.SetClosingCompletionAction(closingCompletion);
                     _lastDisplayedPlacementName = placementName;
 
-                    this._parentWrapper.OnAdDisplayNativeEventTriggered(PlacementType.RewardVideo, "mopub", placement.GetPlacementId());
+                    _parentWrapper.OnAdDisplayNativeEventTriggered(PlacementType.RewardVideo, "mopub", placement.GetPlacementId());
 
                     MoPubAndroid.ShowRewardedVideo(placement.GetPlacementId());
                     placement.PrepareForNewLoading();
