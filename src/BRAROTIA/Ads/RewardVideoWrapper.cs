@@ -118,7 +118,7 @@ namespace BRAROTIA.Ads {
                     placement.SetLoadingCompletionAction(loadingResult);
                     _lastRequestedPlacementName = placementName;
 
-                    _parentWrapper.OnAdRequestNativeEventTriggered(PlacementType.RewardVideo, "mopub", placement.GetPlacementId());
+                    _parentWrapper.OnAdRequestNativeEventTriggered(PlacementType.RewardVideo, BRAROTIAAdService.AdServiceNameMopub, placement.GetPlacementId());
 
                     MoPubAndroid.RequestRewardedVideo(placement.GetPlacementId());
                     coroutineLauncher.StartCoroutine(loadingTimeoutRoutine(placement));
@@ -158,7 +158,7 @@ namespace BRAROTIA.Ads {
                     placement.SetClosingCompletionAction(closingCompletion);
                     _lastDisplayedPlacementName = placementName;
 
-                    _parentWrapper.OnAdDisplayNativeEventTriggered(PlacementType.RewardVideo, "mopub", placement.GetPlacementId());
+                    _parentWrapper.OnAdDisplayNativeEventTriggered(PlacementType.RewardVideo, BRAROTIAAdService.AdServiceNameMopub, placement.GetPlacementId());
 
                     MoPubAndroid.ShowRewardedVideo(placement.GetPlacementId());
                     placement.PrepareForNewLoading();
