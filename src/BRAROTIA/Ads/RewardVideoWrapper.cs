@@ -28,8 +28,8 @@ namespace BRAROTIA.Ads {
 
             _parentWrapper = parentWrapper;
 
-            string[] rewardVideoPlacementIS = BRAROTIAMoPubApplicationPlacementContainer.GetPlacementIdsForTypeFromList(PlacementType.RewardVideo, placements);
-            MoPubAndroid.LoadRewardedVideoPluginsForAdUnits(rewardVideoPlacementIS);
+            string[] rewardVideoPlacementIds = BRAROTIAMoPubApplicationPlacementContainer.GetPlacementIdsForTypeFromList(PlacementType.RewardVideo, placements);
+            MoPubAndroid.LoadRewardedVideoPluginsForAdUnits(rewardVideoPlacementIds);
 
             _lastRequestedPlacementName = null;
             _lastDisplayedPlacementName = null;
