@@ -219,9 +219,9 @@ namespace BRAROTIA.GameEvent
             }
 
             string vendorId = GetVendorId();
-            var appsFlyerId = AppsFlyer.getAppsFlyerId();;
+            var appsFlyerId = AppsFlyer.getAppsFlyerId();
             var isOnline = IsNetworkReachable();
-            long localTsMillis = ((long) DateTime.UtcNow.Subtract(_epochDateTime).TotalMilliseconds);
+            long localTsMillis = (long) DateTime.UtcNow.Subtract(_epochDateTime).TotalMilliseconds;
 
             builder.Put("installation_id", InstallationId);
             builder.Put("local_ts_millis", localTsMillis);
