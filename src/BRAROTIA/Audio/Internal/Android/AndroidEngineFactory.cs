@@ -33,10 +33,8 @@ namespace BRAROTIA.Audio.Internal.Android
                     monoBehaviour, preferredNbTracks, audioEngine.GetSamplingSynthUnit())
                 : null;
 
-            var musicGamingAudioEngine = new AndroidMusicGamingAudioEngine(
+            return new AndroidMusicGamingAudioEngine(
                 audioEngine, androidMultiPlayer, androidSampler, androidSamplingSynthUnit);
-
-            return musicGamingAudioEngine;
         }
     }
 }
