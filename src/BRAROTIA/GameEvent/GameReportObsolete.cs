@@ -46,8 +46,7 @@ namespace BRAROTIA.GameEvent
 
         protected virtual string BuildReportValues()
         {
-            string json = UnityEngine.JsonUtility.ToJson(_gameReport);
-            return json;
+            return UnityEngine.JsonUtility.ToJson(_gameReport);
         }
         
         public void SendReport()
