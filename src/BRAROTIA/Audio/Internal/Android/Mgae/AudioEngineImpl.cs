@@ -9,7 +9,7 @@ namespace BRAROTIA.Audio.Internal.Android.Mgae
         public AudioEngineConfig(int nbChannels, int sharedMode)
         {
             _this = new AndroidJavaObject(
-                "com.brarotia.sdk.audioengine.musicgaming.AudioEngineConfig",
+                AudioMgaeAndroidConst.JavaPackageName + ".AudioEngineConfig",
                 nbChannels,
                 sharedMode);
         }
@@ -33,7 +33,7 @@ namespace BRAROTIA.Audio.Internal.Android.Mgae
             MultiPlayerConfig multiPlayerConfig)
         {
             _this = new AndroidJavaObject(
-                "com.brarotia.sdk.audioengine.musicgaming.AudioEngine",
+                AudioMgaeAndroidConst.JavaPackageName + ".AudioEngine",
                 context,
                 audioEngineConfig == null ? null : audioEngineConfig.GetAndroidJavaObject(),
                 samplerConfig == null ? null : samplerConfig.GetAndroidJavaObject(),
