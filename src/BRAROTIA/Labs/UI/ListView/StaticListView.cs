@@ -102,8 +102,8 @@ namespace BRAROTIA.Labs.UI.ListView
 
 			var containerRect      = container.GetComponent<RectTransform>();
 			var containerRectSize  = containerRect.sizeDelta;
-			var containerNewHeight = new Vector2(containerRectSize.x, totalHeight);
-			containerRect.sizeDelta = containerNewHeight;   
+			var containerNewSize   = new Vector2(containerRectSize.x, totalHeight);
+			containerRect.sizeDelta = containerNewSize;   
 		}
 
 		private static void ClearContainer(VerticalLayoutGroup container, RectTransform footer)
