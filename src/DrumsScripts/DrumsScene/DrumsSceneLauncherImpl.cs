@@ -10,6 +10,7 @@ using DrumsScripts.InHouseAds;
 using DrumsScripts.Notification;
 using DrumsScripts.OnBoarding;
 using DrumsScripts.Rating;
+using DrumsScripts.Reward;
 using DrumsScripts.Screen;
 using DrumsScripts.Store;
 using DrumsScripts.SubscriptionAbTest;
@@ -315,7 +316,7 @@ namespace DrumsScripts.DrumsScene
 
 		private void PreloadAd()
 		{
-			_externalAdsWrapper.LoadContent(BRAROTIA.Ads.PlacementType.RewardVideo, "DrumsBrarotiaRewardVideoPlacement", state =>
+			_externalAdsWrapper.LoadContent(BRAROTIA.Ads.PlacementType.RewardVideo, RewardConst.PlacementName, state =>
 			{
 			}, false);
 		}
