@@ -151,7 +151,7 @@ public class OnBoardingScrollSnap : MonoBehaviour, IBeginDragHandler, IEndDragHa
         if (StartingScreen < 0) {
             StartingScreen = 0;
         }
-        _screensContainer = (RectTransform)_scroll_rect.content;
+        _screensContainer = _scroll_rect.content;
         InitialiseChildObjectsFromScene();
     }
 
@@ -323,7 +323,7 @@ public class OnBoardingScrollSnap : MonoBehaviour, IBeginDragHandler, IEndDragHa
     void SetScrollContainerPosition()
     {
         _scrollStartPosition = _screensContainer.localPosition.x;
-        _scroll_rect.horizontalNormalizedPosition = ((float)_currentPageIndex / (float)(_screens - 1));
+        _scroll_rect.horizontalNormalizedPosition = (float)_currentPageIndex / (_screens - 1);
     }
 
 	void OnRectTransformDimensionsChange ()
@@ -444,7 +444,7 @@ public class OnBoardingScrollSnap : MonoBehaviour, IBeginDragHandler, IEndDragHa
         // Rounds the container's offset from the start position to the nearest page and animates
         // there. This may be the same page after a short drag, which pulls the carousel back into
         // place.
-        int closestPage = GetPageforPosition((_screensContainer.localPosition));
+        int closestPage = GetPageforPosition(_screensContainer.localPosition);
         if (closestPage < 0 || closestPage > _screens - 1)
         {
             return;
