@@ -74,9 +74,7 @@ namespace DrumsScripts.InHouseAds
         {
             base.OnVisibilityChanged();
 
-            var visibility = GetVisibility();
-            var showing = visibility == Visibility.Showing;
-            if (showing)
+            if (GetVisibility() == Visibility.Showing)
             {
                 _presenter.OnScreenShown();
             }

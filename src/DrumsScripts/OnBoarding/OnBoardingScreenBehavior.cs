@@ -82,8 +82,7 @@ namespace DrumsScripts.OnBoarding
         {
             get
             {
-                int previousPageIndex = ScrollSnap.PreviousPageIndex;
-                return _didAppendLastSlide && IsLastSlide(previousPageIndex);
+                return _didAppendLastSlide && IsLastSlide(ScrollSnap.PreviousPageIndex);
             }
         }
 
