@@ -583,9 +583,7 @@ namespace DrumsScripts.OnBoarding
                 string.Format(_localizationManager.GetLocalizedValue(subTitleId),
                     formattedPrice);
 
-            Action displayAction = () => _view.DisplayInAppInfos(title, subTitle);
-            
-            displayAction();
+            _view.DisplayInAppInfos(title, subTitle);
         }
 
         /// <summary>
